@@ -1,0 +1,9 @@
+namespace TorleVel
+{
+    /// <summary>
+    /// Empty marker base shared by tool input types.
+    /// </summary>
+    public abstract class InputBase
+    {
+    }
+}

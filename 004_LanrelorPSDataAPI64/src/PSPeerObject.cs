@@ -1,0 +1,288 @@
+using System;
+using System.IO;
+using System.IO.Pipes;
+
+namespace Lanrelor.PSDataAPI64
+{
+	/// <summary>
+	/// Client half of one shim-side object, with its own pipe connection. Every request written
+	/// must be followed by reading exactly one reply, or later reads pick up a stale message.
+	/// </summary>
+	public class PSPeerObject : IDisposable
+	{
+		protected ObjectType m_eObjectType;
+		protected uint m_uObjectId;
+		protected NamedPipeClientStream m_pipe;
+		protected const string ServerName = ".";
+		protected const string PipeName = "PSDataAPIShim";
+
+		private static bool s_bShowGUI = false;
+
+		/// <summary>
+		/// Wraps an id the shim already handed out, such as one from a list's Item call. The
+		/// identify message gets no reply.
+		/// </summary>
+		public PSPeerObject(ObjectType objectType, uint objectId)
+		{
+			ShimManager.EnsureShimRunning(s_bShowGUI);
+			m_eObjectType = objectType;
+			m_uObjectId = objectId;
+			this.m_pipe = new NamedPipeClientStream(ServerName, PipeName, PipeDirection.InOut, PipeOptions.None);
+			// Blocks with no timeout until the shim's pipe accepts, which covers the gap after the
+			// shim process has just been started.
+			this.m_pipe.Connect();
+			// Message mode is what lets ReadResponse use IsMessageComplete. It can only be set
+			// once connected.
+			this.m_pipe.ReadMode = PipeTransmissionMode.Message;
+			this.SendIdentifyMessage();
+		}
+
+		public PSPeerObject(ObjectType objectType)
+		{
+			// Ensure app shim is running, start it if it's not already running.
+			ShimManager.EnsureShimRunning(s_bShowGUI);
+			m_eObjectType = objectType;
+			this.m_pipe = new NamedPipeClientStream(ServerName, PipeName, PipeDirection.InOut, PipeOptions.None);
+			this.m_pipe.Connect();
+			this.m_pipe.ReadMode = PipeTransmissionMode.Message;
+			Create();
+		}
+
+		protected void WritePipe(MemoryStream ms)
+		{
+			byte[] buffer = ms.ToArray();
+			this.m_pipe.Write(buffer, 0, buffer.Length);
+		}
+
+		/// <summary>
+		/// Message 1 carries the type code. The reply holds an HRESULT and then the new object's
+		/// id.
+		/// </summary>
+		protected uint Create()
+		{
+			using (MemoryStream ms = new MemoryStream())
+			{
+				ms.Write(1);
+
+				ms.Write((uint)m_eObjectType);
+
+				WritePipe(ms);
+
+				using (MemoryStream response = ReadResponse())
+				{
+					ReadAndVerifyHResult(response);
+					m_uObjectId = response.ReadUInt32();
+				}
+			}
+			return m_uObjectId;
+		}
+
+		protected void SendIdentifyMessage()
+		{
+			using (MemoryStream ms = new MemoryStream())
+			{
+				ms.Write(4u);
+
+				ms.Write(m_uObjectId);
+
+				this.WritePipe(ms);
+			}
+		}
+
+		/// <summary>
+		/// Reads 1024-byte pieces until the whole message has arrived, so replies of any length are
+		/// kept. It then rewinds for parsing.
+		/// </summary>
+		protected MemoryStream ReadResponse()
+		{
+			MemoryStream ms = new MemoryStream();
+			byte[] buffer = new byte[1024];
+			do
+			{
+				int readed = m_pipe.Read(buffer, 0, buffer.Length);
+				ms.Write(buffer, 0, readed);
+			} while (!m_pipe.IsMessageComplete);
+			ms.Seek(0, SeekOrigin.Begin);
+			return ms;
+		}
+
+		/// <summary>
+		/// Message 2 is object id, function code, then args in order by exact runtime type. Enums
+		/// match no branch, so callers cast them to uint. A null arg throws from GetType.
+		/// </summary>
+		protected void CallFunction(uint function, params object[] args)
+		{
+			using (MemoryStream ms = new MemoryStream())
+			{
+				ms.Write(2u);
+				ms.Write(m_uObjectId);
+				ms.Write(function);
+
+				foreach (object arg in args)
+				{
+					if (arg.GetType() == typeof(string))
+					{
+						ms.Write((string)arg);
+					}
+					else if (arg.GetType() == typeof(int))
+					{
+						ms.Write((int)arg);
+					}
+					else if (arg.GetType() == typeof(uint))
+					{
+						ms.Write((uint)arg);
+					}
+					else if (arg.GetType() == typeof(long))
+					{
+						ms.Write((long)arg);
+					}
+					else if (arg.GetType() == typeof(ulong))
+					{
+						ms.Write((ulong)arg);
+					}
+					else if (arg.GetType() == typeof(double))
+					{
+						ms.Write((double)arg);
+					}
+					else if (arg.GetType() == typeof(DateTime))
+					{
+						ms.Write((DateTime)arg);
+					}
+					else if (arg.GetType() == typeof(bool))
+					{
+						ms.Write((bool)arg);
+					}
+					else
+					{
+						throw new NotSupportedException();
+					}
+				}
+
+				WritePipe(ms);
+			}
+		}
+
+		protected uint ReadResponseUint32()
+		{
+			using (MemoryStream response = this.ReadResponse())
+			{
+				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+				uint uValue = response.ReadUInt32();
+
+				return uValue;
+			}
+		}
+
+		protected long ReadResponseInt64()
+		{
+			using (MemoryStream response = this.ReadResponse())
+			{
+				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+				long lValue = response.ReadInt64();
+
+				return lValue;
+			}
+		}
+
+		protected ulong ReadResponseUint64()
+		{
+			using (MemoryStream response = this.ReadResponse())
+			{
+				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+				ulong ulValue = response.ReadUInt64();
+
+				return ulValue;
+			}
+		}
+
+		protected double ReadResponseDouble()
+		{
+			using (MemoryStream response = this.ReadResponse())
+			{
+				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+				double dValue = response.ReadDouble();
+
+				return dValue;
+			}
+		}
+
+		protected string ReadResponseString()
+		{
+			using (MemoryStream response = this.ReadResponse())
+			{
+				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+				string sValue = response.ReadString();
+
+				return sValue;
+			}
+		}
+
+		protected DateTime ReadResponseDateTime()
+		{
+			using (MemoryStream response = this.ReadResponse())
+			{
+				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+				DateTime dtValue = DateTime.FromOADate(response.ReadDouble());
+
+				return dtValue;
+			}
+		}
+
+		protected bool ReadResponseVariantBool()
+		{
+			using (MemoryStream response = this.ReadResponse())
+			{
+				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+				bool bVal = response.ReadVariantBool();
+
+				return bVal;
+			}
+		}
+
+		protected void ReadResponseVoid()
+		{
+			using (MemoryStream response = this.ReadResponse())
+			{
+				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+			}
+		}
+
+		/// <summary>
+		/// Negative values are failure HRESULTs. Success codes such as 1 pass through.
+		/// </summary>
+		protected static int ReadAndVerifyHResult(MemoryStream s)
+		{
+			int iRes = s.ReadInt32();
+			if (iRes < 0)
+				throw new InvalidOperationException(string.Format("Failure code = {0}", iRes));
+			return iRes;
+		}
+
+		/// <summary>
+		/// Message 3 releases the shim-side object and waits for its reply. Setting m_pipe to null
+		/// makes a second Dispose do nothing.
+		/// </summary>
+		public void Dispose()
+		{
+			if (this.m_pipe != null)
+			{
+				using (MemoryStream ms = new MemoryStream())
+				{
+					ms.Write(3u);
+
+					ms.Write(this.m_uObjectId);
+
+					this.WritePipe(ms);
+				}
+
+				using (MemoryStream response = ReadResponse())
+				{
+					ReadAndVerifyHResult(response);
+				}
+
+				this.m_pipe.Close();
+				this.m_pipe = null;
+			}
+		}
+	}
+}

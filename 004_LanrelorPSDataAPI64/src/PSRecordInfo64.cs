@@ -1,0 +1,75 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Lanrelor.PSDataAPI64
+{
+	[ComVisible(true)]
+	[ClassInterface(Default.DefaultClassInterfaceType)]
+	[Guid("BB61D6C3-AB04-43B8-B87B-0FF99DFA1119")]
+	[ProgId("Lanrelor.PSDataAPI64.PSRecordInfo64")]
+	public class PSRecordInfo64 : PSPeerObject, IPSRecordInfo64
+	{
+		public PSRecordInfo64() : base(ObjectType.IPSRecordInfo)
+		{
+		}
+
+		public PSRecordInfo64(uint objectId) : base(ObjectType.IPSRecordInfo, objectId)
+		{
+		}
+
+		public DateTime StartDateTime {
+			get
+			{
+				CallFunction((uint)1);
+				return ReadResponseDateTime();
+			}
+		}
+
+		public double SamplingRate
+		{
+			get
+			{
+				CallFunction((uint)2);
+				return ReadResponseDouble();
+			}
+		}
+
+		/// <summary>
+		/// Unsigned 64-bit here, while segment sample fields are signed.
+		/// </summary>
+		public ulong SampleCount
+		{
+			get
+			{
+				CallFunction((uint)3);
+				return ReadResponseUint64();
+			}
+		}
+
+		public string AcquisitionStation
+		{
+			get
+			{
+				CallFunction((uint)4);
+				return ReadResponseString();
+			}
+		}
+
+		/// <summary>
+		/// Code 6 is sent here and code 5 for RecordedTimeToClockTime, so method order differs from
+		/// code order.
+		/// </summary>
+		public double ClockTimeToRecordedTime(DateTime dateTime)
+		{
+			// The DateTime goes as an OLE Automation date double.
+			CallFunction((uint)6, dateTime);
+			return ReadResponseDouble();
+		}
+
+		public DateTime RecordedTimeToClockTime(double recordedSec)
+		{
+			CallFunction((uint)5, recordedSec);
+			return ReadResponseDateTime();
+		}
+	}
+}
