@@ -46,4 +46,30 @@ namespace Lanrelor.PSDataAPI64
 			return (LicenseStatus)u;
 		}
 	}
+
+    /// <summary>
+    /// Licensing status
+    /// </summary>
+    [ComVisible(true), Guid("6981EC81-E4F0-4F0D-8F7E-FB23B6438DB8")]
+    public enum LicenseStatus : int
+    {
+        /// <summary>
+        /// Values run 0 to 3 in declaration order; inserting a member shifts every later value seen
+        /// by COM clients.
+        /// </summary>
+        Purchased = 0,
+        Demo,
+        Expired,
+        Unauthorized
+    }
+
+    /// <summary>
+    /// Internal codes start at 1 and follow the interface's DispId order.
+    /// </summary>
+    internal enum LicenseFunction: uint
+    {
+        Version = 1,
+        EndDate = 2,
+        GetComponentStatus = 3
+    }
 }

@@ -2,6 +2,7 @@ namespace Lanrelor.PSDataAPI64
 {
 	/// <summary>
 	/// Wire codes for segment getters; must match the shim's numbering.
+	/// Order must follow the DispIds above, since values count up from 1.
 	/// </summary>
 	internal enum SegmentFunction : uint
 	{
