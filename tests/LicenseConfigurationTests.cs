@@ -1,5 +1,4 @@
 using System.IO;
-using Microsoft.Win32;
 using PSLicenseServerClient.Config;
 using Xunit;
 
@@ -11,11 +10,7 @@ namespace Tests
 
         public LicenseConfigurationTests()
         {
-            string support = Path.Combine(Path.GetTempPath(), "LanrelorSupport");
-            Directory.CreateDirectory(support);
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\Lanrelor\Common\Settings"))
-                key.SetValue("SupportFilePath", support);
-            configPath = Path.Combine(support, "LanrelorLicenseConfig.xml");
+            configPath = Path.Combine(JalveTia.PsCommonSettings.SupportFileDir, "LanrelorLicenseConfig.xml");
             File.Delete(configPath);
         }
 

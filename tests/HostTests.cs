@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Linq;
+using JalveTia;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// 012's jobs on the Windows host stand-ins, on the install that the test command made with
+    /// stubs/install.sh.
+    /// </summary>
+    public class HostTests
+    {
+        [Fact]
+        public void ServicesStopAndStartAndUnknownServiceFails()
+        {
+            Assert.True(PsOEMAction.ServiceActive("PSLocatorService"));
+            Assert.True(PsOEMAction.StopService("PSLocatorService", out bool wasRunning));
+            Assert.False(PsOEMAction.ServiceActive("pslocatorservice"));
+            Assert.True(PsOEMAction.StartService("PSLocatorService"));
+            Assert.True(PsOEMAction.ServiceActive("PSLocatorService"));
+
+            Assert.False(PsOEMAction.StopServiceRetry("NoSuchService", null, false));
+            Assert.False(PsOEMAction.StopServiceSilent("NoSuchService", out string message));
+            Assert.Contains("NoSuchService", message);
+            Assert.False(PsOEMAction.StartService("NoSuchService"));
+            Assert.False(PsOEMAction.ServiceActive("NoSuchService"));
+        }
+
+        [Fact]
+        public void SystemInformationComesFromThisMachine()
+        {
+            var info = PsSysInfoInst.NewInitializedInstance();
+            Assert.Null(info.Error);
+            Assert.Contains(info.OSVersion, File.ReadAllText("/etc/os-release"));
+            Assert.Equal(Environment.Is64BitOperatingSystem ? "64-bit" : "32-bit", info.OSArchitecture);
+            Assert.Contains(info.Processor, File.ReadAllText("/proc/cpuinfo"));
+            Assert.InRange(int.Parse(info.NumberOfCores), 1, Environment.ProcessorCount);
+            Assert.NotEqual("0.00Gb", info.RAM);
+            Assert.Equal(Environment.MachineName, info.CurrentComputerName);
+        }
+
+        [Fact]
+        public void NihonKohdenIsDetectedWithTypeFromItsIniFile()
+        {
+            Assert.Empty(PsOEMInfo.DetectAllOEMs());
+            string ini = Path.GetTempFileName();
+            File.WriteAllText(ini, "[Other]\nTitle=x\n[Common]\n Title = \"EEG-1200A\" \n");
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\NFX\EEG-1100\Common"))
+            {
+                key.SetValue("EEG_VERSION", "12");
+                key.SetValue("EEG_REVISION", "3");
+            }
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\NFX\EegExMgr"))
+                key.SetValue("IniFilePath", ini);
+            try
+            {
+                var oem = PsOEMInfo.DetectAllOEMs().Single();
+                Assert.Equal(PsOEMInfo.OEMPackage.NihonKohden, oem.Package);
+                Assert.Equal("EEG-1200 2.3", oem.Version);
+                Assert.Equal("Acquisition(EEG-1200A)", oem.Type);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\NFX");
+                File.Delete(ini);
+            }
+        }
+
+        [Fact]
+        public void SettingsAndLogUseTheInstalledSupportFolder()
+        {
+            string support = Path.Combine(Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "ProgramData", "Lanrelor");
+            Assert.Equal(support, PsCommonSettings.SupportFileDir);
+            Assert.Equal(Path.Combine(support, "Log"), PsCommonSettings.LogDir);
+            Assert.Equal(Path.Combine(support, "PSDatabase.psdb8"), PsCommonSettings.DBPath);
+
+            PSLog.Core.Error("host test entry");
+            Assert.Contains("host test entry", File.ReadAllText(Path.Combine(support, "Log", "Lanrelor.log")));
+        }
+    }
+}
