@@ -26,12 +26,12 @@ namespace PsDataReaderSeldano
         { return (BitConverter.ToInt32(ReversedSubArray(data, index, 4), 0)); }
         static public float FiffToFloat(this byte[] data, int index = 0)
         { return (BitConverter.ToSingle(ReversedSubArray(data, index, 4), 0)); }
-        static public float FiffToDouble(this byte[] data, int index = 0)
-        { return (BitConverter.ToSingle(ReversedSubArray(data, index, 8), 0)); }
+        static public double FiffToDouble(this byte[] data, int index = 0)
+        { return (BitConverter.ToDouble(ReversedSubArray(data, index, 8), 0)); }
         static public UInt16 FiffToUInt16(this byte[] data, int index = 0)
         { return (BitConverter.ToUInt16(ReversedSubArray(data, index, 2), 0)); }
-        static public UInt16 FiffToUInt32(this byte[] data, int index = 0)
-        { return (BitConverter.ToUInt16(ReversedSubArray(data, index, 4), 0)); }
+        static public UInt32 FiffToUInt32(this byte[] data, int index = 0)
+        { return (BitConverter.ToUInt32(ReversedSubArray(data, index, 4), 0)); }
 
         /// <summary>
         /// Decodes with the system default code page and cuts the string at the first NUL.
@@ -46,8 +46,8 @@ namespace PsDataReaderSeldano
         }
         static public string FiffToString(this byte[] data)
         { return (FiffToString(data, 0, data.Length)); }
-        static public UInt16 FiffToUInt64(this byte[] data, int index = 0)
-        { return (BitConverter.ToUInt16(ReversedSubArray(data, index, 4), 0)); }
+        static public UInt64 FiffToUInt64(this byte[] data, int index = 0)
+        { return (BitConverter.ToUInt64(ReversedSubArray(data, index, 8), 0)); }
         static public Int64 FiffToInt64(this byte[] data, int index = 0)
         { return (BitConverter.ToInt64(ReversedSubArray(data, index, 8), 0)); }
 
