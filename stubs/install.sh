@@ -8,6 +8,9 @@
 # (Wow6432Node) and for 012's PSLog (without it), and the log folder of the Lanrelor (012) and PIW
 # (008) logs; it creates the support folder <root>/ProgramData/Lanrelor and its Log folder, and lists
 # the product's services, with their state, in <root>/registry/Services (see stubs/WindowsHost).
+# It builds the ole32 stand-in <root>/lib/libwin32.so (stubs/Win32), through which Mono creates COM classes
+# such as 013's PersistentZoneIdentifier, and maps "ole32.dll" to it in the user's Mono config ~/.mono/config:
+# Mono calls CoCreateInstance from mscorlib, whose P/Invokes follow only the global dllmap, not an assembly's.
 set -e
 root=$(realpath -m "$1")
 reg="$root/registry/LocalMachine"
@@ -36,3 +39,10 @@ regvalues "$reg/software/lanrelor/logging/piw" Path string "$support/Log"
 # service state files: Status=<ServiceControllerStatus>
 echo "Status=Running" > "$root/registry/Services/PSLocatorService"
 echo "Status=Stopped" > "$root/registry/Services/XLAnalyzerSrv"
+
+# ole32.dll for mscorlib's CoCreateInstance: the stand-in library and its global dllmap (any earlier one replaced)
+mkdir -p "$root/lib" "$HOME/.mono"
+gcc -shared -fPIC -O2 -o "$root/lib/libwin32.so" "$(dirname "$0")/Win32/win32.c" -lpthread
+cfg="$HOME/.mono/config"
+[ -f "$cfg" ] || printf '<configuration>\n</configuration>\n' > "$cfg"
+sed -i -e '/dll="ole32.dll"/d' -e "s#</configuration>#  <dllmap dll=\"ole32.dll\" target=\"$root/lib/libwin32.so\"/>\n</configuration>#" "$cfg"

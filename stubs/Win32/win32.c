@@ -1,12 +1,14 @@
 /*
- * Stand-in for kernel32.dll and user32.dll: the functions the parts call by P/Invoke, for Mono
- * on Linux. Built into libwin32.so, to which the programs' dllmap entries send "kernel32",
- * "kernel32.dll", "Kernel32" and "user32":
+ * Stand-in for kernel32.dll, user32.dll and ole32.dll: the functions the parts call by P/Invoke,
+ * and the COM class factory Mono calls to create a [ComImport] class, for Mono on Linux. Built
+ * into libwin32.so, to which the programs' dllmap entries send "kernel32", "kernel32.dll",
+ * "Kernel32", "user32" and "ole32.dll":
  *     gcc -shared -fPIC -O2 -o libwin32.so win32.c -lpthread
  *
  * kernel32: GetStdHandle, GetConsoleMode, SetConsoleMode, SetConsoleCtrlHandler,
  *           GetCurrentThreadId, GetPrivateProfileStringW
  * user32:   RegisterWindowMessageA, PostMessageA
+ * ole32:    CoCreateInstance, for urlmon's PersistentZoneIdentifier only
  *
  * The string functions carry Windows' export names with the A or W suffix, which Mono looks up
  * for a DllImport without ExactSpelling: the W name first for CharSet.Unicode, the A name after
@@ -17,6 +19,7 @@
 #include <fcntl.h>
 #include <pthread.h>
 #include <signal.h>
+#include <stddef.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -340,4 +343,289 @@ BOOL PostMessageA(void *hwnd, int msg, intptr_t wparam, intptr_t lparam)
     (void)wparam;
     (void)lparam;
     return (intptr_t)hwnd == HWND_BROADCAST;
+}
+
+/* ---- COM objects (ole32) ---- */
+
+/* urlmon's PersistentZoneIdentifier, the one class CoCreateInstance makes here: IPersistFile
+   loads and saves a file's zone marker and IZoneIdentifier reads and changes the zone. Windows
+   keeps the marker in the file's Zone.Identifier stream; here it is the file "<file>:Zone.Identifier"
+   beside the file, with the same text ("[ZoneTransfer]", "ZoneId=<n>"). */
+
+typedef int32_t HRESULT;
+typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
+
+#define S_OK 0
+#define S_FALSE 1
+#define E_NOINTERFACE ((HRESULT)0x80004002)
+#define E_POINTER ((HRESULT)0x80004003)
+#define E_FAIL ((HRESULT)0x80004005)
+#define E_UNEXPECTED ((HRESULT)0x8000FFFF)
+#define E_OUTOFMEMORY ((HRESULT)0x8007000E)
+#define CLASS_E_NOAGGREGATION ((HRESULT)0x80040110)
+#define REGDB_E_CLASSNOTREG ((HRESULT)0x80040154)
+#define HRESULT_FROM_WIN32(e) ((HRESULT)(0x80070000 | (e)))
+#define ERROR_FILE_NOT_FOUND 2
+#define ERROR_PATH_NOT_FOUND 3
+#define ERROR_ACCESS_DENIED 5
+#define ERROR_NOT_FOUND 1168
+#define URLZONE_LOCAL_MACHINE 0
+
+static const GUID IID_IUnknown = { 0x00000000, 0x0000, 0x0000, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
+static const GUID IID_IPersist = { 0x0000010C, 0x0000, 0x0000, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
+static const GUID IID_IPersistFile = { 0x0000010B, 0x0000, 0x0000, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
+static const GUID IID_IZoneIdentifier = { 0xCD45F185, 0x1B21, 0x48E2, { 0x96, 0x7B, 0xEA, 0xD7, 0x43, 0xA8, 0x91, 0x4E } };
+static const GUID CLSID_PersistentZoneIdentifier = { 0x0968E258, 0x16C7, 0x4DBA, { 0xAA, 0x86, 0x46, 0x2D, 0xD6, 0x1E, 0x31, 0xA3 } };
+
+typedef struct ZoneObject {
+    const void *persist_file_vtbl; /* IUnknown and IPersistFile */
+    const void *zone_vtbl;         /* IZoneIdentifier */
+    int32_t refs;
+    uint16_t *file;                /* the file loaded or saved with remember, UTF-16 */
+    BOOL has_zone, dirty;
+    uint32_t zone;
+} ZoneObject;
+
+#define FROM_ZONE(p) ((ZoneObject *)((char *)(p) - offsetof(ZoneObject, zone_vtbl)))
+
+static BOOL same_guid(const GUID *a, const GUID *b)
+{
+    return memcmp(a, b, sizeof *a) == 0;
+}
+
+/* The HRESULT Windows returns for the errno of a failed file call. */
+static HRESULT hresult_from_errno(int e)
+{
+    if (e == ENOENT)
+        return HRESULT_FROM_WIN32(ERROR_FILE_NOT_FOUND);
+    if (e == ENOTDIR)
+        return HRESULT_FROM_WIN32(ERROR_PATH_NOT_FOUND);
+    if (e == EACCES || e == EPERM || e == EROFS)
+        return HRESULT_FROM_WIN32(ERROR_ACCESS_DENIED);
+    return E_FAIL;
+}
+
+/* A new UTF-8 path of the marker of a UTF-16 file name. */
+static char *marker_path(const uint16_t *file)
+{
+    char *name = to_utf8(file), *path = malloc(strlen(name) + sizeof ":Zone.Identifier");
+    strcpy(path, name);
+    strcat(path, ":Zone.Identifier");
+    free(name);
+    return path;
+}
+
+static uint16_t *copy_wide(const uint16_t *s)
+{
+    size_t n = 0;
+    while (s[n])
+        n++;
+    uint16_t *out = malloc((n + 1) * sizeof *out);
+    memcpy(out, s, (n + 1) * sizeof *out);
+    return out;
+}
+
+static HRESULT zone_query_interface(ZoneObject *o, const GUID *iid, void **out);
+
+static HRESULT pf_QueryInterface(void *self, const GUID *iid, void **out)
+{
+    return zone_query_interface(self, iid, out);
+}
+
+static uint32_t pf_AddRef(void *self)
+{
+    return (uint32_t)__atomic_add_fetch(&((ZoneObject *)self)->refs, 1, __ATOMIC_SEQ_CST);
+}
+
+static uint32_t pf_Release(void *self)
+{
+    ZoneObject *o = self;
+    int32_t refs = __atomic_sub_fetch(&o->refs, 1, __ATOMIC_SEQ_CST);
+    if (refs == 0) {
+        free(o->file);
+        free(o);
+    }
+    return (uint32_t)refs;
+}
+
+static HRESULT pf_GetClassID(void *self, GUID *clsid)
+{
+    (void)self;
+    *clsid = CLSID_PersistentZoneIdentifier;
+    return S_OK;
+}
+
+static HRESULT pf_IsDirty(void *self)
+{
+    return ((ZoneObject *)self)->dirty ? S_OK : S_FALSE;
+}
+
+/* Reads the zone from the file's marker, opened for reading or, with STGM_WRITE (1) or
+   STGM_READWRITE (2), for reading and writing. A missing marker fails with the file-not-found
+   error, as a missing stream does on Windows; a marker without a ZoneId line leaves no zone. */
+static HRESULT pf_Load(void *self, const uint16_t *file, uint32_t mode)
+{
+    ZoneObject *o = self;
+    char *path = marker_path(file), *line = NULL;
+    size_t cap = 0;
+    BOOL in_section = 0;
+    int fd = open(path, mode & 3 ? O_RDWR : O_RDONLY);
+    HRESULT hr = fd < 0 ? hresult_from_errno(errno) : S_OK;
+    free(path);
+    if (fd < 0)
+        return hr;
+    FILE *f = fdopen(fd, "r");
+    o->has_zone = 0;
+    while (getline(&line, &cap, f) != -1) {
+        char *s = trim(line), *eq;
+        if (*s == '[')
+            in_section = strcasecmp(s, "[ZoneTransfer]") == 0;
+        else if (in_section && (eq = strchr(s, '=')) != NULL) {
+            *eq = 0;
+            if (strcasecmp(trim(s), "ZoneId") == 0) {
+                o->zone = (uint32_t)strtol(eq + 1, NULL, 10);
+                o->has_zone = 1;
+            }
+        }
+    }
+    free(line);
+    fclose(f);
+    free(o->file);
+    o->file = copy_wide(file);
+    o->dirty = 0;
+    return S_OK;
+}
+
+/* Writes the zone to the marker of the file given, or of the loaded file when it is NULL; the
+   local machine zone, which Remove sets, deletes the marker. remember makes the file given the
+   object's file. */
+static HRESULT pf_Save(void *self, const uint16_t *file, BOOL remember)
+{
+    ZoneObject *o = self;
+    const uint16_t *target = file ? file : o->file;
+    HRESULT hr = S_OK;
+    if (target == NULL)
+        return E_UNEXPECTED;
+    char *path = marker_path(target);
+    if (!o->has_zone || o->zone == URLZONE_LOCAL_MACHINE) {
+        if (unlink(path) != 0 && errno != ENOENT)
+            hr = hresult_from_errno(errno);
+    } else {
+        FILE *f = fopen(path, "w");
+        if (f == NULL)
+            hr = hresult_from_errno(errno);
+        else {
+            fprintf(f, "[ZoneTransfer]\r\nZoneId=%u\r\n", o->zone);
+            if (fclose(f) != 0)
+                hr = E_FAIL;
+        }
+    }
+    free(path);
+    if (hr == S_OK && (file == NULL || remember)) {
+        o->dirty = 0;
+        if (file) {
+            free(o->file);
+            o->file = copy_wide(file);
+        }
+    }
+    return hr;
+}
+
+static HRESULT pf_SaveCompleted(void *self, const uint16_t *file)
+{
+    (void)self;
+    (void)file;
+    return S_OK;
+}
+
+/* A copy of the object's file name, freed by the caller (CoTaskMemFree, which is free under Mono). */
+static HRESULT pf_GetCurFile(void *self, uint16_t **file)
+{
+    ZoneObject *o = self;
+    if (file == NULL)
+        return E_POINTER;
+    *file = o->file ? copy_wide(o->file) : NULL;
+    return o->file ? S_OK : E_FAIL;
+}
+
+static HRESULT zi_QueryInterface(void *self, const GUID *iid, void **out)
+{
+    return zone_query_interface(FROM_ZONE(self), iid, out);
+}
+
+static uint32_t zi_AddRef(void *self)
+{
+    return pf_AddRef(FROM_ZONE(self));
+}
+
+static uint32_t zi_Release(void *self)
+{
+    return pf_Release(FROM_ZONE(self));
+}
+
+/* The zone loaded or set; ERROR_NOT_FOUND when there is none. */
+static HRESULT zi_GetId(void *self, uint32_t *zone)
+{
+    ZoneObject *o = FROM_ZONE(self);
+    if (!o->has_zone)
+        return HRESULT_FROM_WIN32(ERROR_NOT_FOUND);
+    *zone = o->zone;
+    return S_OK;
+}
+
+static HRESULT zi_SetId(void *self, uint32_t zone)
+{
+    ZoneObject *o = FROM_ZONE(self);
+    o->zone = zone;
+    o->has_zone = o->dirty = 1;
+    return S_OK;
+}
+
+/* Sets the zone to the local machine, as Windows does; the next Save deletes the marker. */
+static HRESULT zi_Remove(void *self)
+{
+    return zi_SetId(self, URLZONE_LOCAL_MACHINE);
+}
+
+static const void *persist_file_vtbl[] = {
+    pf_QueryInterface, pf_AddRef, pf_Release, pf_GetClassID,
+    pf_IsDirty, pf_Load, pf_Save, pf_SaveCompleted, pf_GetCurFile,
+};
+static const void *zone_vtbl[] = {
+    zi_QueryInterface, zi_AddRef, zi_Release, zi_GetId, zi_SetId, zi_Remove,
+};
+
+static HRESULT zone_query_interface(ZoneObject *o, const GUID *iid, void **out)
+{
+    if (same_guid(iid, &IID_IUnknown) || same_guid(iid, &IID_IPersist) || same_guid(iid, &IID_IPersistFile))
+        *out = &o->persist_file_vtbl;
+    else if (same_guid(iid, &IID_IZoneIdentifier))
+        *out = &o->zone_vtbl;
+    else {
+        *out = NULL;
+        return E_NOINTERFACE;
+    }
+    pf_AddRef(o);
+    return S_OK;
+}
+
+/* Makes a PersistentZoneIdentifier and returns its interface iid; other classes are not
+   registered here, and it cannot be aggregated. */
+HRESULT CoCreateInstance(const GUID *clsid, void *outer, uint32_t context, const GUID *iid, void **out)
+{
+    (void)context;
+    *out = NULL;
+    if (!same_guid(clsid, &CLSID_PersistentZoneIdentifier))
+        return REGDB_E_CLASSNOTREG;
+    if (outer != NULL)
+        return CLASS_E_NOAGGREGATION;
+    ZoneObject *o = calloc(1, sizeof *o);
+    if (o == NULL)
+        return E_OUTOFMEMORY;
+    o->persist_file_vtbl = persist_file_vtbl;
+    o->zone_vtbl = zone_vtbl;
+    o->refs = 1;
+    HRESULT hr = zone_query_interface(o, iid, out);
+    pf_Release(o);
+    return hr;
 }
