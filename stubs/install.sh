@@ -36,3 +36,15 @@ regvalues "$reg/software/lanrelor/logging/piw" Path string "$support/Log"
 # service state files: Status=<ServiceControllerStatus>
 echo "Status=Running" > "$root/registry/Services/PSLocatorService"
 echo "Status=Stopped" > "$root/registry/Services/XLAnalyzerSrv"
+
+# 004's data API: the registered folder of its COM server (ShimManager and 008's PsLicense start
+# PSDataAPIShim.exe and load PSDataAPI64.dll from there), the build output of the shim stand-in;
+# 005's FIFF reader under the host's DataReader key as RegisterPSDataReader writes it, with its COM
+# class as regasm /codebase registers it. Both in the 32-bit view (Wow6432Node) that 64-bit Mono reads.
+repo=$(realpath "$(dirname "$0")/..")
+cls="$root/registry/ClassesRoot/wow6432node/clsid"
+regvalues "$cls/{38a0ced0-dc0c-4484-a3df-d2d670da8106}/inprocserver32" "" string "$repo/stubs/PSDataAPIShim/bin/Debug/net48/PSDataAPI64.dll"
+regvalues "$reg/software/wow6432node/lanrelor/insight/datareader/140827" CLSID string "{2f405b60-70f7-4138-b835-04e4e3136801}" \
+    Name string "Seldano Neuromag FIFF" Wildcard string "*.fif" ReaderFlags int 1
+regvalues "$cls/{2f405b60-70f7-4138-b835-04e4e3136801}/inprocserver32" Class string PsDataReaderSeldano.PsRecord \
+    CodeBase string "file://$repo/005_PsDataReaderSeldano/bin/Debug/net48/PsDataReaderSeldano.dll"

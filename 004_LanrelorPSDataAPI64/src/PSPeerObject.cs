@@ -18,6 +18,10 @@ namespace Lanrelor.PSDataAPI64
 
 		private static bool s_bShowGUI = false;
 
+		// Pipes on Unix have no message mode, so there each message goes in byte mode behind a
+		// 4-byte length, both ways.
+		private static readonly bool s_bByteMode = Environment.OSVersion.Platform == PlatformID.Unix;
+
 		/// <summary>
 		/// Wraps an id the shim already handed out, such as one from a list's Item call. The
 		/// identify message gets no reply.
@@ -33,7 +37,8 @@ namespace Lanrelor.PSDataAPI64
 			this.m_pipe.Connect();
 			// Message mode is what lets ReadResponse use IsMessageComplete. It can only be set
 			// once connected.
-			this.m_pipe.ReadMode = PipeTransmissionMode.Message;
+			if (!s_bByteMode)
+				this.m_pipe.ReadMode = PipeTransmissionMode.Message;
 			this.SendIdentifyMessage();
 		}
 
@@ -44,13 +49,16 @@ namespace Lanrelor.PSDataAPI64
 			m_eObjectType = objectType;
 			this.m_pipe = new NamedPipeClientStream(ServerName, PipeName, PipeDirection.InOut, PipeOptions.None);
 			this.m_pipe.Connect();
-			this.m_pipe.ReadMode = PipeTransmissionMode.Message;
+			if (!s_bByteMode)
+				this.m_pipe.ReadMode = PipeTransmissionMode.Message;
 			Create();
 		}
 
 		protected void WritePipe(MemoryStream ms)
 		{
 			byte[] buffer = ms.ToArray();
+			if (s_bByteMode)
+				this.m_pipe.Write(buffer.Length);
 			this.m_pipe.Write(buffer, 0, buffer.Length);
 		}
 
@@ -95,6 +103,11 @@ namespace Lanrelor.PSDataAPI64
 		/// </summary>
 		protected MemoryStream ReadResponse()
 		{
+			if (s_bByteMode)
+			{
+				BinaryReader reader = new BinaryReader(m_pipe);
+				return new MemoryStream(reader.ReadBytes(reader.ReadInt32()));
+			}
 			MemoryStream ms = new MemoryStream();
 			byte[] buffer = new byte[1024];
 			do

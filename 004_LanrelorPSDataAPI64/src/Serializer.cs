@@ -127,6 +127,12 @@ public static class Serializer
 		s.Write(buffer, 0, buffer.Length);
 	}
 
+	public static void Write(this Stream s, float f)
+	{
+		byte[] buffer = System.BitConverter.GetBytes(f);
+		s.Write(buffer, 0, buffer.Length);
+	}
+
 	public static void Write(this Stream s, double d)
 	{
 		byte[] buffer = System.BitConverter.GetBytes(d);
