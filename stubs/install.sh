@@ -36,3 +36,19 @@ regvalues "$reg/software/lanrelor/logging/piw" Path string "$support/Log"
 # service state files: Status=<ServiceControllerStatus>
 echo "Status=Running" > "$root/registry/Services/PSLocatorService"
 echo "Status=Stopped" > "$root/registry/Services/XLAnalyzerSrv"
+
+# 007 and 009: this machine's registration, as the licence library stand-in (stubs/SoldaNo) reads it
+# (the MAC address of its first network interface other than loopback, and a registration number);
+# 009's LanrelorLicenseConfig.xml with the licence server stand-in's URL (stubs/license_server.py);
+# 007's PSDiagnosticsSvcConfig.xml uploading the service's own log to the upload stand-in
+# (stubs/upload_server.py). The stand-ins listen on 127.0.0.1, ports 18407 and 18408.
+mac=$(cat "$(ls -d /sys/class/net/* | grep -v '/lo$' | head -1)/address" 2>/dev/null || true)
+regvalues "$reg/software/lanrelor/license" MacAddress string "$mac" RegistrationNumber string "LR-100200"
+cat > "$support/LanrelorLicenseConfig.xml" <<XML
+<Config version="1"><LicenseServer><Url>http://127.0.0.1:18407/</Url>
+<PeriodicRequest><InitialIntervalSeconds>5</InitialIntervalSeconds></PeriodicRequest></LicenseServer></Config>
+XML
+cat > "$support/PSDiagnosticsSvcConfig.xml" <<XML
+<LanrelorXML><UploadURL>http://127.0.0.1:18408/{MACADDR}/{LOGNAME}</UploadURL>
+<UploadFile>Log/PSDiagnosticsSvc.log</UploadFile><RetryIntervalMin>1,2</RetryIntervalMin><EnableUpload>1</EnableUpload></LanrelorXML>
+XML

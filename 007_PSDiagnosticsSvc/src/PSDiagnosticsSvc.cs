@@ -130,22 +130,21 @@ namespace PSDiagnosticsSvc
             // Without a configured log directory, the Log folder under the support directory is
             // used and created if needed.
             if(string.IsNullOrEmpty(logDir))
-                logDir = $@"{appDataPath}\Log";
+                logDir = Path.Combine(appDataPath, "Log");
             else if (logDir.EndsWith("\\"))
                 logDir = logDir.Substring(0, logDir.Length - 1);
             if (Directory.Exists(logDir) == false)
                 Directory.CreateDirectory(logDir);
 
-            var fileinfo = Process.GetCurrentProcess().MainModule;
-            var exeFile = fileinfo.FileName;
-            var appName = Process.GetCurrentProcess().ProcessName;
+            var exeFile = typeof(PSDiagnosticsSvc).Assembly.Location;
+            var appName = Path.GetFileNameWithoutExtension(exeFile);
             var machineName = Environment.MachineName;
-            // All three names come from the process name, e.g. process "PSDiagnosticsSvc" gives
+            // All three names come from the executable's name, e.g. "PSDiagnosticsSvc.exe" gives
             // PSDiagnosticsSvc.log, PSDiagnosticsSvc(Copy).log and PSDiagnosticsSvcConfig.xml;
             // renaming the executable moves them.
-            logFilePath = $@"{logDir}\{appName}.log";
-            logFileCopyPath = $@"{logDir}\{appName}(Copy).log";
-            configFilePath = $@"{appDataPath}\{appName}Config.xml";
+            logFilePath = Path.Combine(logDir, $"{appName}.log");
+            logFileCopyPath = Path.Combine(logDir, $"{appName}(Copy).log");
+            configFilePath = Path.Combine(appDataPath, $"{appName}Config.xml");
             var version = FileVersionInfo.GetVersionInfo(exeFile).ProductVersion;
             // ProductVersion is null when the executable has no version resource.
             if(version == null)
@@ -161,7 +160,7 @@ namespace PSDiagnosticsSvc
             // The default set is taken once at start: "<machine>.*.log" files already in the log
             // directory, plus the history file whose yyyy-MM suffix is the month of service start.
             defaultUploadFiles = Directory.EnumerateFiles(logDir, $"{machineName}.*.log", SearchOption.TopDirectoryOnly).ToList();
-            defaultUploadFiles.Add(@"C:\ProgramData\Lanrelor\ESI\Esi.History-" + DateTime.Now.ToString("yyyy-MM") + ".log");
+            defaultUploadFiles.Add(Path.Combine(appDataPath, "ESI", "Esi.History-" + DateTime.Now.ToString("yyyy-MM") + ".log"));
             // Same list instance as the defaults until LoadConfig assigns a configured list.
             filesToUpload = defaultUploadFiles;
 

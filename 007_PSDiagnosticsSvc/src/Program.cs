@@ -153,7 +153,7 @@ namespace PSDiagnosticsSvc
                 // The API PerformLicenseRequest() returns false for negative license server answers, but we do make a request.
                 // This function cannot reliably check licenseServerURL, so NetworkServer.PerformLicenseRequest() returns false if a
                 // request is not made due to not being able to decipher http error codes.
-                bool bPerformLicenseRequest = licClient.PerformLicenseRequest(ref sRegistrationInformation);
+                bool bPerformLicenseRequest = licClient.PerformLicenseRequest(in sRegistrationInformation);
                 if (bPerformLicenseRequest)
                     bSuccessfulGetLicense = true;
                 else
