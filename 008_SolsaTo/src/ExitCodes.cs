@@ -25,104 +25,104 @@ namespace SolsaTo
         {
             String msg = "";
             // Starts as Error so every failure case, and any unlisted code, only has to set a
-            // message; just Completed, DocsRequested and Aborted change the result code.
+            // message; just Success, DocsRequested and UserAbort change the result code.
             var rc = TorleVel.ExitCodes.PiwExitCodes.Error;
 
             switch (inExCode)
             {
-                case TorleVel.ExitCodes.ImageBrowsing.Completed: //completed normally
+                case TorleVel.ExitCodes.ImageBrowsing.Success: //completed normally
 
-                    rc = TorleVel.ExitCodes.PiwExitCodes.Completed; 
+                    rc = TorleVel.ExitCodes.PiwExitCodes.Success; 
                     msg = "Success.";
                     break;
 
-                // A documentation request is not a failure, so it maps to Completed and is logged
+                // A documentation request is not a failure, so it maps to Success and is logged
                 // at debug level rather than as an error.
                 case TorleVel.ExitCodes.ImageBrowsing.DocsRequested: //user wants documentation
                     
-                    rc = TorleVel.ExitCodes.PiwExitCodes.Completed; 
+                    rc = TorleVel.ExitCodes.PiwExitCodes.Success; 
                     msg = "Docs requested.";
                     break;
 
-                // Aborted is kept apart from Completed so callers can tell a user cancel from
+                // UserAbort is kept apart from Success so callers can tell a user cancel from
                 // success, yet it still logs only at debug level.
-                case TorleVel.ExitCodes.ImageBrowsing.Aborted: //user hit "cancel"
-                    rc = TorleVel.ExitCodes.PiwExitCodes.Aborted;
+                case TorleVel.ExitCodes.ImageBrowsing.UserAbort: //user hit "cancel"
+                    rc = TorleVel.ExitCodes.PiwExitCodes.UserAbort;
                     msg = "User abort.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.UnableToConvertDicomsToNIfTI:
+                case TorleVel.ExitCodes.ImageBrowsing.UnableToConvertDcmToNii:
                     msg = "Unable to convert DICOMS to NIfTI.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.UnableToStandardizeNiftiFile:
+                case TorleVel.ExitCodes.ImageBrowsing.UnableToStandardizeNii:
                     msg = "Unable to standardize NIfTI file.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.UnableToWriteToDatabase:
+                case TorleVel.ExitCodes.ImageBrowsing.UnableToWriteToLanrelorDatabase:
                     msg = "Unable to write to Lanrelor imaging database.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.UnableToReadDatabase:
+                case TorleVel.ExitCodes.ImageBrowsing.UnableToReadLanrelorDatabase:
                     msg = "Unable to read Lanrelor imaging database.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.UnableToReadNIfTIfile: 
+                case TorleVel.ExitCodes.ImageBrowsing.UnableToReadNIfTI: 
                     msg = "Unable to read NIfTI file.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.ExceptionReadingDICOMsSeries:
+                case TorleVel.ExitCodes.ImageBrowsing.UnableToReadDcms:
                     msg = "Unable to read DICOM files.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.UnableToMkDirForEpilog: 
+                case TorleVel.ExitCodes.ImageBrowsing.UnableToGenerateEsiResultsDirName: 
                     msg = "Unable to generate name of ESI results directory.";
                     break;
 
 
-                case TorleVel.ExitCodes.ImageBrowsing.InvalidArguments:
+                case TorleVel.ExitCodes.ImageBrowsing.IncorrectUsage:
                     msg = "Invalid command arguments.";
                     break;
   
-                case TorleVel.ExitCodes.ImageBrowsing.TargetDoesNotExist: 
+                case TorleVel.ExitCodes.ImageBrowsing.OutputDirNoExist: 
                     msg = "Output directory does not exist.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.NiftiFileDoesNotExist: //NIfTI file passed as input argument 
+                case TorleVel.ExitCodes.ImageBrowsing.InputNiiPassedAsArgUnreadable: //NIfTI file passed as input argument 
                     msg = "NIfTI file passed as input argument unreadable.";
                     break;
                     
-                case TorleVel.ExitCodes.ImageBrowsing.AgeNotNumeric: //Age is present bt unable to convert to numeric value 
+                case TorleVel.ExitCodes.ImageBrowsing.AgePassedAsArgUnreadable: //Age is present bt unable to convert to numeric value 
                     msg = "Unable to convert patient age argument to numeric value.";
                     break;
 
   
-                case TorleVel.ExitCodes.ImageBrowsing.InputFileFromLanrelorEEGsuiteDoesNotExist:
+                case TorleVel.ExitCodes.ImageBrowsing.InputXmlNoExist:
                     msg = "Input file from Lanrelor EEG Suite does not exist.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.InputFileFromLanrelorEEGsuiteUnreadable:
+                case TorleVel.ExitCodes.ImageBrowsing.InputXmlUnreadable:
                     msg = "Input file from Lanrelor EEG Suite unreadable.";
                     break;
 
                     
-                case TorleVel.ExitCodes.ImageBrowsing.ImagingLibDoesNotExist:
+                case TorleVel.ExitCodes.ImageBrowsing.ThirdPartyExeFilesMissing:
                     msg = "Missing imaging library file.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.LanrelorImagingRootDirNotSpecified:
+                case TorleVel.ExitCodes.ImageBrowsing.ImagingRootDirNotProvidedInXml:
                     msg = "Lanrelor imaging root directory no provided in input Xml.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.LanrelorImagingRootDirDoesNotExist:
+                case TorleVel.ExitCodes.ImageBrowsing.ImagingRootDirNotCreatable:
                     msg = "Lanrelor imaging root directory does not exist and cannot be created.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.UnableToMkDirForResult:
+                case TorleVel.ExitCodes.ImageBrowsing.UnableToCreateEpilogResultsDir:
                     msg = "Unable to create directory in which Epilog results will be stored.";
                     break;
 
-                case TorleVel.ExitCodes.ImageBrowsing.CoverageTestFailed: //t1 head coverage too small 
+                case TorleVel.ExitCodes.ImageBrowsing.TestMriCoverageFailed: //t1 head coverage too small 
                     msg = "MRI head coverage test failed.";
                     break;
 

@@ -175,7 +175,6 @@ namespace SolsaTo
                             }
                         }
                         if (DeleteTempDcmDir) FileMgmt.DeleteDirectoryRecursively(TempDcmDir);
-                        else { e.Cancel = true; return; }
                     }
                     catch (Exception ex)
                     {
@@ -195,9 +194,9 @@ namespace SolsaTo
                 {
                     foreach (int duplicateId in _duplicateIds)
                     {
-                        // _imgPathDict is keyed by metadata file name, as ListArchivedRawImaging
-                        // filled it.
-                        _imgList[duplicateId].DeleteSeries(_imgPathDict[_imgList[duplicateId].GetMetadataFname()]);
+                        // _imgPathDict is keyed by .psobj or older .xml metadata file name, as
+                        // ListArchivedRawImaging filled it.
+                        _imgList[duplicateId].DeleteSeries(PiwImageMetadata.GetMetadataPathFromImgPathDict(_imgPathDict, _imgList[duplicateId].GetMetadataFname(), out _));
                     }
                 }
                 MoveSuccess = true;

@@ -270,7 +270,7 @@ class PSLog
                 sw.WriteLine(
                     string.Format("{0} This report was created at {1:yyyy.MM.dd H:mm:ss} by {2}",
                         m, dtNow,
-                        Lanrelor.StringExtension.QuotedSafely(sMain)));
+                        SolsaTo.StringExtension.QuotedSafely(sMain)));
                 sw.WriteLine("");
                 if (!string.IsNullOrEmpty (sContext))
                 {
@@ -286,7 +286,7 @@ class PSLog
                 if (null != ex)
                 {
                     sw.WriteLine (m + " An exception (of type " + ex.GetType().Name + ") was caught.");
-                    sw.WriteLine(m + " Exception.Message = " + Lanrelor.StringExtension.QuotedSafely(ex.Message) + ".");
+                    sw.WriteLine(m + " Exception.Message = " + SolsaTo.StringExtension.QuotedSafely(ex.Message) + ".");
                     sw.WriteLine(m + " Exception details follow:");
                     sw.WriteLine("");
                     sw.WriteLine(string.Format("{0}", ex));

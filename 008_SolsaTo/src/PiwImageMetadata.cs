@@ -35,7 +35,7 @@ namespace SolsaTo
             {"Micromed (*.trc)", "dd-MMM-yy"},
             {"XLTEK (*.erd)", "MM/dd/yy"},
             {"NihonKohden 2100 (*.pnt)", "yyyy/MM/dd"},
-            {"Neurovirtual(*.eeg)", "mm-dd-yyyy"},
+            {"Neurovirtual(*.eeg)", "MM-dd-yyyy"},
             {"Cadwell Arc(*.arc, *.ez3", "MM/dd/yyyy"},
             {"Cadwell EazyIII(*.lay)", "MM/dd/yyyy"},
             {"Compumedics/Profusion(*.sdy)", "M/dd/yy"},
@@ -512,7 +512,7 @@ namespace SolsaTo
             {
                 FileMgmt.DirDelete(seriesPath, true);
             }
-            return xmlDeleted;
+            return !xmlDeleted;
         }
 
         public string GenSubSegFname(string segLabel, SegTable.SubSegType subSegType)

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using SolsaTo;
+using Xunit;
+using Codes = TorleVel.ExitCodes;
+
+namespace Tests
+{
+    public class SolsaToTests
+    {
+        static string NewDir()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "SolsaToTests", Guid.NewGuid().ToString("N"))).FullName;
+        }
+
+        static PiwImageMetadata Series(string patientId = "P1")
+        {
+            var m = new PiwImageMetadata { FirstName = "Ann", LastName = "Lee", PatientID = patientId, Birthdate = "19900315",
+                EegFileType = "DICOM (*.dcm)", SeriesDescr = "T1", DcmModality = "MR", SpacingMm = new[] { 1.0, 1.0, 1.0 } };
+            m.GetBirthdate(true);
+            return m;
+        }
+
+        /// <summary>
+        /// Answers the next message box shown on this thread; the function gives its caption, or null
+        /// while none came.
+        /// </summary>
+        static Func<string> AnswerNextBox(DialogResult answer)
+        {
+            string caption = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null) return;
+                timer.Dispose();
+                caption = box.Text;
+                box.DialogResult = answer;
+            };
+            timer.Start();
+            return () => caption;
+        }
+
+        /// <summary>
+        /// Imports a temporary NIfTI file and a DICOM folder of two files into root as the imaging
+        /// tools do.
+        /// </summary>
+        static bool Import(string root, PiwImageMetadata meta, bool deleteTempDcmDir, out string nii, out string tempDcmDir)
+        {
+            string temp = NewDir();
+            File.WriteAllText(Path.Combine(temp, "t.nii.gz"), "nii");
+            tempDcmDir = Directory.CreateDirectory(Path.Combine(temp, "dcms")).FullName;
+            File.WriteAllText(Path.Combine(tempDcmDir, "1.dcm"), "a");
+            File.WriteAllText(Path.Combine(tempDcmDir, "2.dcm"), "b");
+            nii = "";
+            string msg = "";
+            return MoveFilesForm.MvTempFilesToDatabase(Path.Combine(temp, "t.nii.gz"), tempDcmDir, root, ref nii, meta, ref msg, false, "", null, deleteTempDcmDir);
+        }
+
+        [Fact]
+        public void ImportStoresNewSeriesThatListsBackTheSame()
+        {
+            string root = NewDir();
+            var meta = Series();
+            Assert.True(Import(root, meta, true, out string nii, out string tempDcmDir));
+
+            Assert.False(Directory.Exists(tempDcmDir));
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(Path.GetDirectoryName(nii), FileMgmt.IdFromNiiFname(nii) + "_dcms")).Length);
+            var dict = new Dictionary<string, string>();
+            PiwImageMetadata listed = PiwImageMetadata.ListArchivedRawImaging(root, dict).Single();
+            Assert.True(PiwImageMetadata.SameSeries(meta, listed));
+            Assert.Equal(Path.GetFileName(nii), listed.NiiFname);
+            Assert.Equal(Path.GetDirectoryName(nii), dict[listed.GetMetadataFname()]);
+            Assert.Equal("nii", File.ReadAllText(listed.GetNiiFullFname(dict)));
+            Assert.True(listed.DeleteSeries(Path.GetDirectoryName(nii)));
+            Assert.False(Directory.Exists(Path.GetDirectoryName(nii)));
+        }
+
+        [Fact]
+        public void ImportOverDuplicateOldStyleSeriesAnsweredOverwriteReplacesIt()
+        {
+            string root = NewDir();
+            var old = Series();
+            string oldDir = Directory.CreateDirectory(Path.Combine(root, "s1")).FullName;
+            old.NiiFname = "s1.nii.gz";
+            File.WriteAllText(Path.Combine(oldDir, "s1.nii.gz"), "old");
+            FileMgmt.Object2Xml(old, Path.Combine(oldDir, "s1.xml"));
+
+            Func<string> box = AnswerNextBox(DialogResult.Yes);
+            Assert.True(Import(root, Series(), true, out string nii, out _));
+
+            Assert.Equal("Overwrite Series Query", box());
+            Assert.False(Directory.Exists(oldDir));
+            Assert.True(File.Exists(nii));
+        }
+
+        [Fact]
+        public void ImportKeepingTempDicomsKeepsTheNewSeries()
+        {
+            Assert.True(Import(NewDir(), Series(), false, out string nii, out string tempDcmDir));
+            Assert.True(File.Exists(nii));
+            Assert.Equal(2, Directory.GetFiles(tempDcmDir).Length);
+        }
+
+        [Fact]
+        public void BirthdateParsesByEegFileType()
+        {
+            var m = new PiwImageMetadata { EegFileType = "Neurovirtual(*.eeg)", Birthdate = "12-25-1990" };
+            Assert.Equal(new DateTime(1990, 12, 25), m.GetBirthdate(true));
+            // a layout tries every format; a listed type whose format fails keeps the last date
+            m.EegFileType = "LanrelorLayout (*.lay)";
+            m.Birthdate = "1990/03/15";
+            Assert.Equal(new DateTime(1990, 3, 15), m.GetBirthdate(true));
+            m.EegFileType = "XLTEK (*.erd)";
+            m.Birthdate = "1990-03-16";
+            Assert.Equal(new DateTime(1990, 3, 15), m.GetBirthdate(true));
+        }
+
+        [Fact]
+        public void PatientFolderIsFoundOnlyForTheSamePatient()
+        {
+            string root = NewDir();
+            string dir = Series().CreatePatientPiwRootDir(root);
+            Assert.Equal(dir, Series().FindPatientImagingRootDir(root));
+            Assert.Null(Series("P2").FindPatientImagingRootDir(root));
+        }
+
+        [Fact]
+        public void SettingsFirstRunDetectsGpuAndReloadKeepsStoredValues()
+        {
+            File.Delete(Settings.permSettingsFullFname);
+            Settings first = Settings.GetSettingsFromPermFile();
+            Assert.True(File.Exists(Settings.permSettingsFullFname));
+            Assert.Equal(Settings.PhysicalGpuFound(), first.UseGpuAcceleration);
+            Assert.Equal(3.0, first.DefaultElecSpacingMm);
+
+            first.StudyCreator = "Dr Lee";
+            first.ImagingTempDir = "/nonexistent/imaging-temp";
+            first.SaveSettings();
+            Settings reloaded = Settings.GetSettingsFromPermFile();
+            Assert.Equal("Dr Lee", reloaded.StudyCreator);
+            Assert.Equal(Global.defaultTempDir, reloaded.ImagingTempDir);
+            Assert.Equal(Global.defaultTempDir, Global.tempDir);
+        }
+
+        [Fact]
+        public void PacsSettingsOfOlderVersionAreUpgradedWithRotatedBackups()
+        {
+            string f = Fnames.pacsDevSettingsFullFname;
+            string old = "<?xml version=\"1.0\"?><SettingsPACS><VersionSignature>20200101</VersionSignature>" +
+                "<PacsQueryRetrieveEnabled>true</PacsQueryRetrieveEnabled></SettingsPACS>";
+            File.WriteAllText(f, old);
+            for (int i = 1; i <= 5; i++)
+                File.WriteAllText(f + ".bak." + i, "backup " + i);
+
+            SettingsPacsDev settings = SettingsPacsDev.Instance;
+            Assert.True(settings.PacsQueryRetrieveEnabled);
+            Assert.Equal(SettingsPacsDev.CurrentVersionSignature, settings.VersionSignature);
+            Assert.Equal(old, File.ReadAllText(f + ".bak.1"));
+            Assert.Equal(new[] { "backup 1", "backup 2", "backup 3", "backup 4" }, Enumerable.Range(2, 4).Select(i => File.ReadAllText(f + ".bak." + i)));
+            Assert.False(File.Exists(f + ".bak.6"));
+            Assert.True(SettingsPacsDev.GetPacsEnabledSettingFromFile(f));
+            SettingsPacsDev.SetPacsEnabledSettingInFile(f, false);
+            Assert.False(SettingsPacsDev.GetPacsEnabledSettingFromFile(f));
+        }
+
+        [Fact]
+        public void NewerResultsVersionWarns()
+        {
+            string f = Path.GetTempFileName();
+            File.WriteAllText(f, "v99.0.0.0");
+            Func<string> box = AnswerNextBox(DialogResult.OK);
+            VersionCheck.CheckPsEsiVersion(f, "Epilog");
+            Assert.NotNull(box());
+            Assert.Equal(new[] { 99, 0, 0, 0 }, VersionCheck.GetPsEsiVersion(f));
+            Assert.False(VersionCheck.PsVersionFromFuture("0.9.0.0"));
+            Assert.False(VersionCheck.PsVersionFromFuture("99.0"));
+            Assert.True(VersionCheck.EpilogMajorVersionFromFuture("Epilog v4.0.1", out bool fail, Global.MostAdvancedEsiVersion));
+            Assert.False(fail);
+        }
+
+        [Fact]
+        public void ExitCodesTranslateAndErrorsAreLoggedInSupportFolder()
+        {
+            Assert.Equal(Codes.PiwExitCodes.Success, SolsaTo.ExitCodes.ExitCodeAndMsg(Codes.ImageBrowsing.DocsRequested, PSLog.Feature.PIWcore));
+            Assert.Equal(Codes.PiwExitCodes.UserAbort, SolsaTo.ExitCodes.ExitCodeAndMsg(Codes.ImageBrowsing.UserAbort, PSLog.Feature.PIWcore));
+            TextWriter stderr = Console.Error;
+            var err = new StringWriter();
+            Console.SetError(err);
+            Codes.PiwExitCodes rc = SolsaTo.ExitCodes.ExitCodeAndMsg(Codes.ImageBrowsing.TestMriCoverageFailed, PSLog.Feature.ImageBrowser, "t1");
+            Console.SetError(stderr);
+
+            Assert.Equal(Codes.PiwExitCodes.Error, rc);
+            Assert.Equal("MRI head coverage test failed.", err.ToString().Trim());
+            Assert.Equal(Path.Combine(Fnames.SupportFolderPath, "Log", "PIW.log"), PSLog.LogFilePath);
+            Assert.Contains("Exit: MRI head coverage test failed. t1", File.ReadAllText(PSLog.LogFilePath));
+        }
+    }
+}
