@@ -36,3 +36,7 @@ regvalues "$reg/software/lanrelor/logging/piw" Path string "$support/Log"
 # service state files: Status=<ServiceControllerStatus>
 echo "Status=Running" > "$root/registry/Services/PSLocatorService"
 echo "Status=Stopped" > "$root/registry/Services/XLAnalyzerSrv"
+
+# the study database (PsCommonSettings.DBPath) of stubs/PSDBHandlerLib, empty: a DataSet XML file, one Study
+# element per study (see README)
+echo "<PSDatabase />" > "$support/PSDatabase.psdb8"

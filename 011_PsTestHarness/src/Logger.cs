@@ -17,19 +17,19 @@ namespace PsTestHarness
         /// path and reopens it.
         /// </summary>
         private string LogFilePath { get { return m_LogFilePath.Value; } }
-        public enum LogLevel { Trace, Debug, Infomation, Warning, Error, Fatal };
+        public enum LogLevel { Trace, Debug, Infomation, Warning, Error, Fatal, Information = Infomation };
         private static readonly Lazy<Logger> instance = new Lazy<Logger>(() => new Logger());
         private static readonly long m_MaxLogFileLength = 1024 * 1024;
         public LogLevel m_LogLevel = LogLevel.Infomation;
         public LogLevel m_LogFileLevel = LogLevel.Infomation;
         /// <summary>
-        /// The log is named after the executable with ".vshost" taken out, so a hosted debug run
-        /// writes to the same file.
+        /// The log is named after this program's executable (not the host process, which under Mono
+        /// is mono) with ".vshost" taken out, so a hosted debug run writes to the same file.
         /// </summary>
         private Lazy<string> m_LogFilePath = new Lazy<string>(() => {
             using (Process p = Process.GetCurrentProcess())
             {
-                string PID = p.MainModule.FileName;
+                string PID = typeof(Logger).Assembly.Location;
                 PID = Path.GetFileNameWithoutExtension(PID).Replace(".vshost", "");
                 PID += m_LogFileExtension;
 
@@ -72,7 +72,8 @@ namespace PsTestHarness
             }
 
             var closeLogMessage = "Closing log. PID=" + Process.GetCurrentProcess().Id.ToString();
-            InstLog(closeLogMessage, LogLevel.Infomation);
+            // Under Mono the console's stream may be finalized first at exit; the message is then lost.
+            try { InstLog(closeLogMessage, LogLevel.Infomation); } catch (NotSupportedException) { }
         }
 
         public static Logger Instance

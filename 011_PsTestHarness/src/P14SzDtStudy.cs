@@ -147,8 +147,9 @@ namespace PsTestHarness
             // Run PSCLI.exe to do the actual run.
             var p = new Process();
             var procName = Process.GetCurrentProcess();
-            // PSCLI.exe is expected in the same folder as the host executable.
-            var root = Path.GetDirectoryName(procName.MainModule.FileName);
+            // PSCLI.exe is expected in the same folder as this program's executable (not the host
+            // process, which under Mono is mono).
+            var root = Path.GetDirectoryName(typeof(P14SzDtStudy).Assembly.Location);
             p.StartInfo.FileName = Path.Combine(root, "PSCLI.exe");
             // If the tool is missing, the run fails without starting a process.
             if (!File.Exists(p.StartInfo.FileName))
