@@ -72,3 +72,6 @@ cat > "$support/PSDiagnosticsSvcConfig.xml" <<XML
 <LanrelorXML><UploadURL>http://127.0.0.1:18408/{MACADDR}/{LOGNAME}</UploadURL>
 <UploadFile>Log/PSDiagnosticsSvc.log</UploadFile><RetryIntervalMin>1,2</RetryIntervalMin><EnableUpload>1</EnableUpload></LanrelorXML>
 XML
+# the study database (PsCommonSettings.DBPath) of stubs/PSDBHandlerLib, empty: a DataSet XML file, one Study
+# element per study (see README)
+echo "<PSDatabase />" > "$support/PSDatabase.psdb8"
