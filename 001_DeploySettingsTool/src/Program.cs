@@ -38,7 +38,7 @@ namespace DeploySettingsTool
 
             // Quiet mode is on when any command-line argument is exactly "/q"; the match is
             // case-sensitive.
-            Application.Run(new FrmStart() { QuietMode = Array.IndexOf(Environment.GetCommandLineArgs(), "/q") > -1 } );
+            Application.Run(new FrmDeploy() { QuietMode = Array.IndexOf(Environment.GetCommandLineArgs(), "/q") > -1 } );
         }
 
 
@@ -50,8 +50,8 @@ namespace DeploySettingsTool
         {
             string assemblyFile = new AssemblyName( args.Name).Name;
             // Satellite resource lookups fall back to the default culture when null is returned,
-            // so they are not treated as load failures.
-            if (assemblyFile.EndsWith(".resources"))
+            // so they are not treated as load failures; nor is Mono's optional UI automation assembly.
+            if (assemblyFile.EndsWith(".resources") || assemblyFile == "UIAutomationWinforms")
             {
                 return null;
             }

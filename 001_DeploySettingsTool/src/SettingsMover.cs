@@ -32,7 +32,7 @@ namespace DeploySettingsTool
         {
             // bWasLocatorRunning is set by the stop call and records whether the locator service
             // was running beforehand.
-            bool bSuccess = PsOEMAction.StopService(PSLocatorService, ref bWasLocatorRunning, log);
+            bool bSuccess = PsOEMAction.StopService(PSLocatorService, out bWasLocatorRunning, log);
             
             // Don't stop Analyzer service unless it already existed,
             // or it will require a reboot after install to fully start the service. 
@@ -235,7 +235,7 @@ namespace DeploySettingsTool
                         PsPrefsFile file = new PsPrefsFile();
                         // The settings file is read from the new definitions folder, so this step
                         // must run after DeployDefinitions.
-                        string sPrefPath = Path.Combine(deploy.DestPath, PsCommonSettings.DefaultPrefFileFullName);
+                        string sPrefPath = Path.Combine(deploy.DestPath, Path.GetFileName(PsCommonSettings.DefaultPrefFileFullName));
                         file.Load(sPrefPath);
                         file.SetPrefString("Insight\\Settings", "LanrelorSourceImagingRootDir", deploy.ImagingPath);
                         file.Save(sPrefPath);

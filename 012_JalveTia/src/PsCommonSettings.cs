@@ -79,5 +79,10 @@ namespace JalveTia
             get { return (string)LanrelorCommonSettingsKey().GetValue("SupportFileSharePath"); }
             set { LanrelorCommonSettingsKey(true).SetValue("SupportFileSharePath", value); }
         }
+
+        /// <summary>
+        /// The values of CurrentShareType: definitions kept on this PC only, or shared from a folder.
+        /// </summary>
+        public enum ShareTypes { LocalOnly, Folder }
     }
 }

@@ -114,7 +114,8 @@ namespace JalveTia
             EasyIII,
             Arc,
             NicoletEEG,
-            ProFusionEEG
+            ProFusionEEG,
+            RENTAVIA_EMBARC_LE144
         }
         /// <summary>
         /// The InstallVersion value being present is enough to count as installed. Any
