@@ -63,6 +63,8 @@ namespace Tests
                 Assert.False(api.FileOpen(Path.GetTempPath() + "missing.fif", 0));
             using (PSLicense64 license = new PSLicense64())
                 Assert.Equal(LicenseStatus.Unauthorized, license.GetComponentStatus("Prime"));
+            // 008's licence query loads PSDataAPI64.dll from the registered folder by reflection
+            Assert.Equal(SolsaTo.PsLicense.Status.Unauthorized, new SolsaTo.PsLicense().GetPrimeStatus());
         }
     }
 }
