@@ -35,7 +35,7 @@ namespace iElecGeometryGenerator
 
                 if (bipolar)
                 {
-                    if (nborType == GridNeighborTypes.BOTH)
+                    if (nborType == GridNeighborTypes.RowsAndColumns)
                     {
                         bipolarChanList = BipolarGridRowAndColumnCluster(g, out bipolarCB_clust);
                     }
@@ -305,11 +305,11 @@ namespace iElecGeometryGenerator
             int nRow = g.Dimensions[0];
             int nCol = g.Dimensions[1];
 
-            if (nborType == GridNeighborTypes.ROWS)
+            if (nborType == GridNeighborTypes.Rows)
             {
                 nCol -= 1;
             }
-            else if(nborType == GridNeighborTypes.COLUMNS)
+            else if(nborType == GridNeighborTypes.Columns)
             {
                 nRow -= 1;
             }
@@ -344,7 +344,7 @@ namespace iElecGeometryGenerator
                     // paired with 7.
                     start = g.Dimensions[1] * i + j + 1;
                     clustCt++;
-                    if (nborType == GridNeighborTypes.ROWS)
+                    if (nborType == GridNeighborTypes.Rows)
                     {
                         bipolarPairs.Add(clustCt, new int[] { start, start + 1 });
                     }else
@@ -517,8 +517,8 @@ namespace iElecGeometryGenerator
 
         /// <summary>
         /// Sorts the caller's list in place. Consecutive ids are collapsed into ranges, so
-        /// 1,2,3,5,7,8 with bipolar gives "&lt;base&gt;1-3,5,7-8Bi". Any reference other than BI or
-        /// AVG adds no suffix.
+        /// 1,2,3,5,7,8 with bipolar gives "&lt;base&gt;1-3,5,7-8Bi". Any reference other than Bipolar or
+        /// AvgRef adds no suffix.
         /// </summary>
         public static string GetChanListName(string chanListBaseName, List<int> elecIds, Reference refType)
         {
@@ -553,11 +553,11 @@ namespace iElecGeometryGenerator
                 chanListName += "-" + elecIds[elecIds.Count - 1].ToString();
             }
 
-            if (refType == Reference.BI)
+            if (refType == Reference.Bipolar)
             {
                 chanListName += _bipolarChanListSuffix;
             }
-            else if (refType == Reference.AVG)
+            else if (refType == Reference.AvgRef)
             {
                 chanListName += _avgRefChanListSuffix;
             }
@@ -623,7 +623,7 @@ namespace iElecGeometryGenerator
             //rename ChanLists to be meaningful
             Dictionary<string, List<Chan>> chanListClusts2 = new Dictionary<string, List<Chan>>();
             int elecListLength = 1;
-            if (refType == Reference.BI)
+            if (refType == Reference.Bipolar)
             {
                 // Bipolar channels carry two contacts, and both count toward the name's range.
                 elecListLength = 2;

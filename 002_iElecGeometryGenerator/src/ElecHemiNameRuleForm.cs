@@ -114,13 +114,13 @@ namespace iElecGeometryGenerator
                 this.rightSuffixRadioButton.Checked = true;
             }
 
-            if (this._tempSettings.HemNamingConventionRule == HemNamingConventionRules.LeftRuleOnly)
+            if (this._tempSettings.HemNamingConventionRule == HemNamingConventionRules.IfNotLeftMustBeRight)
             {
                 // Setting Checked raises CheckedChanged, which enables or disables the side
                 // controls to match.
                 this.leftRuleOnlyRadioButton.Checked = true;
             }
-            else if (this._tempSettings.HemNamingConventionRule == HemNamingConventionRules.RightRuleOnly)
+            else if (this._tempSettings.HemNamingConventionRule == HemNamingConventionRules.IfNotRightMustBeLeft)
             {
                 this.rightRuleOnlyRadioButton.Checked = true;
             }
@@ -148,15 +148,15 @@ namespace iElecGeometryGenerator
 
                 if (this.leftRuleOnlyRadioButton.Checked)
                 {
-                    this._tempSettings.HemNamingConventionRule = HemNamingConventionRules.LeftRuleOnly;
+                    this._tempSettings.HemNamingConventionRule = HemNamingConventionRules.IfNotLeftMustBeRight;
                 }
                 else if (this.rightRuleOnlyRadioButton.Checked)
                 {
-                    this._tempSettings.HemNamingConventionRule = HemNamingConventionRules.RightRuleOnly;
+                    this._tempSettings.HemNamingConventionRule = HemNamingConventionRules.IfNotRightMustBeLeft;
                 }
                 else
                 {
-                    this._tempSettings.HemNamingConventionRule = HemNamingConventionRules.NonLateralizedPossible;
+                    this._tempSettings.HemNamingConventionRule = HemNamingConventionRules.NeitherRightNorLeftPossible;
                 }
 
                 PSLog.iElecGeoGen.Debug("ElecHemiNameRuleForm: Saving settings to " + Settings.permSettingsFullFname);

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using SolsaTo;
 
-using MmxGenLib;
+using static iElecGeometryGenerator.MmxGenLib;
 
 namespace iElecGeometryGenerator
 {

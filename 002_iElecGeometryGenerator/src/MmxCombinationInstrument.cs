@@ -5,7 +5,6 @@ using System.Xml;
 
 using SolsaTo;
 
-using MmxGenLib;
 
 
 namespace iElecGeometryGenerator
@@ -18,6 +17,11 @@ namespace iElecGeometryGenerator
     public class MmxCombinationInstrument : MmxInstrument
     {
         public int CombinationParam { get; set; } = 3; // 0 is None, 1 is H.Xcorr, 2 is W.Xcorr, 3 is mixed
+
+        /// <summary>
+        /// The combination param that takes the maximum over all the inputs.
+        /// </summary>
+        public enum MaxMinFlag { MaxAll = 3 }
 
         public MmxCombinationInstrument(
             int myCombinationParam,

@@ -3,7 +3,6 @@ using System.Xml;
 
 using SolsaTo;
 
-using MmxGenLib;
 
 namespace iElecGeometryGenerator
 {

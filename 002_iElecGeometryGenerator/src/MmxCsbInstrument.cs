@@ -4,7 +4,6 @@ using System.Xml;
 
 using SolsaTo;
 
-using MmxGenLib;
 
 namespace iElecGeometryGenerator
 {

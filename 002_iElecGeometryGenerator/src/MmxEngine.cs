@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using SolsaTo;
 
-using MmxGenLib;
 
 namespace iElecGeometryGenerator
 {

@@ -3,11 +3,15 @@ using System.Xml;
 
 using SolsaTo;
 
-using MmxGenLib;
 
 namespace iElecGeometryGenerator
 {
 #pragma warning disable CS1591
+
+    /// <summary>
+    /// What an event density instrument counts: every event, spikes or seizures.
+    /// </summary>
+    public enum EventDensityInstrumentType { TotalCount, Spike, Szr }
 
     /// <summary>
     /// Counts events per epoch; each count type sets its own epoch length and layout.

@@ -27,7 +27,7 @@ namespace iElecGeometryGenerator
         public string InstanceID { get; set; }
         public double DurForeground { get; set; } = 1;
         public double EpochStep { get; set; } = 1;
-        public int EpochStepUsefDefault { get; set; }
+        public int EpochStepUseDefault { get; set; }
         public int MCBaseline { get; set; } = 1;
         public string BaselineName { get; set; } = "";
         public int _OverlapPrevious { get; set; }

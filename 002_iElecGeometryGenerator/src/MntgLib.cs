@@ -91,7 +91,7 @@ namespace iElecGeometryGenerator
                 else if (IsRight(eGroup.Name, piwSettings))
                     eGroup.SetCerebHemisphere(ElecHemLoc.Right);
                 else
-                    eGroup.SetCerebHemisphere(ElecHemLoc.Bilateral);
+                    eGroup.SetCerebHemisphere(ElecHemLoc.NonLateralized);
             }
             return false;
         }
@@ -101,7 +101,7 @@ namespace iElecGeometryGenerator
             // IsLeft and IsRight call each other only under the matching "Assume" rule. If both
             // rules were active at once, the recursion would never end; the enum value makes them
             // exclusive.
-            if (piwSettings.HemNamingConventionRule == HemNamingConventionRules.AssumeLeftAndLookForRightHemIdentifier)
+            if (piwSettings.HemNamingConventionRule == HemNamingConventionRules.IfNotRightMustBeLeft)
             {
                 return !IsRight(elecGroupName, piwSettings);
             }
@@ -111,7 +111,7 @@ namespace iElecGeometryGenerator
         }
         private static bool IsRight(string elecGroupName, Settings piwSettings)
         {
-            if (piwSettings.HemNamingConventionRule == HemNamingConventionRules.AssumeRightAndLookForLeftHemIdentifier)
+            if (piwSettings.HemNamingConventionRule == HemNamingConventionRules.IfNotLeftMustBeRight)
             {
                 return !IsLeft(elecGroupName, piwSettings);
             }
@@ -284,13 +284,13 @@ namespace iElecGeometryGenerator
                     string mmxEegMntgRef = "BiLongitudinal";
                     switch (myMmxSettings.MmxReference)
                     {
-                        case Reference.bipolar:
+                        case Reference.Bipolar:
                             mmxEegMntgRef = bipolarMontageName + "_" + mmxEegMntgRef;
                             break;
-                        case Reference.referential:
+                        case Reference.Referential:
                             mmxEegMntgRef = referentialMontageName + "_" + mmxEegMntgRef;
                             break;
-                        case Reference.averageRef:
+                        case Reference.AvgRef:
                             mmxEegMntgRef = avgRefMontageName + "_" + mmxEegMntgRef;
                             break;
                         default:
@@ -304,7 +304,7 @@ namespace iElecGeometryGenerator
 
                 if (bipolarMontageName != "")
                 {
-                    GenOneIEegMontageAndMmx(writer, bipolarMontageName, false, Reference.bipolar,
+                    GenOneIEegMontageAndMmx(writer, bipolarMontageName, false, Reference.Bipolar,
                         myMmxSettings.GridNeighborType, implant, myMmxSettings, nonIEegChanNames, ref contactsMissedInBipolarMontage,
                         implantInfoDir, ref mmxGenerated, ref mmxFullFname);
                 }
@@ -312,25 +312,25 @@ namespace iElecGeometryGenerator
                 {
                     // Non-bipolar montages share the missed-contact list, but they never add to it
                     // because the scan only runs for bipolar.
-                    GenOneIEegMontageAndMmx(writer, referentialMontageName, false, Reference.referential,
+                    GenOneIEegMontageAndMmx(writer, referentialMontageName, false, Reference.Referential,
                         myMmxSettings.GridNeighborType, implant, myMmxSettings, nonIEegChanNames, ref contactsMissedInBipolarMontage,
                         implantInfoDir, ref mmxGenerated, ref mmxFullFname);
                 }
                 if (referentialOlapMontageName != "")
                 {
-                    GenOneIEegMontageAndMmx(writer, referentialOlapMontageName, true, Reference.referential,
+                    GenOneIEegMontageAndMmx(writer, referentialOlapMontageName, true, Reference.Referential,
                         myMmxSettings.GridNeighborType, implant, myMmxSettings, nonIEegChanNames, ref contactsMissedInBipolarMontage,
                         implantInfoDir, ref mmxGenerated, ref mmxFullFname);
                 }
                 if (avgRefMontageName != "")
                 {
-                    GenOneIEegMontageAndMmx(writer, avgRefMontageName, false, Reference.averageRef,
+                    GenOneIEegMontageAndMmx(writer, avgRefMontageName, false, Reference.AvgRef,
                         myMmxSettings.GridNeighborType, implant, myMmxSettings, nonIEegChanNames,
                         ref contactsMissedInBipolarMontage, implantInfoDir, ref mmxGenerated, ref mmxFullFname);
                 }
                 if (avgRefOlapMontageName != "")
                 {
-                    GenOneIEegMontageAndMmx(writer, avgRefOlapMontageName, true, Reference.averageRef,
+                    GenOneIEegMontageAndMmx(writer, avgRefOlapMontageName, true, Reference.AvgRef,
                         myMmxSettings.GridNeighborType, implant, myMmxSettings, nonIEegChanNames,
                         ref contactsMissedInBipolarMontage, implantInfoDir, ref mmxGenerated, ref mmxFullFname);
                 }
@@ -342,7 +342,7 @@ namespace iElecGeometryGenerator
                 writer.Close();
 
                 // Save implant doc
-                implant.ImplantState = ImplantStateOfCompletion.Enhanced;
+                implant.ImplantState = ImplantStateOfCompletion.MontagesGenerated;
                 implant.SaveImplantInfo(implantInfoDir);
 
                 // Duplicates are removed before display. The list stays non-empty, so index 0
@@ -440,7 +440,7 @@ namespace iElecGeometryGenerator
                 // chanNames, chanNamesAsRecorded and olapChanClusters must stay index-aligned,
                 // because i indexes all of them.
                 List<int> olapChanClusters = ChanList.GetOlapClusters(eGroup, nborType,
-                    mntgReference == Reference.bipolar, ref nameAndDefStrs,
+                    mntgReference == Reference.Bipolar, ref nameAndDefStrs,
                     ref chanNames, ref chanNamesAsRecorded);
 
                 List<int> writtenChanClusters = new List<int>();
@@ -454,7 +454,7 @@ namespace iElecGeometryGenerator
                     bool writeToContactList = true;
                     bool writeToLeftOnly = false;
                     bool writeToRightOnly = false;
-                    if (mntgReference == Reference.bipolar)
+                    if (mntgReference == Reference.Bipolar)
                     {
                         // Group contact numbers are 1-based while Electrodes is 0-based. A bipolar
                         // pair is listed only when both contacts are enabled, and goes to a
@@ -479,7 +479,7 @@ namespace iElecGeometryGenerator
                     if (writeToContactList)
                     {
                         writer.WriteStartElement("Channel");
-                        if (mntgReference == Reference.bipolar)
+                        if (mntgReference == Reference.Bipolar)
                         {
                             writer.WriteAttributeString("Name", chanNamesAsRecorded[i]);
                             allUsedChanNames.Add(chanNamesAsRecorded[i]);
@@ -533,7 +533,7 @@ namespace iElecGeometryGenerator
                 }
 
                 // Reset
-                if (eGroup.IsGrid() && nborType != GridNeighborTypes.MRtype)
+                if (eGroup.IsGrid() && nborType != GridNeighborTypes.RowsAndColumns)
                 {
                     eGroup.DeriveNeighbors();
                 }
@@ -662,7 +662,7 @@ namespace iElecGeometryGenerator
                 // still empty, and never in a scalp merge. Later montages share this list through
                 // ref, so they do not add duplicates. Contacts already used as iEEG or non-iEEG
                 // definitions are skipped.
-                if (mntgReference == Reference.bipolar && contactsMissedInBipolarMontage.Count == 0 && (!myMmxSettings.MergeWithScalpMmx))
+                if (mntgReference == Reference.Bipolar && contactsMissedInBipolarMontage.Count == 0 && (!myMmxSettings.MergeWithScalpMmx))
                 {
                     foreach (var q in inRecordedChannelsList)
                     {
@@ -720,11 +720,11 @@ namespace iElecGeometryGenerator
             if (allUsedChanNamesLeft.Count > 0 & allUsedChanNamesRight.Count > 0)
             {
                 string shortLabel = "";
-                if (mntgReference == Reference.bipolar)
+                if (mntgReference == Reference.Bipolar)
                 {
                     shortLabel = "Bi";
                 }
-                else if (mntgReference == Reference.averageRef)
+                else if (mntgReference == Reference.AvgRef)
                 {
                     shortLabel = "Av";
                 }

@@ -127,9 +127,9 @@ namespace iElecGeometryGenerator
 
             // The radio buttons are set while _formInitializing is true, so their handlers do not
             // recount bipolar channels yet.
-            if (parentMmxSettings.GridNeighborType == GridNeighborTypes.VerticalNeighbors)                
+            if (parentMmxSettings.GridNeighborType == GridNeighborTypes.Rows)                
                 gridRows_radioButton.Checked = true;
-            else if (parentMmxSettings.GridNeighborType == GridNeighborTypes.HorizontalNeighbors)
+            else if (parentMmxSettings.GridNeighborType == GridNeighborTypes.Columns)
                 gridColumns_radioButton.Checked = true;
             else
                 gridRowsAndColumns_radioButton.Checked = true;
@@ -710,7 +710,7 @@ namespace iElecGeometryGenerator
         {
             if (!_formInitializing && gridRows_radioButton.Checked)
             {
-                _tempMmxSettings.GridNeighborType = GridNeighborTypes.VerticalNeighbors;
+                _tempMmxSettings.GridNeighborType = GridNeighborTypes.Rows;
                 ComputeNBipolarChans(_implant);
                 resetButton.Enabled = true;
             }
@@ -720,7 +720,7 @@ namespace iElecGeometryGenerator
         {
             if (!_formInitializing && gridColumns_radioButton.Checked)
             {
-                _tempMmxSettings.GridNeighborType = GridNeighborTypes.HorizontalNeighbors;
+                _tempMmxSettings.GridNeighborType = GridNeighborTypes.Columns;
                 ComputeNBipolarChans(_implant);
                 resetButton.Enabled = true;
             }
@@ -730,7 +730,7 @@ namespace iElecGeometryGenerator
         {
             if (!_formInitializing && gridRowsAndColumns_radioButton.Checked)
             {
-                _tempMmxSettings.GridNeighborType = GridNeighborTypes.HorizontalAndVertical;
+                _tempMmxSettings.GridNeighborType = GridNeighborTypes.RowsAndColumns;
                 ComputeNBipolarChans(_implant);
                 resetButton.Enabled = true;
             }

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Xml;
@@ -19,7 +21,7 @@ namespace SolsaTo
         /// A name not yet used in dir: prefix, a new GUID without dashes, then ext. With fullPath
         /// the result is combined with dir, otherwise it is the bare name.
         /// </summary>
-        public static string CreateGuidName(string dir, string prefix, string ext, bool fullPath)
+        public static string CreateGuidName(string dir, string prefix, string ext, bool fullPath = true)
         {
             string fullFname;
             do
@@ -73,9 +75,54 @@ namespace SolsaTo
         }
 
         /// <summary>
+        /// Moves dir and everything in it to newDir by copying, so that the move also works from
+        /// one drive to another, then deletes dir.
+        /// </summary>
+        public static void DirMove(string dir, string newDir)
+        {
+            PSLog.Core.Debug("Moving folder " + dir + " to " + newDir);
+            Directory.CreateDirectory(newDir);
+            foreach (string subDir in Directory.GetDirectories(dir, "*", SearchOption.AllDirectories))
+                Directory.CreateDirectory(newDir + subDir.Substring(dir.Length));
+            foreach (string fname in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+                File.Copy(fname, newDir + fname.Substring(dir.Length));
+            DirDelete(dir, true);
+        }
+
+        /// <summary>
+        /// Copies the file, overwriting fullFnameNew; the copy is logged and a failure is logged and
+        /// thrown.
+        /// </summary>
+        public static void FileCopyVerbose(string fullFname, string fullFnameNew)
+        {
+            try
+            {
+                PSLog.Core.Debug("Copying " + fullFname + " to " + fullFnameNew);
+                File.Copy(fullFname, fullFnameNew, true);
+            }
+            catch (Exception ex)
+            {
+                PSLog.Core.Error("Unable to copy " + fullFname + " to " + fullFnameNew + ": " + ex.Message);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// The path of a new implant (iLoc) folder in parentDir, named by an id that no folder of
+        /// the patient's imaging folder has yet; ilocDesc, today's date, describes it. The folder is
+        /// not created.
+        /// </summary>
+        public static string GenIlocDir(string patientImagingRootDir, string parentDir, out string ilocId, out string ilocDesc)
+        {
+            ilocId = CreateGuidName(patientImagingRootDir, "iLoc", "", false);
+            ilocDesc = DateTime.Now.ToString("yyyyMMdd");
+            return Path.Combine(parentDir, ilocId);
+        }
+
+        /// <summary>
         /// Deletes the file if it is there (logged when verbose); a failure is logged and thrown.
         /// </summary>
-        public static void RmFile(string fullFname, bool verbose)
+        public static void RmFile(string fullFname, bool verbose = true)
         {
             try
             {
@@ -127,6 +174,30 @@ namespace SolsaTo
             File.WriteAllText(fullFname, Convert.ToBase64String(Encoding.UTF8.GetBytes(Object2Xml(obj))));
         }
 
+        /// <summary>
+        /// A deep copy made by writing obj to XML and reading it back.
+        /// </summary>
+        public static object CloneObject(object obj)
+        {
+            return Xml2Object(Object2Xml(obj), obj.GetType());
+        }
+
+        /// <summary>
+        /// Starts the element elementName and writes each public property of obj as an attribute
+        /// (numbers in the invariant culture), leaving the element open for children unless close.
+        /// Values that already carry entities, such as "&amp;lt;", are decoded first so that the
+        /// writer does not escape them twice.
+        /// </summary>
+        public static void Object2XmlWithAttributes(string elementName, object obj, XmlWriter writer, bool close = false)
+        {
+            writer.WriteStartElement(elementName);
+            foreach (PropertyInfo property in obj.GetType().GetProperties())
+                writer.WriteAttributeString(property.Name,
+                    WebUtility.HtmlDecode(Convert.ToString(property.GetValue(obj), CultureInfo.InvariantCulture)));
+            if (close)
+                writer.WriteEndElement();
+        }
+
         public static object Xml2Object(string xml, Type type)
         {
             using (var sr = new StringReader(xml))
@@ -147,6 +218,18 @@ namespace SolsaTo
             var doc = new XmlDocument();
             doc.LoadXml(xml);
             return doc;
+        }
+
+        /// <summary>
+        /// The Lanrelor imaging root folder named by the ImagingRootDirectory element of the EEG
+        /// Suite's message; throws when there is none.
+        /// </summary>
+        public static string GetPrivaNoRootDirFromXmlDoc(XmlDocument doc)
+        {
+            string dir = doc.GetElementsByTagName("ImagingRootDirectory").Item(0)?.InnerText;
+            if (string.IsNullOrEmpty(dir))
+                throw new Exception("Lanrelor imaging root directory not provided in input Xml.");
+            return dir;
         }
 
         public static string GetLastDirInPath(string dir)
@@ -179,6 +262,15 @@ namespace SolsaTo
             doc.Load(xmlFullFname);
             doc.GetElementsByTagName(nodeName)[0].InnerText = value;
             doc.Save(xmlFullFname);
+        }
+
+        /// <summary>
+        /// Records a usage fact (for example a count of what was made) at Info level in the log of
+        /// the feature.
+        /// </summary>
+        public static void TelemetryLog(string msg, PSLog.Feature feature)
+        {
+            PSLog.GetLog(feature).Info(msg);
         }
 
         /// <summary>

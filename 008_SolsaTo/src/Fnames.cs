@@ -22,5 +22,17 @@ namespace SolsaTo
 
         public static readonly string piwSettingsPath = Path.Combine(piwDir, "PiwSettings.xml");
         public static readonly string pacsDevSettingsFullFname = Path.Combine(piwDir, "PacsDevSettings.xml");
+
+        /// <summary>
+        /// The scalp EEG trend page in the support folder that iEEG trends may be merged into.
+        /// </summary>
+        public static readonly string scalpMmxFname = "ScalpEEG.mmx";
+
+        public static readonly string helpCompiledHtmlFname = Path.Combine(FileMgmt.GetExecutingDirectoryName(), "LanrelorImaging.chm");
+
+        /// <summary>
+        /// Pages of the compiled help, named as their .htm files.
+        /// </summary>
+        public enum htmHelpPages { chanNameAndElectrodeArrayDescrip }
     }
 }

@@ -31,6 +31,19 @@ namespace SolsaTo
         /// </summary>
         public static readonly string dependenciesDir = Path.Combine(FileMgmt.GetExecutingDirectoryName(), "Binaries");
 
+        public static string defaulPiwFontFamily = "Microsoft Sans Serif";
+
+        /// <summary>
+        /// What follows the electrode name in a referentially recorded channel name, e.g. "-Ref" in
+        /// "LA1-Ref"; the iEEG montage generator sets it from the channels it receives.
+        /// </summary>
+        public static string refSuffix = "";
+
+        /// <summary>
+        /// Name of the average of all the intracranial contacts in an iEEG montage.
+        /// </summary>
+        public static string ieegAvgRefName = "iEEGAvgRef";
+
         public static bool IsAdministrator()
         {
             using (WindowsIdentity identity = WindowsIdentity.GetCurrent())

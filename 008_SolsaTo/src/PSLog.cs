@@ -118,6 +118,7 @@ class PSLog
     private ILog _EpilogSegInspector = null;
     private ILog _EsiViewer = null;
     private ILog _PacsQry = null;
+    private ILog _Usage = null;
 
     /// <summary>
     /// Each accessor refreshes the per-thread MemMB, Feature and TID context before returning the
@@ -138,6 +139,7 @@ class PSLog
     public static ILog EpilogSegInspector { get { UpdateLogVar(Feature.EpilogSegInspector); return Instance._EpilogSegInspector; } }
     public static ILog EsiViewer { get { UpdateLogVar(Feature.EsiViewer); return Instance._EsiViewer; } }
     public static ILog PacsQry { get { UpdateLogVar(Feature.PacsQry); return Instance._PacsQry; } }
+    public static ILog Usage { get { UpdateLogVar(Feature.Usage); return Instance._Usage; } }
 
     /// <summary>Update logging context vars that depend upon the current state of execution</summary>
     static void UpdateLogVar(Feature feature)
@@ -186,6 +188,8 @@ class PSLog
                 return EsiViewer;
             case Feature.PacsQry:
                 return PacsQry;
+            case Feature.Usage:
+                return Usage;
             case Feature.Core:
             default:
                 return Core;
@@ -241,6 +245,7 @@ class PSLog
         EpilogSegInspector = 512,
         EsiViewer = 1024,
         PacsQry = 2048,     // Needs to be updated in SetLogSeverityThreshold
+        Usage = 4096,       // Telemetry: what the tools were used for
     }
 
     PSLog()
@@ -914,6 +919,7 @@ void SetLogSeverityThreashold()
     _EsiViewer = SetLogSeverityThreashold(Feature.EsiViewer);
 
     _PacsQry = SetLogSeverityThreashold(Feature.PacsQry);
+    _Usage = SetLogSeverityThreashold(Feature.Usage);
 }
 
 ILog SetLogSeverityThreashold(Feature feature)
