@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using DeploySettingsTool;
@@ -110,7 +109,7 @@ namespace Tests
         }
 
         [Fact]
-        public async Task ProgramOpensTheWindow()
+        public void ProgramOpensTheWindow()
         {
             // Mono's trace of the window's Load handler tells that the window opened
             var startInfo = new ProcessStartInfo("mono", "--trace=M:DeploySettingsTool.FrmDeploy:Form1_Load DeploySettingsTool.exe /q")
@@ -121,13 +120,17 @@ namespace Tests
             };
             using (Process program = Process.Start(startInfo))
             {
-                var loaded = Task.Run(() =>
+                bool opened = false;
+                var reader = new Thread(() =>
                 {
                     string line;
                     while ((line = program.StandardOutput.ReadLine()) != null && !line.Contains("ENTER: DeploySettingsTool.FrmDeploy:Form1_Load")) { }
-                    return line != null;
+                    opened = line != null;
                 });
-                bool opened = await Task.WhenAny(loaded, Task.Delay(60000)) == loaded && await loaded;
+                reader.Start();
+                // joined, not awaited: an await would move the remaining tests to another thread, where Mono's
+                // WinForms posts (e.g. BackgroundWorker events) never arrive, as they go to the first control's thread
+                reader.Join(60000);
                 program.Kill();
                 Assert.True(opened);
             }
