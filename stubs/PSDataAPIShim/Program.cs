@@ -34,9 +34,9 @@ namespace PSDataAPIShim
                 {
                 }
             }
+            NamedPipeServerStream pipe = new NamedPipeServerStream(PipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
             while (true)
             {
-                NamedPipeServerStream pipe = new NamedPipeServerStream(PipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
                 Task connected = pipe.WaitForConnectionAsync();
                 while (!connected.Wait(5000))
                 {
@@ -47,7 +47,11 @@ namespace PSDataAPIShim
                     }
                 }
                 Interlocked.Increment(ref s_connections);
-                new Thread(() => Serve(pipe)).Start();
+                NamedPipeServerStream client = pipe;
+                // The next instance is made before the connected one can end: the socket the instances
+                // share closes with its last one, resetting any client still waiting to be accepted.
+                pipe = new NamedPipeServerStream(PipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
+                new Thread(() => Serve(client)).Start();
             }
         }
 
