@@ -75,3 +75,9 @@ XML
 # the study database (PsCommonSettings.DBPath) of stubs/PSDBHandlerLib, empty: a DataSet XML file, one Study
 # element per study (see README)
 echo "<PSDatabase />" > "$support/PSDatabase.psdb8"
+# 002: the imaging root folder that the EEG review application names in its requests to iElecGeometryGenerator
+# (stubs/EegSuite/iElecGeometryGeneratorRequest.xml names /tmp/lanrelor/Imaging)
+mkdir -p "$root/Imaging"
+# and the folder of its trend settings (MmxSettings): Lanrelor in the common application data folder, which the install
+# makes on Windows (C:\ProgramData) and Mono fixes at /usr/share (so this takes root)
+mkdir -p /usr/share/Lanrelor || echo "no /usr/share/Lanrelor: iElecGeometryGenerator cannot keep its trend settings"

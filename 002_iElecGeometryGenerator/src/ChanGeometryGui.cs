@@ -158,6 +158,7 @@ namespace iElecGeometryGenerator
                     {
                         MessageBox.Show("Pipe failed to initialize");
                     }
+                    Close();
                     return;
                 }
                 string sInfo = "Initialization information is: " + Environment.NewLine + _rcvdXmlMsg;
@@ -204,19 +205,21 @@ namespace iElecGeometryGenerator
                 catch (Exception ex)
                 {
                     CloseDueToException(ex.Message);
+                    return false;
                 }
 
                 // add patient metadata from _rcvdXmlMsg
 
                 PiwImageMetadata tempMetadata = new PiwImageMetadata();
                 tempMetadata.AddEegSuiteXml2Metadata(_rcvdXmlMsg);
-                if (!tempMetadata.BasicPatientInfoPresent(newStudy: true)) // if patient's information is missing (other than name), give user option to continue, cancel, or edit patient info within EegSuite
+                if (!tempMetadata.BasicPatientInfoPresent(reportMissingInfo: true)) // if patient's information is missing (other than name), give user option to continue, cancel, or edit patient info within EegSuite
                 {
                     // Clearing this keeps FormClosing from showing its summary box when the form
                     // closes here.
                     _legalArgs = false;
                     DialogResult = DialogResult.Cancel;
                     Close();
+                    return false;
                 }
 
                 _patientName = tempMetadata.PatientFullNameMontageFormat();
@@ -232,6 +235,7 @@ namespace iElecGeometryGenerator
                     catch (Exception ex)
                     {
                         CloseDueToException(ex.Message);
+                        return false;
                     }
                 }
 

@@ -159,6 +159,21 @@ namespace SolsaTo
             return contactIds;
         }
 
+        /// <summary>
+        /// Makes the group rows x cols: contacts past the new count are dropped, new ones are
+        /// enabled and take the first contact's hemisphere, and the neighbours are derived again.
+        /// </summary>
+        public void SetDimensions(int rows, int cols)
+        {
+            Dimensions = new int[] { rows, cols };
+            ElecHemLoc hemisphere = Electrodes.Count > 0 ? Electrodes[0].CerebHemi : ElecHemLoc.NonLateralized;
+            while (Electrodes.Count > rows * cols)
+                Electrodes.RemoveAt(Electrodes.Count - 1);
+            while (Electrodes.Count < rows * cols)
+                Electrodes.Add(new ElecInfo { CerebHemi = hemisphere });
+            DeriveNeighbors();
+        }
+
         public void SetCerebHemisphere(ElecHemLoc hemisphere)
         {
             foreach (ElecInfo elec in Electrodes)

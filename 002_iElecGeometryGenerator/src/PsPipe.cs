@@ -18,6 +18,10 @@ namespace iElecGeometryGenerator
         String m_PipeName;
         int m_nPipeTimeoutMsec = 5000;
 
+        // Pipes on Unix have no message mode, so there each message goes in byte mode behind a
+        // 4-byte length, both ways, and the pipe is the socket $TMPDIR/CoreFxPipe_<name>.
+        static readonly bool s_bByteMode = Environment.OSVersion.Platform == PlatformID.Unix;
+
         CancellationTokenSource m_Close;
         Task m_PipeCloseWatcher;
 
@@ -63,8 +67,8 @@ namespace iElecGeometryGenerator
                         return;
                     }
 
-                    pipe_dir = @"\\" + m_PipeServerName + @"\pipe\";
-                    pipeFullPath = pipe_dir + m_PipeName;
+                    pipe_dir = s_bByteMode ? Path.GetTempPath() : @"\\" + m_PipeServerName + @"\pipe\";
+                    pipeFullPath = pipe_dir + (s_bByteMode ? "CoreFxPipe_" : "") + m_PipeName;
                 } while (Directory.GetFiles(pipe_dir).Any(f => f.Equals(pipeFullPath)));
 
                 // The watcher runs on a pool thread, so closing the form has to be marshalled onto
@@ -119,7 +123,8 @@ namespace iElecGeometryGenerator
                 return false;
 
             // Message mode lets Read collect one whole message through IsMessageComplete.
-            m_PipeClient.ReadMode = PipeTransmissionMode.Message;
+            if (!s_bByteMode)
+                m_PipeClient.ReadMode = PipeTransmissionMode.Message;
 
             return true;
         }
@@ -133,6 +138,20 @@ namespace iElecGeometryGenerator
             // return false.
             if (!m_PipeClient.IsConnected || !m_PipeClient.CanRead)
                 throw new Exception("The client pipe is not connected.");
+
+            if (s_bByteMode)
+            {
+                try
+                {
+                    BinaryReader reader = new BinaryReader(m_PipeClient);
+                    Message = Encoding.UTF8.GetString(reader.ReadBytes(reader.ReadInt32()));
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+                return Message.Length > 0;
+            }
 
             byte[] buf = new byte[m_PipeClient.InBufferSize];
             StringBuilder msgBuilder = new StringBuilder();
@@ -186,6 +205,8 @@ namespace iElecGeometryGenerator
             SolsaTo.PSLog.iElecGeoGen.Debug("Trying to write");
             try
             {
+                if (s_bByteMode)
+                    m_PipeClient.Write(BitConverter.GetBytes(buf.Length), 0, 4);
                 m_PipeClient.Write(buf, 0, buf.Length);
             }
             catch(Exception ex)
