@@ -8,6 +8,7 @@ using Microsoft.Win32;
 using DeploySettingsTool;
 using JalveTia;
 using Xunit;
+using static Tests.Dialogs;
 
 namespace Tests
 {
@@ -44,16 +45,6 @@ namespace Tests
             var form = new FrmDeploy();
             form.Show();
             return form;
-        }
-
-        static T C<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true).Single();
-        }
-
-        static Action Click(Form form, string button)
-        {
-            return () => C<Button>(form, button).PerformClick();
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using SolsaTo;
 using Xunit;
+using static Tests.Dialogs;
 using Codes = TorleVel.ExitCodes;
 
 namespace Tests
@@ -22,26 +23,6 @@ namespace Tests
                 EegFileType = "DICOM (*.dcm)", SeriesDescr = "T1", DcmModality = "MR", SpacingMm = new[] { 1.0, 1.0, 1.0 } };
             m.GetBirthdate(true);
             return m;
-        }
-
-        /// <summary>
-        /// Answers the next message box shown on this thread; the function gives its caption, or null
-        /// while none came.
-        /// </summary>
-        static Func<string> AnswerNextBox(DialogResult answer)
-        {
-            string caption = null;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                if (box == null) return;
-                timer.Dispose();
-                caption = box.Text;
-                box.DialogResult = answer;
-            };
-            timer.Start();
-            return () => caption;
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using System.Xml;
 using iElecGeometryGenerator;
 using SolsaTo;
 using Xunit;
+using static Tests.Dialogs;
 
 namespace Tests
 {
@@ -39,22 +40,6 @@ namespace Tests
             var settings = new Settings();
             settings.ResetToDefaults();
             return settings;
-        }
-
-        static Func<bool> AnswerNextBox()
-        {
-            bool shown = false;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                if (box == null) return;
-                timer.Dispose();
-                shown = true;
-                box.DialogResult = DialogResult.OK;
-            };
-            timer.Start();
-            return () => shown;
         }
 
         static string[] Attrs(XmlNode parent, string element, string attr)
@@ -94,9 +79,9 @@ namespace Tests
             implant.HardwareElecGroupInfo[2].Dimensions = new[] { 4, 4 };
             missed = new List<string>();
             mmx = null;
-            Func<bool> box = AnswerNextBox();
+            Func<string> box = AnswerNextBox(DialogResult.OK);
             string mntg = MntgLib.GenMontageAndMmxFile(dir, implant, new MmxSettings(), ref missed, "Bi", "Ref", "RefOlap", "Av", "AvOlap", nonIEeg, ref mmx);
-            Assert.True(box()); // the missing contacts
+            Assert.NotNull(box()); // the missing contacts
             var doc = new XmlDocument();
             doc.Load(mntg);
             return doc;

@@ -10,6 +10,7 @@ using System.Xml;
 using iElecGeometryGenerator;
 using SolsaTo;
 using Xunit;
+using static Tests.Dialogs;
 
 namespace Tests
 {
@@ -94,16 +95,6 @@ namespace Tests
             action();
             timer.Dispose();
             return count;
-        }
-
-        static T C<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true).Single();
-        }
-
-        static Action Click(Control parent, string button)
-        {
-            return () => C<Button>(parent, button).PerformClick();
         }
 
         /// <summary>
