@@ -70,6 +70,29 @@ namespace Tests
         }
 
         [Fact]
+        public void NihonKohdenSettingsFileGetsTheToolbarSettings()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            string settings = Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "MMFrame")).FullName, "MMFrame.setting");
+            File.WriteAllText(settings, "<MMFrameSettings><setting Other=\"1\"/></MMFrameSettings>");
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\WOW6432Node\NFX\EegExMgr"))
+                key.SetValue("IniFilePath", Path.Combine(dir, "E12CFG.ini"));
+            try
+            {
+                Assert.True(PsOEMAction.FixNihonKohden());
+                var setting = System.Xml.Linq.XElement.Load(settings).Element("setting");
+                Assert.Equal("1", (string)setting.Attribute("Other"));
+                Assert.Equal("true", (string)setting.Attribute("MinimizeToolbar"));
+                Assert.Equal("Medium", (string)setting.Attribute("MMToolbarIconSize"));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\WOW6432Node\NFX");
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void SettingsAndLogUseTheInstalledSupportFolder()
         {
             string support = Path.Combine(Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "ProgramData", "Lanrelor");

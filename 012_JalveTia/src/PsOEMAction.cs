@@ -713,7 +713,7 @@ namespace JalveTia
                 string folder = Path.GetDirectoryName(sPath);
                 // The settings file is expected in an MMFrame folder next to the INI file named in
                 // the registry.
-                string settingsDocPath = Path.Combine(folder, "MMFrame\\MMFrame.setting");
+                string settingsDocPath = Path.Combine(folder, "MMFrame", "MMFrame.setting");
 
                 XmlDocument doc = new XmlDocument();
                 XmlNode rootNode = null;
