@@ -38,9 +38,10 @@ namespace Tests
 
         public FiffWriter Block(int block, Func<FiffWriter, FiffWriter> content) => content(Tag(104, 3, block)).Tag(105, 3, block);
 
-        // FIFF_CH_INFO: scanNo, logNo, kind, range 1, cal 1, coil type, 12 position floats, unit, unit_mul 0, name.
-        public FiffWriter Channel(string name, int kind, int unit) => Tag(203, 30, Enc(3, 1, 1, kind).Concat(Enc(4, 1, 1))
-            .Concat(Enc(3, 0)).Concat(Enc(4, new double[12])).Concat(Enc(3, unit, 0)).Concat(Encoding.ASCII.GetBytes(name.PadRight(16, '\0'))).ToArray());
+        // FIFF_CH_INFO: scanNo, logNo, kind, range 1, cal 1, coil type, 12 position floats (r0, ex, ey, ez: those given,
+        // then 0), unit, unit_mul 0, name.
+        public FiffWriter Channel(string name, int kind, int unit, params double[] position) => Tag(203, 30, Enc(3, 1, 1, kind).Concat(Enc(4, 1, 1))
+            .Concat(Enc(3, 0)).Concat(Enc(4, position.Concat(new double[12 - position.Length]).ToArray())).Concat(Enc(3, unit, 0)).Concat(Encoding.ASCII.GetBytes(name.PadRight(16, '\0'))).ToArray());
 
         public void Save(string path)
         {

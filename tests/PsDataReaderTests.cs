@@ -94,6 +94,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ChannelPositionsAreFloatsAndReloadReadsTheNewRate()
+        {
+            string first = Write(new FiffWriter().Block(100, m => m.Block(101, i => i.Tag(201, 4, 256)
+                .Channel("MEG 0113", 1, 201, 0.5, -0.25, 0.125, 0, 0.6, 0.8))));
+            string second = Write(new FiffWriter().Block(100, m => m.Block(101, i => i.Tag(201, 4, 500))));
+            FiffFile fiff = new FiffFile();
+            fiff.Load(first);
+            Assert.Equal(256, fiff.SamplingRate);
+            FiffChInfo meg = fiff.ChanInfo[0];
+            Assert.Equal(new[] { 0.5f, -0.25f, 0.125f, 0, 0.6f, 0.8f }, meg.r0.Concat(meg.ex));
+            fiff.Close();
+            fiff.Load(second);
+            Assert.Equal(500, fiff.SamplingRate);
+            fiff.Close();
+            File.Delete(first);
+            File.Delete(second);
+        }
+
+        [Fact]
         public void OpenOfMissingOrNonFiffFileFails()
         {
             string path = Path.GetTempFileName();

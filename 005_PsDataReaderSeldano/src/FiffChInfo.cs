@@ -58,32 +58,32 @@ namespace PsDataReaderSeldano
 
                 // Each vector takes three consecutive 4-byte slots: r0 at offsets 24-35, ex at
                 // 36-47, ey at 48-59 and ez at 60-71.
-                cic.r0.SetValue(FiffUtils.FiffToInt32(data, Position), 0);
+                cic.r0.SetValue(FiffUtils.FiffToFloat(data, Position), 0);
                 Position += 4;
-                cic.r0.SetValue(FiffUtils.FiffToInt32(data, Position), 1);
+                cic.r0.SetValue(FiffUtils.FiffToFloat(data, Position), 1);
                 Position += 4;
-                cic.r0.SetValue(FiffUtils.FiffToInt32(data, Position), 2);
-                Position += 4;
-
-                cic.ex.SetValue(FiffUtils.FiffToInt32(data, Position), 0);
-                Position += 4;
-                cic.ex.SetValue(FiffUtils.FiffToInt32(data, Position), 1);
-                Position += 4;
-                cic.ex.SetValue(FiffUtils.FiffToInt32(data, Position), 2);
+                cic.r0.SetValue(FiffUtils.FiffToFloat(data, Position), 2);
                 Position += 4;
 
-                cic.ey.SetValue(FiffUtils.FiffToInt32(data, Position), 0);
+                cic.ex.SetValue(FiffUtils.FiffToFloat(data, Position), 0);
                 Position += 4;
-                cic.ey.SetValue(FiffUtils.FiffToInt32(data, Position), 1);
+                cic.ex.SetValue(FiffUtils.FiffToFloat(data, Position), 1);
                 Position += 4;
-                cic.ey.SetValue(FiffUtils.FiffToInt32(data, Position), 2);
+                cic.ex.SetValue(FiffUtils.FiffToFloat(data, Position), 2);
                 Position += 4;
 
-                cic.ez.SetValue(FiffUtils.FiffToInt32(data, Position), 0);
+                cic.ey.SetValue(FiffUtils.FiffToFloat(data, Position), 0);
                 Position += 4;
-                cic.ez.SetValue(FiffUtils.FiffToInt32(data, Position), 1);
+                cic.ey.SetValue(FiffUtils.FiffToFloat(data, Position), 1);
                 Position += 4;
-                cic.ez.SetValue(FiffUtils.FiffToInt32(data, Position), 2);
+                cic.ey.SetValue(FiffUtils.FiffToFloat(data, Position), 2);
+                Position += 4;
+
+                cic.ez.SetValue(FiffUtils.FiffToFloat(data, Position), 0);
+                Position += 4;
+                cic.ez.SetValue(FiffUtils.FiffToFloat(data, Position), 1);
+                Position += 4;
+                cic.ez.SetValue(FiffUtils.FiffToFloat(data, Position), 2);
                 Position += 4;
 
                 // unit sits at offset 72 and unit_mul at offset 76. The Unit property combines

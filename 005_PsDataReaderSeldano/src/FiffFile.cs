@@ -57,6 +57,7 @@ namespace PsDataReaderSeldano
         {
             tagDir.Clear();
             m_SamplingRate = 0;
+            m_ParsedSamplingRates = false;
             m_channels = null;
             m_StartDateTime = DateTime.MinValue;
             m_Segments = null;
