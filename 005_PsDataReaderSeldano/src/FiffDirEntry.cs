@@ -248,7 +248,7 @@ namespace PsDataReaderSeldano
                 case FiffValueType.FIFFT_COMPLEX_DOUBLE:
                     {
                         // Return as a 2-element array real and imaginary
-                        return new float[2] { (float)FiffUtils.FiffToDouble(Data, 0), (float)FiffUtils.FiffToDouble(Data, 8) };
+                        return new double[2] { FiffUtils.FiffToDouble(Data, 0), FiffUtils.FiffToDouble(Data, 8) };
                     }
 
                 case FiffValueType.FIFFT_CH_INFO_STRUCT:

@@ -18,11 +18,13 @@ namespace PsDataReaderSeldano
         {
             var readerInfo = new PsReaderInfo();
             // Writing to HKLM needs administrative rights.
-            var regKey = Registry.LocalMachine.CreateSubKey(RegistryNode(readerInfo.ReaderID));
-            regKey.SetValue("CLSID", readerInfo.CLSID.ToString("B"));
-            regKey.SetValue("Name", readerInfo.Name);
-            regKey.SetValue("Wildcard", readerInfo.Wildcard);
-            regKey.SetValue("ReaderFlags", readerInfo.ReaderFlags, RegistryValueKind.DWord);
+            using (var regKey = Registry.LocalMachine.CreateSubKey(RegistryNode(readerInfo.ReaderID)))
+            {
+                regKey.SetValue("CLSID", readerInfo.CLSID.ToString("B"));
+                regKey.SetValue("Name", readerInfo.Name);
+                regKey.SetValue("Wildcard", readerInfo.Wildcard);
+                regKey.SetValue("ReaderFlags", readerInfo.ReaderFlags, RegistryValueKind.DWord);
+            }
         }
 
         public static void Unregister()
