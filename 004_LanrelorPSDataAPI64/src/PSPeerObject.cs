@@ -51,7 +51,16 @@ namespace Lanrelor.PSDataAPI64
 			this.m_pipe.Connect();
 			if (!s_bByteMode)
 				this.m_pipe.ReadMode = PipeTransmissionMode.Message;
-			Create();
+			try
+			{
+				Create();
+			}
+			catch
+			{
+				// No object reaches the caller to dispose, so the connection is closed here.
+				this.m_pipe.Close();
+				throw;
+			}
 		}
 
 		protected void WritePipe(MemoryStream ms)
@@ -279,22 +288,27 @@ namespace Lanrelor.PSDataAPI64
 		{
 			if (this.m_pipe != null)
 			{
-				using (MemoryStream ms = new MemoryStream())
+				try
 				{
-					ms.Write(3u);
+					using (MemoryStream ms = new MemoryStream())
+					{
+						ms.Write(3u);
 
-					ms.Write(this.m_uObjectId);
+						ms.Write(this.m_uObjectId);
 
-					this.WritePipe(ms);
+						this.WritePipe(ms);
+					}
+
+					using (MemoryStream response = ReadResponse())
+					{
+						ReadAndVerifyHResult(response);
+					}
 				}
-
-				using (MemoryStream response = ReadResponse())
+				finally
 				{
-					ReadAndVerifyHResult(response);
+					this.m_pipe.Close();
+					this.m_pipe = null;
 				}
-
-				this.m_pipe.Close();
-				this.m_pipe = null;
 			}
 		}
 	}
