@@ -150,8 +150,9 @@ namespace DeploySettingsTool
                     Params.Load();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show($"Saved configurations not loaded: {ex.Message}");
             }
 
 
@@ -191,32 +192,38 @@ namespace DeploySettingsTool
         // Browse folders to change from path
         private void bFromPathBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
-            dlg.SelectedPath = Params.ExtendFromPath(tbFromPath.Text);
-            if (dlg.ShowDialog() == DialogResult.OK)
+            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
             {
-                tbFromPath.Text = Params.CompactFromPath(dlg.SelectedPath);
+                dlg.SelectedPath = Params.ExtendFromPath(tbFromPath.Text);
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    tbFromPath.Text = Params.CompactFromPath(dlg.SelectedPath);
+                }
             }
         }
 
         // Browse folders to change destination path
         private void bDestPathBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
-            dlg.SelectedPath = tbDestPath.Text;
-            if (dlg.ShowDialog() == DialogResult.OK)
+            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
             {
-                tbDestPath.Text = dlg.SelectedPath;
+                dlg.SelectedPath = tbDestPath.Text;
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    tbDestPath.Text = dlg.SelectedPath;
+                }
             }
         }
 
         private void bSharePathBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
-            dlg.SelectedPath = tbSharePath.Text;
-            if (dlg.ShowDialog() == DialogResult.OK)
+            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
             {
-                tbSharePath.Text = dlg.SelectedPath;
+                dlg.SelectedPath = tbSharePath.Text;
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    tbSharePath.Text = dlg.SelectedPath;
+                }
             }
         }
 
@@ -241,30 +248,34 @@ namespace DeploySettingsTool
         // Show values from current PC
         private void bDestCurrent_Click(object sender, EventArgs e)
         {
-            FrmCurParams dlg = new FrmCurParams();
-            if (dlg.ShowDialog() == DialogResult.OK)
+            using (FrmCurParams dlg = new FrmCurParams())
             {
-                if (dlg.DefPath != null)
-                    tbDestPath.Text = dlg.DefPath;
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    if (dlg.DefPath != null)
+                        tbDestPath.Text = dlg.DefPath;
 
-                if (dlg.PrefType >= 0)
-                    SetPrefSelection(dlg.PrefType);
+                    if (dlg.PrefType >= 0)
+                        SetPrefSelection(dlg.PrefType);
 
-                if (dlg.UseShare >= 0)
-                    cbShare.Checked = (dlg.UseShare != 0);
+                    if (dlg.UseShare >= 0)
+                        cbShare.Checked = (dlg.UseShare != 0);
 
-                if (dlg.SharePath != null)
-                    tbSharePath.Text = dlg.SharePath;
+                    if (dlg.SharePath != null)
+                        tbSharePath.Text = dlg.SharePath;
+                }
             }
         }
 
         private void bImagingFolderBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
-            dlg.SelectedPath = tbImagingPath.Text;
-            if (dlg.ShowDialog() == DialogResult.OK)
+            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
             {
-                tbImagingPath.Text = dlg.SelectedPath;
+                dlg.SelectedPath = tbImagingPath.Text;
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    tbImagingPath.Text = dlg.SelectedPath;
+                }
             }
         }
 
@@ -445,35 +456,38 @@ namespace DeploySettingsTool
 
         private void butAdd_Click(object sender, EventArgs e)
         {
-            FrmInput frm = new FrmInput();
-            if (DialogResult.OK == frm.ShowDialog(this))
+            using (FrmInput frm = new FrmInput())
             {
-                Params.DeployConfigs[frm.Input] = new DeployParams.DeployConfig();
+                if (DialogResult.OK == frm.ShowDialog(this))
+                {
+                    Params.DeployConfigs[frm.Input] = new DeployParams.DeployConfig();
 
-                Params.SelectedDeployConfigName = frm.Input;
-                UpdateConfigList();
+                    Params.SelectedDeployConfigName = frm.Input;
+                    UpdateConfigList();
+                }
             }
         }
 
         private void butRename_Click(object sender, EventArgs e)
         {
-            FrmInput frm = new FrmInput();
-
-            string oldName = frm.Input = Params.SelectedDeployConfigName;
-            if (DialogResult.OK == frm.ShowDialog(this))
+            using (FrmInput frm = new FrmInput())
             {
-                string newName = frm.Input;
-
-                if (newName != oldName)
+                string oldName = frm.Input = Params.SelectedDeployConfigName;
+                if (DialogResult.OK == frm.ShowDialog(this))
                 {
-                    // save current data and add a copy under different name
-                    UpdateData(true);
-                    Params.DeployConfigs[newName] = Params.DeployConfigs[Params.SelectedDeployConfigName];
+                    string newName = frm.Input;
 
-                    Params.SelectedDeployConfigName = newName;
-                    Params.DeployConfigs.Remove(oldName);
+                    if (newName != oldName)
+                    {
+                        // save current data and add a copy under different name
+                        UpdateData(true);
+                        Params.DeployConfigs[newName] = Params.DeployConfigs[Params.SelectedDeployConfigName];
 
-                    UpdateConfigList();
+                        Params.SelectedDeployConfigName = newName;
+                        Params.DeployConfigs.Remove(oldName);
+
+                        UpdateConfigList();
+                    }
                 }
             }
         }

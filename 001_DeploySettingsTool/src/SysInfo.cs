@@ -22,12 +22,14 @@ namespace DeploySettingsTool
            try
             {
             // Display OS        
-            ManagementObjectSearcher oSearcher = new ManagementObjectSearcher();
+            using (ManagementObjectSearcher oSearcher = new ManagementObjectSearcher())
+            {
             oSearcher.Query = new ObjectQuery("SELECT * FROM Win32_OperatingSystem");
 
             // Win32_OperatingSystem usually returns a single instance. CSDVersion is null when no
             // service pack is installed, which logs as empty text.
-            foreach(ManagementObject mo in oSearcher.Get())
+            using (ManagementObjectCollection oOSCollection = oSearcher.Get())
+            foreach(ManagementObject mo in oOSCollection)
             {
                 log.Info("{0}, {1}",mo["Caption"],mo["CSDVersion"]);
                 log.Info("OSLanguage={0}, CodeSet={1}, Locale={2}",mo["OSLanguage"],mo["CodeSet"],mo ["Locale"]);
@@ -39,6 +41,7 @@ namespace DeploySettingsTool
             string sNumProcessors = "";
             oSearcher.Query = new ObjectQuery("SELECT * FROM Win32_ComputerSystem");
             ManagementObjectCollection oReturnCollection = oSearcher.Get (); 
+            using (oReturnCollection)
             foreach (ManagementObject oReturn in oReturnCollection)
             {
                 // Bytes are converted to GiB, for example 17179869184 bytes gives 16.00 Gb.
@@ -51,6 +54,7 @@ namespace DeploySettingsTool
             oSearcher.Query = new ObjectQuery("SELECT * FROM Win32_Processor");
             int iNumCores = 0; 
             oReturnCollection = oSearcher.Get (); 
+            using (oReturnCollection)
             foreach (ManagementObject oReturn in oReturnCollection)
             {
                     // Cores are summed over all processor sockets, for example two sockets with 8
@@ -59,6 +63,7 @@ namespace DeploySettingsTool
             }
 
             log.Info("NumberOfProcessors={0}, NumberOfCores={1}",sNumProcessors, iNumCores);
+            }
             }
             catch (System.Exception e)
             {

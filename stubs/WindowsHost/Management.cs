@@ -22,7 +22,7 @@ namespace System.Management
         public string QueryString { get; set; }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         public ManagementObjectSearcher()
         {
@@ -50,6 +50,10 @@ namespace System.Management
                     : instance.Where(p => selected.Contains(p.Key, StringComparer.OrdinalIgnoreCase)).ToDictionary(p => p.Key, p => p.Value)));
             }
             return result;
+        }
+
+        public void Dispose()
+        {
         }
     }
 
