@@ -192,38 +192,32 @@ namespace DeploySettingsTool
         // Browse folders to change from path
         private void bFromPathBrowse_Click(object sender, EventArgs e)
         {
-            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
+            dlg.SelectedPath = Params.ExtendFromPath(tbFromPath.Text);
+            if (dlg.ShowDialog() == DialogResult.OK)
             {
-                dlg.SelectedPath = Params.ExtendFromPath(tbFromPath.Text);
-                if (dlg.ShowDialog() == DialogResult.OK)
-                {
-                    tbFromPath.Text = Params.CompactFromPath(dlg.SelectedPath);
-                }
+                tbFromPath.Text = Params.CompactFromPath(dlg.SelectedPath);
             }
         }
 
         // Browse folders to change destination path
         private void bDestPathBrowse_Click(object sender, EventArgs e)
         {
-            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
+            dlg.SelectedPath = tbDestPath.Text;
+            if (dlg.ShowDialog() == DialogResult.OK)
             {
-                dlg.SelectedPath = tbDestPath.Text;
-                if (dlg.ShowDialog() == DialogResult.OK)
-                {
-                    tbDestPath.Text = dlg.SelectedPath;
-                }
+                tbDestPath.Text = dlg.SelectedPath;
             }
         }
 
         private void bSharePathBrowse_Click(object sender, EventArgs e)
         {
-            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
+            dlg.SelectedPath = tbSharePath.Text;
+            if (dlg.ShowDialog() == DialogResult.OK)
             {
-                dlg.SelectedPath = tbSharePath.Text;
-                if (dlg.ShowDialog() == DialogResult.OK)
-                {
-                    tbSharePath.Text = dlg.SelectedPath;
-                }
+                tbSharePath.Text = dlg.SelectedPath;
             }
         }
 
@@ -248,34 +242,30 @@ namespace DeploySettingsTool
         // Show values from current PC
         private void bDestCurrent_Click(object sender, EventArgs e)
         {
-            using (FrmCurParams dlg = new FrmCurParams())
+            using FrmCurParams dlg = new FrmCurParams();
+            if (dlg.ShowDialog() == DialogResult.OK)
             {
-                if (dlg.ShowDialog() == DialogResult.OK)
-                {
-                    if (dlg.DefPath != null)
-                        tbDestPath.Text = dlg.DefPath;
+                if (dlg.DefPath != null)
+                    tbDestPath.Text = dlg.DefPath;
 
-                    if (dlg.PrefType >= 0)
-                        SetPrefSelection(dlg.PrefType);
+                if (dlg.PrefType >= 0)
+                    SetPrefSelection(dlg.PrefType);
 
-                    if (dlg.UseShare >= 0)
-                        cbShare.Checked = (dlg.UseShare != 0);
+                if (dlg.UseShare >= 0)
+                    cbShare.Checked = (dlg.UseShare != 0);
 
-                    if (dlg.SharePath != null)
-                        tbSharePath.Text = dlg.SharePath;
-                }
+                if (dlg.SharePath != null)
+                    tbSharePath.Text = dlg.SharePath;
             }
         }
 
         private void bImagingFolderBrowse_Click(object sender, EventArgs e)
         {
-            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
+            dlg.SelectedPath = tbImagingPath.Text;
+            if (dlg.ShowDialog() == DialogResult.OK)
             {
-                dlg.SelectedPath = tbImagingPath.Text;
-                if (dlg.ShowDialog() == DialogResult.OK)
-                {
-                    tbImagingPath.Text = dlg.SelectedPath;
-                }
+                tbImagingPath.Text = dlg.SelectedPath;
             }
         }
 
@@ -456,38 +446,35 @@ namespace DeploySettingsTool
 
         private void butAdd_Click(object sender, EventArgs e)
         {
-            using (FrmInput frm = new FrmInput())
+            using FrmInput frm = new FrmInput();
+            if (DialogResult.OK == frm.ShowDialog(this))
             {
-                if (DialogResult.OK == frm.ShowDialog(this))
-                {
-                    Params.DeployConfigs[frm.Input] = new DeployParams.DeployConfig();
+                Params.DeployConfigs[frm.Input] = new DeployParams.DeployConfig();
 
-                    Params.SelectedDeployConfigName = frm.Input;
-                    UpdateConfigList();
-                }
+                Params.SelectedDeployConfigName = frm.Input;
+                UpdateConfigList();
             }
         }
 
         private void butRename_Click(object sender, EventArgs e)
         {
-            using (FrmInput frm = new FrmInput())
+            using FrmInput frm = new FrmInput();
+
+            string oldName = frm.Input = Params.SelectedDeployConfigName;
+            if (DialogResult.OK == frm.ShowDialog(this))
             {
-                string oldName = frm.Input = Params.SelectedDeployConfigName;
-                if (DialogResult.OK == frm.ShowDialog(this))
+                string newName = frm.Input;
+
+                if (newName != oldName)
                 {
-                    string newName = frm.Input;
+                    // save current data and add a copy under different name
+                    UpdateData(true);
+                    Params.DeployConfigs[newName] = Params.DeployConfigs[Params.SelectedDeployConfigName];
 
-                    if (newName != oldName)
-                    {
-                        // save current data and add a copy under different name
-                        UpdateData(true);
-                        Params.DeployConfigs[newName] = Params.DeployConfigs[Params.SelectedDeployConfigName];
+                    Params.SelectedDeployConfigName = newName;
+                    Params.DeployConfigs.Remove(oldName);
 
-                        Params.SelectedDeployConfigName = newName;
-                        Params.DeployConfigs.Remove(oldName);
-
-                        UpdateConfigList();
-                    }
+                    UpdateConfigList();
                 }
             }
         }
