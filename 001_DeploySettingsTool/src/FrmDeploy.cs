@@ -150,8 +150,9 @@ namespace DeploySettingsTool
                     Params.Load();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show($"Saved configurations not loaded: {ex.Message}");
             }
 
 
@@ -191,7 +192,7 @@ namespace DeploySettingsTool
         // Browse folders to change from path
         private void bFromPathBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
             dlg.SelectedPath = Params.ExtendFromPath(tbFromPath.Text);
             if (dlg.ShowDialog() == DialogResult.OK)
             {
@@ -202,7 +203,7 @@ namespace DeploySettingsTool
         // Browse folders to change destination path
         private void bDestPathBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
             dlg.SelectedPath = tbDestPath.Text;
             if (dlg.ShowDialog() == DialogResult.OK)
             {
@@ -212,7 +213,7 @@ namespace DeploySettingsTool
 
         private void bSharePathBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
             dlg.SelectedPath = tbSharePath.Text;
             if (dlg.ShowDialog() == DialogResult.OK)
             {
@@ -241,7 +242,7 @@ namespace DeploySettingsTool
         // Show values from current PC
         private void bDestCurrent_Click(object sender, EventArgs e)
         {
-            FrmCurParams dlg = new FrmCurParams();
+            using FrmCurParams dlg = new FrmCurParams();
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 if (dlg.DefPath != null)
@@ -260,7 +261,7 @@ namespace DeploySettingsTool
 
         private void bImagingFolderBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
             dlg.SelectedPath = tbImagingPath.Text;
             if (dlg.ShowDialog() == DialogResult.OK)
             {
@@ -445,7 +446,7 @@ namespace DeploySettingsTool
 
         private void butAdd_Click(object sender, EventArgs e)
         {
-            FrmInput frm = new FrmInput();
+            using FrmInput frm = new FrmInput();
             if (DialogResult.OK == frm.ShowDialog(this))
             {
                 Params.DeployConfigs[frm.Input] = new DeployParams.DeployConfig();
@@ -457,7 +458,7 @@ namespace DeploySettingsTool
 
         private void butRename_Click(object sender, EventArgs e)
         {
-            FrmInput frm = new FrmInput();
+            using FrmInput frm = new FrmInput();
 
             string oldName = frm.Input = Params.SelectedDeployConfigName;
             if (DialogResult.OK == frm.ShowDialog(this))
