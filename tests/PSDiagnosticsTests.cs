@@ -76,6 +76,29 @@ namespace Tests
         }
 
         [Fact]
+        public void NewP14InstrumentsReferToTheP14EngineWhateverItsRefId()
+        {
+            const string P14 = "{685F1CA1-03E3-450F-BBD2-85530414FA72}", Fft = "<Engine EngineName=\"Fft\" ClsId=\"{E0}\" RefId=\"1\"/>";
+            // another engine holds RefId 1; then also a P14 engine with RefId 2 but no P14 instruments
+            foreach (var engines in new[] { Fft, Fft + "<Engine EngineName=\"P14\" ClsId=\"" + P14 + "\" RefId=\"2\"/>" })
+            {
+                string source = Path.GetTempFileName(), result = Path.GetTempFileName();
+                File.WriteAllText(source, "<Page Version=\"12\"><Instruments><Montage>" + engines +
+                    "<Instrument Name=\"Power\" InstanceID=\"{C1}\" ClsId=\"{C0}\"><Engine RefId=\"1\"/></Instrument></Montage></Instruments></Page>");
+                Assert.DoesNotContain("ERROR", RunForm(source, result, ""));
+                var montage = new XmlDocument();
+                montage.Load(result);
+                var refIds = montage.SelectNodes("//Montage/Engine").Cast<XmlElement>().Select(n => n.GetAttribute("RefId")).ToArray();
+                Assert.Equal(refIds.Distinct().Count(), refIds.Length);
+                string refIdP14 = ((XmlElement)montage.SelectSingleNode("//Montage/Engine[@ClsId='" + P14 + "']")).GetAttribute("RefId");
+                Assert.Equal(new[] { refIdP14, refIdP14 },
+                    montage.SelectNodes("//Montage/Instrument[@ClsId='{934F0588-2F91-4F05-B2FB-061775E3CDAC}']/Engine").Cast<XmlElement>().Select(n => n.GetAttribute("RefId")));
+                File.Delete(source);
+                File.Delete(result);
+            }
+        }
+
+        [Fact]
         public void EmptyOrMissingSourceIsLoggedAsError()
         {
             string result = Path.Combine(Path.GetTempPath(), "PSDiagnosticsNoResult.mmx");

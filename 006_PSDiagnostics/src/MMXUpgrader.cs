@@ -43,6 +43,9 @@ namespace PSDiagnostics
 
         private JalveTia.IDeployLog log;
 
+        // RefId of the P14 engine, set by AddSzP14 before the P14 nodes are built
+        private string refIdP14;
+
         Dictionary<string, string> InsertPlacePanelAndTrend;
 
         internal void Run(JalveTia.IDeployLog log)
@@ -207,10 +210,12 @@ namespace PSDiagnostics
 
             XmlNode engineP14 = null;
             XmlNode lastEngine = null;
+            var usedRefIds = new List<string>();
 
             foreach (XmlNode engine in engines.SelectNodes("Engine"))
             {
                 lastEngine = engine;
+                usedRefIds.Add(((XmlElement)engine).GetAttribute("RefId"));
                 if (engine.Attributes["ClsId"].Value == "{685F1CA1-03E3-450F-BBD2-85530414FA72}")
                 {
                     // seizure detector P14
@@ -221,10 +226,16 @@ namespace PSDiagnostics
 
             if (engineP14 != null)
             {
+                refIdP14 = ((XmlElement)engineP14).GetAttribute("RefId");
                 log.Info("Engine SeizureProbabilityP14 already exists");
             }
             else
             {
+                // RefIds.EngineSzP14 unless another engine has it, else the next free number
+                var refId = (int)RefIds.EngineSzP14;
+                while (usedRefIds.Contains(refId.ToString()))
+                    refId++;
+                refIdP14 = refId.ToString();
                 engineP14 = BuildP14SzXmlNode(P14SzElem.Engine, root.OwnerDocument);
                 // If the montage has no Engine children, lastEngine is null and InsertAfter puts
                 // the new engine at the start of the montage.
@@ -394,10 +405,9 @@ namespace PSDiagnostics
             var instID = Guid.NewGuid().ToString("B").ToUpper();
             xmlString = xmlString.Replace("{InstanceID}", instID);
 
-            // The new engine and the instrument Engine references get the same RefId from
-            // RefIds.EngineSzP14 ("1"), which links them to each other.
-            var refId = ((int)RefIds.EngineSzP14).ToString();
-            xmlString = xmlString.Replace("{RefId}", refId);
+            // The new engine and the instrument Engine references get the same RefId, that of
+            // the P14 engine chosen by AddSzP14, which links them to each other.
+            xmlString = xmlString.Replace("{RefId}", refIdP14);
 
             var doc2 = new XmlDocument();
             doc2.LoadXml(xmlString);
