@@ -685,8 +685,9 @@ namespace PSDiagnosticsSvc
                     // which logs it.
                     if (ee.Response == null)
                         throw;
-                    var resp = (HttpWebResponse)ee.Response;
-                    QLog.Log(QLog.Severity.ERROR, $"Upload fail: {ee.Message}");
+                    // The error response is closed so its connection is free for the next upload.
+                    using (var resp = (HttpWebResponse)ee.Response)
+                        QLog.Log(QLog.Severity.ERROR, $"Upload fail: {ee.Message}");
                 }
                 catch
                 {
