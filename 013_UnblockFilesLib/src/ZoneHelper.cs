@@ -67,17 +67,17 @@ namespace UnblockFilesLib {
                     zone = (IZoneIdentifier)persistFile;
                     zone.GetId(out zoneNum);
                 } catch (FileNotFoundException) {
-                    // Missing file and denied access map to two sentinel zones that the check
-                    // below treats as nothing to remove. Zone stays null on these paths, so
-                    // returning there keeps it from being used.
+                    // A missing file maps to a sentinel zone that the check below treats as
+                    // nothing to remove. Zone stays null on this path, so returning there keeps
+                    // it from being used.
                     zoneNum = URLZONE.PREDEFINED_MIN;
                 } catch (UnauthorizedAccessException) {
-                    zoneNum = URLZONE.INVALID;
+                    // Denied access goes to the caller: the zone could not be removed.
+                    throw;
                 }
                 
                 // If we didn't find any zone info, return
                 if (zoneNum == URLZONE.PREDEFINED_MIN || zoneNum == URLZONE.INVALID) {
-                    // Denied access also lands here, so this message covers both cases.
                     Console.WriteLine("Nothing to remove on '" + filename + "'");
                     return;
                 }
