@@ -73,9 +73,6 @@ namespace PSDiagnosticsSvc
                 _timer.Elapsed += new ElapsedEventHandler(OnTimerTick);
             }
 
-            // Stop() cleared it, so a Start() after Stop() must set it again for OnTimerTick to
-            // restart the timer.
-            _bContinueRunning = true;
             _timer.Start();
 
             QLog.Log(QLog.Severity.INFO, string.Format("{0} Periodic License Request started.  Initial delay: {1} seconds", sFn, _config.PeriodicLicenseRequest.InitialIntervalSeconds));
