@@ -124,6 +124,46 @@ namespace Tests
         }
 
         [Fact]
+        public void StudyWhoseFilenameOnlyChangedCaseIsNotQueuedAgain()
+        {
+            string db = Path.GetTempFileName(), file = Path.GetTempFileName(), other = Path.GetTempFileName();
+            double now = DateTime.Now.ToOADate();
+            DatabasePoller poller = Poller(db, Study(1, file, now));
+            typeof(DatabasePoller).GetField("_pollPeriod", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(poller, TimeSpan.FromSeconds(1));
+            Thread poll = Start(poller);
+            try
+            {
+                WaitFor(Line("Success", file));
+                // the same study as before, and a new one whose success shows that the poll has seen both
+                File.WriteAllText(db, "<PSDatabase>" + Study(1, file.ToUpperInvariant(), now) + Study(2, other, now) + "</PSDatabase>");
+                string log = WaitFor(Line("Success", other));
+                Assert.Matches(Line("Success", other), log);
+                Assert.DoesNotMatch(Line("Queued", file.ToUpperInvariant()), log);
+            }
+            finally
+            {
+                poll.Abort();
+            }
+        }
+
+        [Fact]
+        public void DetectorOutputLargerThanPipeBufferSucceeds()
+        {
+            // the detector repeats the threshold's text: 100,000 digits fill the pipe's 64 KiB
+            string db = Path.GetTempFileName(), file = Path.GetTempFileName();
+            Thread poll = Start(Poller(db, Study(1, file, DateTime.Now.ToOADate(), seconds: 2), "/perceptionthreshold=0.2" + new string('0', 100000)));
+            try
+            {
+                string log = WaitFor(Line("(Success|Failure)", file));
+                Assert.Matches(Line("Success", file), log);
+            }
+            finally
+            {
+                poll.Abort();
+            }
+        }
+
+        [Fact]
         public void InvalidJobsOrThresholdExits1()
         {
             Assert.Equal(1, Run(out string output, "/Jobs=many"));

@@ -66,7 +66,7 @@ namespace PsTestHarness
         public override int GetHashCode()
         {
             var hash = 27;
-            hash = (13 * hash) + Filename.GetHashCode();
+            hash = (13 * hash) + StringComparer.InvariantCultureIgnoreCase.GetHashCode(Filename);
             hash = (13 * hash) + StudyId.GetHashCode();
             hash = (13 * hash) + StartTime.GetHashCode();
             return hash;
@@ -177,6 +177,9 @@ namespace PsTestHarness
             // returns at once.
             var milliseconds = Convert.ToInt32(_duration.TotalMilliseconds * TimeoutMultiplier);
             p.Start();
+            // Both streams are read while the tool runs, so it never blocks on a full pipe.
+            var stdErr = p.StandardError.ReadToEndAsync();
+            var stdOut = p.StandardOutput.ReadToEndAsync();
             var completed = p.WaitForExit(milliseconds);
             if (!completed)
             {
@@ -199,16 +202,19 @@ namespace PsTestHarness
                 else
                     StdErr += "The process timed out but could not be terminated." + Environment.NewLine;
 
-                // Whatever the tool wrote before the timeout is still kept, and the study is
-                // marked failed.
-                StdErr += p.StandardError.ReadToEnd();
-                StdOut += p.StandardOutput.ReadToEnd();
+                // Whatever the tool wrote before the timeout is still kept once its streams close
+                // within a second, and the study is marked failed.
+                if (Task.WaitAll(new Task[] { stdErr, stdOut }, 1000))
+                {
+                    StdErr += stdErr.Result;
+                    StdOut += stdOut.Result;
+                }
                 State = StudyState.Failed;
                 return;
             }
 
-            StdErr += p.StandardError.ReadToEnd();
-            var tmp = p.StandardOutput.ReadToEnd();
+            StdErr += stdErr.Result;
+            var tmp = stdOut.Result;
             StdOut += tmp;
             //ignoring the possibility of lost data since the run completed
             State = p.ExitCode == 0 ? StudyState.Succeeded : StudyState.Failed;
