@@ -19,6 +19,12 @@ namespace PsTestHarness
 
         private static ConQuickEditDisable _conQuickEditDisable;
 
+        /// <summary>
+        /// Kept in a field for the life of the process, so the delegate that native code calls is
+        /// never collected.
+        /// </summary>
+        private static readonly HandlerRoutine _handler = Handler;
+
         [DllImport("Kernel32")]
         private static extern bool SetConsoleCtrlHandler(HandlerRoutine handlerRoutine, bool add);
 
@@ -29,7 +35,7 @@ namespace PsTestHarness
             // The handler is registered before anything else so that Ctrl+C, closing the console,
             // logoff or shutdown always restores the console mode saved by ConQuickEditDisable
             // before the process exits.
-            SetConsoleCtrlHandler(Handler, true);
+            SetConsoleCtrlHandler(_handler, true);
 
             //Get the arguments to the program.
             List<string> arguments = new List<string>(args).ConvertAll(s => s.ToLower());
