@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -45,10 +46,12 @@ namespace Tests
         }
 
         /// <summary>Runs the polling loop on a thread of its own, logging the detector's output too.</summary>
-        static Thread Start(DatabasePoller poller)
+        static Thread Start(DatabasePoller poller, string culture = null)
         {
             Logger.LogFileLevel = Logger.LogLevel.Debug;
             var thread = new Thread(poller.PollDatabase) { IsBackground = true };
+            if (culture != null)
+                thread.CurrentCulture = new CultureInfo(culture);
             thread.Start();
             return thread;
         }
@@ -147,6 +150,21 @@ namespace Tests
         }
 
         [Fact]
+        public void PollUnderCommaDecimalCultureFindsStudies()
+        {
+            string db = Path.GetTempFileName(), file = Path.GetTempFileName();
+            Thread poll = Start(Poller(db, Study(1, file, DateTime.Now.ToOADate())), "de-DE");
+            try
+            {
+                Assert.Matches(Line("Success", file), WaitFor(Line("Success", file)));
+            }
+            finally
+            {
+                poll.Abort();
+            }
+        }
+
+        [Fact]
         public void DetectorOutputLargerThanPipeBufferSucceeds()
         {
             // the detector repeats the threshold's text: 100,000 digits fill the pipe's 64 KiB
@@ -160,6 +178,27 @@ namespace Tests
             finally
             {
                 poll.Abort();
+            }
+        }
+
+        [Fact]
+        public void SingleProcessorRunsStudiesByDefault()
+        {
+            string db = PsCommonSettings.DBPath, content = File.ReadAllText(db), file = Path.GetTempFileName();
+            // starts just after the harness does, so the first poll takes it
+            File.WriteAllText(db, "<PSDatabase>" + Study(1, file, DateTime.Now.AddSeconds(5).ToOADate()) + "</PSDatabase>");
+            var start = new ProcessStartInfo("taskset", "-c 0 mono \"" + Exe + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process p = Process.Start(start))
+            {
+                try
+                {
+                    Assert.Matches(Line("Success", file), WaitFor(Line("Success", file)));
+                }
+                finally
+                {
+                    p.Kill();
+                    File.WriteAllText(db, content);
+                }
             }
         }
 

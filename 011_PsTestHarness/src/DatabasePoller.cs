@@ -2,6 +2,7 @@ using PSDBHandlerLib;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -12,7 +13,7 @@ namespace PsTestHarness
 {
     class DatabasePoller
     {
-        private readonly int _maxTasks = Environment.ProcessorCount - 1;
+        private readonly int _maxTasks = Math.Max(1, Environment.ProcessorCount - 1);
         private readonly TimeSpan _pollPeriod = new TimeSpan(0, 0, 60);
         /// <summary>
         /// Studies whose StartTime is older than this before the current poll, or older than
@@ -215,7 +216,7 @@ namespace PsTestHarness
                 StringBuilder sbWeekday = new StringBuilder();
                 // Same expiration bound as the pruning, computed with the current _thisPollStart,
                 // so only studies that would survive pruning are fetched.
-                sbWeekday.Append($"Date > {_expiration.ToOADate()}");
+                sbWeekday.Append($"Date > {_expiration.ToOADate().ToString(CultureInfo.InvariantCulture)}");
 
                 // Build or'd list of station filters
                 StringBuilder sbStation = new StringBuilder();
@@ -302,9 +303,8 @@ namespace PsTestHarness
         {
             Stopwatch sw = new Stopwatch();
             sw.Start();
-            // The stopwatch is never reset but its total elapsed time is subtracted on every pass,
-            // so time left falls faster than real time. Example: 60000 ms with passes ending at 10
-            // s and 25 s leaves 60000 - 10000 - 25000 = 25000 ms, not 35000.
+            // The stopwatch is restarted after each pass's time is subtracted, so time left falls
+            // with real time. Example: 60000 ms with passes ending at 10 s and 25 s leaves 35000 ms.
             while (millisecondsTimeout > 0)
             {
                 if (tasks.Count > 0)
@@ -330,6 +330,7 @@ namespace PsTestHarness
                     Thread.Sleep(millisecondsTimeout);
                 }
                 millisecondsTimeout -= Convert.ToInt32(sw.ElapsedMilliseconds);
+                sw.Restart();
             }
         }
 
