@@ -264,7 +264,7 @@ DESCRIPTION
       any given time. It is recommended to not exceed the default
       value to avoid an unresponsive system.
 
-      DEFAULT: The number of supported hardware threads minus one.
+      DEFAULT: The number of supported hardware threads minus one, at least one.
         (This allows for one thread to handle user interaction and
         other programs.)
 
