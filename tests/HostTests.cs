@@ -1,7 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using JalveTia;
+using log4net;
+using log4net.Appender;
+using log4net.Repository.Hierarchy;
 using Microsoft.Win32;
 using Xunit;
 
@@ -102,6 +107,37 @@ namespace Tests
 
             PSLog.Core.Error("host test entry");
             Assert.Contains("host test entry", File.ReadAllText(Path.Combine(support, "Log", "Lanrelor.log")));
+        }
+
+        [Fact]
+        public void AnotherThreadSeesTheLogOnlyOnceItIsSetUp()
+        {
+            FieldInfo field = typeof(PSLog).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static);
+            object installed = PSLog.Instance;
+            Logger root = ((Hierarchy)LogManager.GetRepository()).Root;
+            IAppender[] appenders = root.Appenders.ToArray();
+            // Set up again a number of times, as the other thread may come too late to see it half done.
+            for (int i = 0; i < 20; i++)
+            {
+                field.SetValue(null, null);
+                ILog seen = null;
+                var waiting = new ManualResetEventSlim();
+                var reader = new Thread(() => { waiting.Set(); while (field.GetValue(null) == null) { } seen = PSLog.Core; }) { IsBackground = true };
+                try
+                {
+                    reader.Start();
+                    waiting.Wait();
+                    Assert.NotNull(PSLog.Core);
+                    Assert.True(reader.Join(10000));
+                    Assert.NotNull(seen);
+                }
+                finally
+                {
+                    foreach (IAppender appender in root.Appenders.ToArray().Except(appenders))
+                        root.RemoveAppender(appender).Close();
+                    field.SetValue(null, installed);
+                }
+            }
         }
     }
 }

@@ -15,23 +15,25 @@ namespace JalveTia
     /// </summary>
     public sealed class PSLog
     {
-        private static PSLog m_instance = null;
+        private static volatile PSLog m_instance = null;
         public static PSLog Instance
         {
             get
             {
                 if (m_instance == null)
                 {
-                    // Double-checked lock, so only one thread builds and initialises the instance.
+                    // Double-checked lock, so only one thread builds and initialises the instance;
+                    // it is published only once set up, so no other thread sees it half made.
                     lock (syncRoot)
                     {
                         if (m_instance == null)
                         {
-                            m_instance = new PSLog();
-                            m_instance.InitSettings();
+                            PSLog instance = new PSLog();
+                            instance.InitSettings();
                             // bInited is set only after InitSettings, so the LogName setter stays
                             // open until setup finishes.
-                            m_instance.bInited = true;
+                            instance.bInited = true;
+                            m_instance = instance;
                         }
                     }
                 }
