@@ -110,6 +110,21 @@ namespace Tests
         }
 
         [Fact]
+        public void XltekServiceRunsAgainWhenItsSetupFails()
+        {
+            Assert.True(PsOEMAction.StartService("XLAnalyzerSrv"));
+            try
+            {
+                Assert.False(PsOEMAction.FixXltek(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
+                Assert.True(PsOEMAction.ServiceActive("XLAnalyzerSrv"));
+            }
+            finally
+            {
+                PsOEMAction.StopServiceRetry("XLAnalyzerSrv", null, false);
+            }
+        }
+
+        [Fact]
         public void AnotherThreadSeesTheLogOnlyOnceItIsSetUp()
         {
             FieldInfo field = typeof(PSLog).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static);

@@ -408,8 +408,8 @@ namespace JalveTia
             // Stop the collector
             bool bStarted = false;
 
-            // Only a service that was active before is restarted at the end. The service is not
-            // restarted if a later step returns early.
+            // Only a service that was active before is restarted, at the end or when a later step
+            // fails.
             if (ServiceActive(XltekSvcName))
             {
                 if (log != null) { log.Info("Stopping the " + XltekSvcName + " service..."); }
@@ -462,6 +462,7 @@ namespace JalveTia
             catch (Exception ex)
             {
                 if (log != null) { log.Error("Unable to resolve MMX path: \"{0}\"", ex.Message); }
+                if (bStarted) { StartService(XltekSvcName, log); }
                 return false;
             }
             if (log != null) { log.Info("> MMX path = {0}", sMMXPath); }
@@ -525,6 +526,7 @@ namespace JalveTia
             catch (Exception ex)
             {
                 if (log != null) { log.Error(ex.Message); }
+                if (bStarted) { StartService(XltekSvcName, log); }
                 return false;
             }
 
