@@ -125,6 +125,27 @@ namespace Tests
         }
 
         [Fact]
+        public void CommonSettingsWithoutTheirKeyReadDefaultsAndTheSetterCreatesIt()
+        {
+            string path = IntPtr.Size == 8 ? @"SOFTWARE\Wow6432Node\Lanrelor\Common\Settings" : @"SOFTWARE\Lanrelor\Common\Settings";
+            string support = PsCommonSettings.CurrentSupportFilePath;
+            Registry.LocalMachine.DeleteSubKeyTree(path);
+            try
+            {
+                Assert.Equal(PsCommonSettings.DefaultSupportFileDir, PsCommonSettings.SupportFileDir);
+                Assert.Null(PsCommonSettings.CurrentSupportFileDir);
+                Assert.Equal(-1, PsCommonSettings.CurrentShareType);
+                PsCommonSettings.CurrentSupportFilePath = support;
+                Assert.Equal(support, PsCommonSettings.SupportFileDir);
+            }
+            finally
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(path))
+                    key.SetValue("SupportFilePath", support);
+            }
+        }
+
+        [Fact]
         public void AnotherThreadSeesTheLogOnlyOnceItIsSetUp()
         {
             FieldInfo field = typeof(PSLog).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static);

@@ -25,24 +25,24 @@ namespace JalveTia
             if (IntPtr.Size == 8)
                 subKey = @"SOFTWARE\Wow6432Node\Lanrelor\Common\Settings";
 
-            // OpenSubKey returns null when the key is missing, so every getter and setter below
-            // then throws NullReferenceException.
-            return Registry.LocalMachine.OpenSubKey(subKey, writable);
+            // OpenSubKey returns null when the key is missing, so the getters below then give their
+            // defaults; a writable key is created when missing, so the setters can make it.
+            return writable ? Registry.LocalMachine.CreateSubKey(subKey) : Registry.LocalMachine.OpenSubKey(subKey);
         }
 
         public static string CurrentSupportFileDir
         {
             // Returns null when the value is absent; SupportFileDir falls back to the default path
             // instead.
-            get { return (string)LanrelorCommonSettingsKey().GetValue("SupportFilePath"); }
-            set { LanrelorCommonSettingsKey(true).SetValue("SupportFilePath", value); }
+            get { using (RegistryKey key = LanrelorCommonSettingsKey()) { return (string)key?.GetValue("SupportFilePath"); } }
+            set { using (RegistryKey key = LanrelorCommonSettingsKey(true)) { key.SetValue("SupportFilePath", value); } }
         }
 
         public static string SupportFileDir
         {
             // The default is used only when the value is missing, not when it is an empty string.
-            get { return (string)LanrelorCommonSettingsKey().GetValue("SupportFilePath", DefaultSupportFileDir); }
-            set { LanrelorCommonSettingsKey(true).SetValue("SupportFilePath", value); }
+            get { using (RegistryKey key = LanrelorCommonSettingsKey()) { return (string)key?.GetValue("SupportFilePath", DefaultSupportFileDir) ?? DefaultSupportFileDir; } }
+            set { using (RegistryKey key = LanrelorCommonSettingsKey(true)) { key.SetValue("SupportFilePath", value); } }
         }
 
         public static string PrefFileFullName { get { return Path.Combine(SupportFileDir, DefaultPrefFileName); } }
@@ -56,28 +56,28 @@ namespace JalveTia
         /// </summary>
         public static string CurrentSupportFilePath
         {
-            get { return (string)LanrelorCommonSettingsKey().GetValue("SupportFilePath"); }
-            set { LanrelorCommonSettingsKey(true).SetValue("SupportFilePath", value); }
+            get { using (RegistryKey key = LanrelorCommonSettingsKey()) { return (string)key?.GetValue("SupportFilePath"); } }
+            set { using (RegistryKey key = LanrelorCommonSettingsKey(true)) { key.SetValue("SupportFilePath", value); } }
         }
 
         public static int CurrentPrefStoreType
         {
             // -1 means the value is absent; the cast throws if the value is stored as anything
             // other than a DWORD.
-            get { return (int)LanrelorCommonSettingsKey().GetValue("SettingsStorageType", -1); }
-            set { LanrelorCommonSettingsKey(true).SetValue("SettingsStorageType", value); }
+            get { using (RegistryKey key = LanrelorCommonSettingsKey()) { return (int)(key?.GetValue("SettingsStorageType", -1) ?? -1); } }
+            set { using (RegistryKey key = LanrelorCommonSettingsKey(true)) { key.SetValue("SettingsStorageType", value); } }
         }
 
         public static int CurrentShareType
         {
-            get { return (int)LanrelorCommonSettingsKey().GetValue("SupportFileShareType", -1); }
-            set { LanrelorCommonSettingsKey(true).SetValue("SupportFileShareType", value); }
+            get { using (RegistryKey key = LanrelorCommonSettingsKey()) { return (int)(key?.GetValue("SupportFileShareType", -1) ?? -1); } }
+            set { using (RegistryKey key = LanrelorCommonSettingsKey(true)) { key.SetValue("SupportFileShareType", value); } }
         }
 
         public static string CurrentSharePath
         {
-            get { return (string)LanrelorCommonSettingsKey().GetValue("SupportFileSharePath"); }
-            set { LanrelorCommonSettingsKey(true).SetValue("SupportFileSharePath", value); }
+            get { using (RegistryKey key = LanrelorCommonSettingsKey()) { return (string)key?.GetValue("SupportFileSharePath"); } }
+            set { using (RegistryKey key = LanrelorCommonSettingsKey(true)) { key.SetValue("SupportFileSharePath", value); } }
         }
 
         /// <summary>
