@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Threading;
 using JalveTia;
 using Xunit;
 
@@ -36,6 +38,27 @@ namespace Tests
             Assert.Equal("Component", PSArgs.Components);
             Assert.Equal("FileFormat_", PSArgs.FileFormat);
             Assert.Equal("_StdOut", PSArgs.PipePostfixStdOut);
+        }
+
+        [Fact]
+        public void SingleInstanceIsTakenOverAfterItsReleaseAndAfterItsOwnerEnded()
+        {
+            string name = "JalveTiaTests" + Guid.NewGuid();
+            var first = new PsSingleInstanceHelper(name);
+            Assert.True(first.IsFirstInstance());
+            first.PrepareToRunNewInstance();
+            Assert.True(OnItsOwnThread(() => new PsSingleInstanceHelper(name).IsFirstInstance()));
+            // That thread ended still owning the mutex.
+            Assert.True(OnItsOwnThread(() => new PsSingleInstanceHelper(name).IsFirstInstance()));
+        }
+
+        static bool OnItsOwnThread(Func<bool> call)
+        {
+            bool result = false;
+            var thread = new Thread(() => result = call());
+            thread.Start();
+            thread.Join();
+            return result;
         }
     }
 }

@@ -41,11 +41,17 @@ namespace JalveTia
             bool firstInstance;
             try
             {
-                // The mutex is requested as initially owned, and WaitOne with a zero timeout then
-                // reports whether this thread actually owns it. An abandoned mutex throws here and
-                // is treated as not first.
-                _singleInstance = new Mutex(true, _uniqueName + "_Mutex");
+                // The mutex is not requested as initially owned, so WaitOne with a zero timeout
+                // takes it once and reports whether this thread now owns it; one release then
+                // frees it.
+                _singleInstance = new Mutex(false, _uniqueName + "_Mutex");
                 firstInstance = _singleInstance.WaitOne(TimeSpan.Zero, true);
+                _isSameSession = true;
+            }
+            catch (AbandonedMutexException)
+            {
+                // An instance ended without releasing the mutex; this thread now owns it.
+                firstInstance = true;
                 _isSameSession = true;
             }
             catch (Exception ex)
