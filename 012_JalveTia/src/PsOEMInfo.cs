@@ -259,14 +259,19 @@ namespace JalveTia
                 new { key = Registry.LocalMachine, path = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall" }
             })
             {
-                RegistryKey rk = pair.key.OpenSubKey(pair.path);
-                if (rk != null)
+                using (RegistryKey rk = pair.key.OpenSubKey(pair.path))
                 {
-                    foreach (string skName in rk.GetSubKeyNames())
+                    if (rk != null)
                     {
-                        // A subkey that cannot be opened returns null, which AddOtherOEM does not
-                        // check for.
-                        AddOtherOEM(ref listOEM, rk.OpenSubKey(skName));
+                        foreach (string skName in rk.GetSubKeyNames())
+                        {
+                            // A subkey that cannot be opened returns null, which AddOtherOEM does not
+                            // check for.
+                            using (RegistryKey sk = rk.OpenSubKey(skName))
+                            {
+                                AddOtherOEM(ref listOEM, sk);
+                            }
+                        }
                     }
                 }
             }

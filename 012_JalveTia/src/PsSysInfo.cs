@@ -135,7 +135,7 @@ namespace JalveTia
                             WinProductUUID = queryObj["UUID"]?.ToString();
                             WinProductUUID = WinProductUUID?.Trim(trimmers);
                         }
-                        catch (Exception ex) { NumberOfProcessors = ex.Message; }
+                        catch (Exception ex) { WinProductUUID = ex.Message; }
                     }
                 }
                 // Despite the name, this collects every non-empty disk serial, joined with commas.
