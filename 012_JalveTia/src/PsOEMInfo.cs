@@ -259,19 +259,15 @@ namespace JalveTia
                 new { key = Registry.LocalMachine, path = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall" }
             })
             {
-                using (RegistryKey rk = pair.key.OpenSubKey(pair.path))
+                using RegistryKey rk = pair.key.OpenSubKey(pair.path);
+                if (rk != null)
                 {
-                    if (rk != null)
+                    foreach (string skName in rk.GetSubKeyNames())
                     {
-                        foreach (string skName in rk.GetSubKeyNames())
-                        {
-                            // A subkey that cannot be opened returns null, which AddOtherOEM does not
-                            // check for.
-                            using (RegistryKey sk = rk.OpenSubKey(skName))
-                            {
-                                AddOtherOEM(ref listOEM, sk);
-                            }
-                        }
+                        // A subkey that cannot be opened returns null, which AddOtherOEM does not
+                        // check for.
+                        using RegistryKey sk = rk.OpenSubKey(skName);
+                        AddOtherOEM(ref listOEM, sk);
                     }
                 }
             }
