@@ -26,16 +26,18 @@ namespace Tests
         }
 
         /// <summary>
-        /// Imports a temporary NIfTI file and a DICOM folder of two files into root as the imaging
-        /// tools do.
+        /// Imports a temporary NIfTI file and a DICOM folder of two (or nDcms) files into root as
+        /// the imaging tools do.
         /// </summary>
-        static bool Import(string root, PiwImageMetadata meta, bool deleteTempDcmDir, out string nii, out string tempDcmDir)
+        static bool Import(string root, PiwImageMetadata meta, bool deleteTempDcmDir, out string nii, out string tempDcmDir, int nDcms = 2)
         {
             string temp = NewDir();
             File.WriteAllText(Path.Combine(temp, "t.nii.gz"), "nii");
             tempDcmDir = Directory.CreateDirectory(Path.Combine(temp, "dcms")).FullName;
             File.WriteAllText(Path.Combine(tempDcmDir, "1.dcm"), "a");
             File.WriteAllText(Path.Combine(tempDcmDir, "2.dcm"), "b");
+            for (int i = 3; i <= nDcms; i++)
+                File.WriteAllText(Path.Combine(tempDcmDir, i + ".dcm"), "c");
             nii = "";
             string msg = "";
             return MoveFilesForm.MvTempFilesToDatabase(Path.Combine(temp, "t.nii.gz"), tempDcmDir, root, ref nii, meta, ref msg, false, "", null, deleteTempDcmDir);
@@ -84,6 +86,46 @@ namespace Tests
             Assert.True(Import(NewDir(), Series(), false, out string nii, out string tempDcmDir));
             Assert.True(File.Exists(nii));
             Assert.Equal(2, Directory.GetFiles(tempDcmDir).Length);
+        }
+
+        [Fact]
+        public void ImportCancelledOrFailedLeavesNoSeriesAndKeepsTheTemporaryFiles()
+        {
+            // Cancel pressed while the DICOM files are copied, at the first message the shown
+            // dialog's loop takes (a timer would wait for the progress messages to drain)
+            string root = NewDir();
+            var cancel = new CancelAtFirstMessage();
+            Application.AddMessageFilter(cancel);
+            bool moved = Import(root, Series(), true, out string nii, out string tempDcmDir, 3000);
+            Application.RemoveMessageFilter(cancel);
+            Assert.False(moved);
+            Assert.Empty(Directory.GetDirectories(root));
+            Assert.Equal("nii", File.ReadAllText(Path.Combine(Path.GetDirectoryName(tempDcmDir), "t.nii.gz")));
+            Assert.Equal(3000, Directory.GetFiles(tempDcmDir).Length);
+
+            // The temporary volume is missing, so moving it fails in the worker
+            nii = "";
+            string msg = "";
+            Assert.False(MoveFilesForm.MvTempFilesToDatabase(Path.Combine(root, "none.nii.gz"), "", root, ref nii, Series(), ref msg, false, "", null));
+            Assert.Contains("none.nii.gz", msg);
+            Assert.Empty(Directory.GetDirectories(root));
+        }
+
+        class CancelAtFirstMessage : IMessageFilter
+        {
+            bool done;
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                Form form = Application.OpenForms.OfType<MoveFilesForm>().FirstOrDefault();
+                // PerformClick does nothing until the dialog shows
+                if (!done && form != null && C<Button>(form, "button1").CanSelect)
+                {
+                    done = true;
+                    Click(form, "button1")();
+                }
+                return false;
+            }
         }
 
         [Fact]

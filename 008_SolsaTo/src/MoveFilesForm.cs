@@ -92,14 +92,16 @@ namespace SolsaTo
                 try
                 {
                     PSLog.PIWcore.Debug("Moving " + TempNiiFullFname + " to " + OutputNiiFullFname);
-                    File.Move(TempNiiFullFname, OutputNiiFullFname);
+                    // Copied like the DICOM files below, so the temporary volume stays until every
+                    // new file is in place.
+                    File.Copy(TempNiiFullFname, OutputNiiFullFname);
                     // Post-increment reports the count before this file. Of 13 files the first
                     // reports 0% and the last 12*100/13 = 92%.
                     if (!backgroundWorker1.CancellationPending) backgroundWorker1.ReportProgress(myFileId++ * 100 / _nFiles);
                     else
                     {
                         // MoveSuccess is still false here, so RunWorkerCompleted deletes the new
-                        // subfolder, including the volume just moved into it.
+                        // subfolder, including the copy of the volume just made in it.
                         e.Cancel = true;
                         return;
                     }
@@ -144,7 +146,7 @@ namespace SolsaTo
                 {
                     string final_linear_pt2stndrd_map_atlas_to_patient = Path.Combine(mySubDirNoFullPath, "afPtnt2Stdrd.txt");
                     PSLog.PIWcore.Debug("Moving " + TransToStndrdFullFname + " to " + final_linear_pt2stndrd_map_atlas_to_patient);
-                    File.Move(TransToStndrdFullFname, final_linear_pt2stndrd_map_atlas_to_patient);
+                    File.Copy(TransToStndrdFullFname, final_linear_pt2stndrd_map_atlas_to_patient);
                     if (!backgroundWorker1.CancellationPending) backgroundWorker1.ReportProgress(myFileId++ * 100 / _nFiles);
                     else
                     {
@@ -188,6 +190,12 @@ namespace SolsaTo
                     }
                 }
 
+                // Every new file is in place: the move has succeeded even if removing the temporary
+                // files or a stored duplicate below fails, so the new series is kept.
+                MoveSuccess = true;
+                FileMgmt.RmFile(TempNiiFullFname, false);
+                if (File.Exists(TransToStndrdFullFname)) FileMgmt.RmFile(TransToStndrdFullFname, false);
+
                 // Stored duplicates are removed only after every new file is in place. Any earlier
                 // failure returns first and keeps them.
                 if (_duplicateIds.Count > 0)
@@ -199,12 +207,11 @@ namespace SolsaTo
                         _imgList[duplicateId].DeleteSeries(PiwImageMetadata.GetMetadataPathFromImgPathDict(_imgPathDict, _imgList[duplicateId].GetMetadataFname(), out _));
                     }
                 }
-                MoveSuccess = true;
             }
             catch (OperationCanceledException)
             {
-                // MoveSuccess stays false on both catch paths, which triggers the folder cleanup
-                // on completion.
+                // Before every new file is in place MoveSuccess is still false on both catch paths,
+                // which triggers the folder cleanup on completion.
                 e.Cancel = true;
                 backgroundWorker1.CancelAsync();
             }
@@ -268,11 +275,16 @@ namespace SolsaTo
         /// </summary>
         private void CancelMove()
         {
+            // The worker calls this on a failure; the form is touched only on its own thread.
+            if (InvokeRequired) { Invoke(new Action(CancelMove)); return; }
             PSLog.Core.Debug("File moving background worker cancelled");
             if (backgroundWorker1.IsBusy)
             {
                 backgroundWorker1.CancelAsync();
                 button1.Enabled = false;
+                // The worker sets MoveSuccess, and RunWorkerCompleted closes the form once it
+                // has stopped.
+                return;
             }
             MoveSuccess = false;
             DialogResult = DialogResult.Cancel;
