@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using SolsaTo;
 using Xunit;
@@ -126,6 +127,21 @@ namespace Tests
                 }
                 return false;
             }
+        }
+
+        [Fact]
+        public void ChildFillingStderrBeforeClosingStdoutCompletes()
+        {
+            string args = "-c \"head -c 100000 /dev/zero | tr -c e e >&2; echo ok\"";
+            int exitCode = -1;
+            Task<string> bkgnd = Task.Run(() => RunExe.RunCmdBkgnd("/bin/sh", args, ref exitCode, out string err) + err.Length);
+            Assert.True(bkgnd.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("ok\n100000", bkgnd.Result);
+            Assert.Equal(0, exitCode);
+
+            Task foregnd = Task.Run(() => RunExe.RunCmdForegnd("/bin/sh", args, ref exitCode, out _));
+            Assert.True(((IAsyncResult)foregnd).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)));
+            Assert.Contains("exitCode=0 stdEr=eee", foregnd.Exception.InnerException.Message);
         }
 
         [Fact]

@@ -41,7 +41,8 @@ namespace SolsaTo
 			string stdrdOutStr = "";
             stdrdErrStr = "";
 
-			Process exeProc = new Process();
+			// Disposed when the method returns or throws, with the redirected streams.
+			using Process exeProc = new Process();
 			exeProc.StartInfo = startInfo;
 			exeProc.EnableRaisingEvents = true;
 
@@ -49,10 +50,11 @@ namespace SolsaTo
             {
                 exeProc.Start();
 
-                // Stdout is read to the end before stderr. A child that fills the stderr pipe
-                // while stdout is still open can block both processes.
+                // Stderr is read in the background while stdout is read to the end, so a child
+                // that fills the stderr pipe while stdout is still open cannot block.
+                var stdrdErrTask = exeProc.StandardError.ReadToEndAsync();
                 stdrdOutStr = exeProc.StandardOutput.ReadToEnd();
-                stdrdErrStr = exeProc.StandardError.ReadToEnd();
+                stdrdErrStr = stdrdErrTask.GetAwaiter().GetResult();
 
                 // 600000 ms is ten minutes. WaitForExit only runs after both streams have hit end
                 // of file.
@@ -107,14 +109,15 @@ namespace SolsaTo
 			string stdrdOutStr = "";
 			stdrdErrStr = "";
 
-			Process exeProc = new Process();
+			using Process exeProc = new Process();
 			exeProc.StartInfo = startInfo;
 			exeProc.EnableRaisingEvents = true;
 			try
             {
                 exeProc.Start();
+                var stdrdErrTask = exeProc.StandardError.ReadToEndAsync();
                 stdrdOutStr = exeProc.StandardOutput.ReadToEnd();
-                stdrdErrStr = exeProc.StandardError.ReadToEnd();
+                stdrdErrStr = stdrdErrTask.GetAwaiter().GetResult();
                 // 180000 ms is three minutes. The result is not checked, so if the wait times out,
                 // the ExitCode read below throws.
                 bool exited = exeProc.WaitForExit(180000);
