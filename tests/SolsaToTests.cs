@@ -145,6 +145,13 @@ namespace Tests
         }
 
         [Fact]
+        public void RadixStringFillsToWidthAndNullTakesAnEmptyPlaceholder()
+        {
+            Assert.Equal("00000000000000000005", 5.ToRadixString(36, 20));
+            Assert.Equal("", ((object)null).OrPlaceHolder(""));
+        }
+
+        [Fact]
         public void BirthdateParsesByEegFileType()
         {
             var m = new PiwImageMetadata { EegFileType = "Neurovirtual(*.eeg)", Birthdate = "12-25-1990" };

@@ -53,6 +53,8 @@ namespace SolsaTo
 
             AutoCloseMsgBox am = new AutoCloseMsgBox();
             am.ShowDialog();
+            // A form shown modally is not disposed by closing it.
+            am.Dispose();
         }
 
         static public void InitializeHScrollBar(ref HScrollBar myScrollBar, int min, int max, int val)

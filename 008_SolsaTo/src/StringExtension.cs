@@ -58,7 +58,7 @@ namespace SolsaTo
                 //may have been "quoted" by the caller, or contain a simple string of "null"
                 if (String.IsNullOrEmpty(sNull)) {
                     //if not supplied return the one from Safely method where null value representation is "null" and it too may be quoted
-                    return QuotedSafely(sNull, sQuotes);
+                    return QuotedSafely(obj, sQuotes);
                 } else {
                     // A non-empty null replacement is returned as given, never quoted, so the
                     // caller decides its quoting.
@@ -129,9 +129,9 @@ namespace SolsaTo
         /// <returns></returns>
         public static string OrPlaceHolder(this object obj, string sReplacement)
         {
-            // An empty sReplacement cannot substitute for null here, because ToStringSafely treats
-            // empty like null and yields "null".
-            return ToStringSafely(obj, sReplacement);
+            // A null object is replaced here, since ToStringSafely treats an empty sReplacement like
+            // null and yields "null".
+            return (obj == null) ? sReplacement : ToStringSafely(obj, sReplacement);
         }
         /// <summary>
         /// takes a C# string and returns a string that is safe to include in the query

@@ -245,9 +245,9 @@ namespace SolsaTo
             int nLim = Math.Min(nLimit, nAll);
             //this code is faster and does not execute the Select n times to create an array, which is larger but not required if we don't need the ToArray() method to join the values
             if (gbGoForBroke) {
-                // This branch calls ToString on each element, so a null element throws here; the
-                // branch below would print "null".
-                return string.Join(sDelimiter, lst.Take(nLim).Select(o => o.ToString().QuotedSafely(sInnerQuote)).ToArray()).QuotedSafely(sOuterQuote);
+                // This branch calls ToString on each element; a null element prints "null", as in
+                // the branch below.
+                return string.Join(sDelimiter, lst.Take(nLim).Select(o => (o?.ToString()).QuotedSafely(sInnerQuote)).ToArray()).QuotedSafely(sOuterQuote);
             }
             IEnumerable<string> saLim = lst.Take(nLim).Select(o => { return o.QuotedSafely(sInnerQuote); });
             //this code is straightforward but slower
@@ -324,9 +324,8 @@ namespace SolsaTo
         public static string ToRadixString(this int nValue, int nRadix = 36, int nZeroFillWidth = 0)
         {
             const int DEFAULT_BYTES_IN_INT32 = 4;
-            // Math.Abs throws OverflowException for int.MinValue, since its positive value does
-            // not fit in int.
-            return EncodeUsingPalette(nValue < 0, (ulong)Math.Abs(nValue), (ulong)nRadix, nZeroFillWidth, DEFAULT_BYTES_IN_INT32);
+            // Widened to long first, since the positive value of int.MinValue does not fit in int.
+            return EncodeUsingPalette(nValue < 0, (ulong)Math.Abs((long)nValue), (ulong)nRadix, nZeroFillWidth, DEFAULT_BYTES_IN_INT32);
         }
         public static string ToRadixString(this uint nValue, int nRadix = 36, int nZeroFillWidth = 0)
         {
@@ -336,8 +335,9 @@ namespace SolsaTo
         public static string ToRadixString(this long nValue, int nRadix = 36, int nZeroFillWidth = 0)
         {
             const int DEFAULT_BYTES_IN_INT64 = 8;
-            // Math.Abs throws OverflowException for long.MinValue for the same reason.
-            return EncodeUsingPalette(nValue < 0, (ulong)Math.Abs(nValue), (ulong)nRadix, nZeroFillWidth, DEFAULT_BYTES_IN_INT64);
+            // Negated unchecked, since the positive value of long.MinValue does not fit in long:
+            // its wrapped negation read as ulong is 2^63.
+            return EncodeUsingPalette(nValue < 0, unchecked((ulong)(nValue < 0 ? -nValue : nValue)), (ulong)nRadix, nZeroFillWidth, DEFAULT_BYTES_IN_INT64);
         }
         public static string ToRadixString(this ulong nValue, int nRadix = 36, int nZeroFillWidth = 0)
         {
@@ -360,8 +360,9 @@ namespace SolsaTo
             //calculate the string length needed based on the highest unsigned number and the radix supplied
             double dbBase2MaxType = UInt64.MaxValue;
             // The buffer is sized for the largest 64-bit value in this radix, e.g. radix 36 gives
-            // 13 characters and radix 2 gives 65 after floating rounding.
-            int nMaximumCharacters = (int)System.Math.Floor(System.Math.Log(dbBase2MaxType, (double)nRadix)) + 1;
+            // 13 characters and radix 2 gives 65 after floating rounding, or for the zero fill
+            // width if that is wider.
+            int nMaximumCharacters = Math.Max((int)System.Math.Floor(System.Math.Log(dbBase2MaxType, (double)nRadix)) + 1, nZeroFillWidth);
 
             //check that leading zero fill width is in range to maintain the 64-bit range of this method... 
             //we assume that byte-sized values while smaller, will include zero fill
