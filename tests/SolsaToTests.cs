@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using log4net.Appender;
+using Microsoft.Win32;
 using SolsaTo;
 using Xunit;
 using static Tests.Dialogs;
@@ -149,6 +152,62 @@ namespace Tests
         {
             Assert.Equal("00000000000000000005", 5.ToRadixString(36, 20));
             Assert.Equal("", ((object)null).OrPlaceHolder(""));
+        }
+
+        /// <summary>
+        /// The logger of a process whose registry turns trace and file output off, in a domain of
+        /// its own: two threads use it first at once, then settings that turn trace on and select
+        /// features are adopted at once and saved.
+        /// </summary>
+        [Fact]
+        public void LoggerFirstUsedOnTwoThreadsThenAdoptsAndSavesSettings()
+        {
+            PSLog.Core.Debug("This domain's logger is set up before the registry changes.");
+            using (RegistryKey reg = Registry.LocalMachine.CreateSubKey(PSLog.LOG_SETTINGS_ROOT_PATH + "PIW"))
+            {
+                string[] before = reg.GetValueNames();
+                reg.SetValue("LogToTrace", 0);
+                reg.SetValue("LogToFile", 0);
+                reg.Flush();
+                AppDomain domain = AppDomain.CreateDomain("PSLog", null, new AppDomainSetup
+                {
+                    ApplicationBase = Path.GetDirectoryName(typeof(SolsaToTests).Assembly.Location),
+                    ConfigurationFile = typeof(SolsaToTests).Assembly.Location + ".config",
+                });
+                try
+                {
+                    domain.DoCallBack(LoggerInFreshDomain);
+                    Assert.Equal(new object[] { true, true, true, true, "INFO", (int)PSLog.Feature.PIWcore, 1, 0 }, (object[])domain.GetData("result"));
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                    foreach (string name in reg.GetValueNames().Except(before))
+                        reg.DeleteValue(name);
+                    reg.Flush();
+                }
+            }
+        }
+
+        static void LoggerInFreshDomain()
+        {
+            log4net.ILog second = null;
+            var thread = new Thread(() => { while (PSLog.LogFilePath == null) Thread.SpinWait(10); second = PSLog.Core; });
+            thread.Start();
+            bool first = PSLog.Core != null;
+            thread.Join();
+
+            PSLog.Settings settings = PSLog.CurrentSettings;
+            settings.bLogToTrace = true;
+            settings.sLogLevelSelected = PSLog.LogLevel.Info;
+            settings.nFtMask = (int)PSLog.Feature.PIWcore;
+            bool saved = PSLog.CurrentSettingSaveIfDifferent(settings, true);
+            using (RegistryKey reg = Registry.LocalMachine.OpenSubKey(PSLog.LOG_SETTINGS_ROOT_PATH + "PIW"))
+            {
+                AppDomain.CurrentDomain.SetData("result", new object[] { first, second != null, saved,
+                    log4net.LogManager.GetRepository().GetAppenders().OfType<TraceAppender>().Any(),
+                    reg.GetValue("SeverityLevelSelected"), reg.GetValue("SelectedFeatures"), reg.GetValue("LogToTrace"), reg.GetValue("LogToFile") });
+            }
         }
 
         [Fact]

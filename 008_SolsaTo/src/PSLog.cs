@@ -57,15 +57,16 @@ class PSLog
                 {
                     if (null == m_instance)
                     {
-                        m_instance = new PSLog();
-                        // InitSettings runs inside the lock and before bInited is set, so any
-                        // property it reads sees the instance without the "too late" guard in
-                        // LogName tripping.
-                        m_instance.InitSettings();
-                        // bInited is only set after InitSettings returns; if InitSettings throws,
-                        // m_instance is already assigned and later calls return a half-initialized
-                        // instance without retrying.
-                        m_instance.bInited = true;
+                        PSLog instance = new PSLog();
+                        // InitSettings runs inside the lock and before the instance is published,
+                        // so any property it reads sees no instance and the "too late" guard in
+                        // LogName does not trip.
+                        instance.InitSettings();
+                        instance.bInited = true;
+                        // Published only once initialized, so a thread passing the outer test
+                        // never gets a half-initialized instance; if InitSettings throws, the
+                        // next call tries again.
+                        m_instance = instance;
                     }
                 }
             }
@@ -506,16 +507,30 @@ bool SaveSettings()
             LOG_SETTINGS_ROOT_PATH + LogName, true))
 
         {
-            // Only these three values are written; file name, selected level, feature mask and the
-            // file/trace switches are left as they are in the registry.
+            // Every value that LoadSettings reads is written; the file name is built from Path,
+            // which is left as it is in the registry.
             SetRegValue(out sContext, reg,
                 Settings.RegistryValueName.MaxFileSize, settings.nMaxFileSize);
 
             SetRegValue(out sContext, reg,
                 Settings.RegistryValueName.SeverityLevelAll, settings.sLogLevelAll.ToUpper());
+            SetRegValue(out sContext, reg,
+                Settings.RegistryValueName.SeverityLevelSelected, settings.sLogLevelSelected.ToUpper());
+            SetRegValue(out sContext, reg,
+                Settings.RegistryValueName.SelectedFeatures, settings.nFtMask);
 
             SetRegValue(out sContext, reg,
                 Settings.RegistryValueName.IncludeThreadID, settings.bIncludeThreadID);
+            SetRegValue(out sContext, reg,
+                Settings.RegistryValueName.LogToFile, settings.bLogToFile);
+            SetRegValue(out sContext, reg,
+                Settings.RegistryValueName.LogToTrace, settings.bLogToTrace);
+            SetRegValue(out sContext, reg,
+                Settings.RegistryValueName.AddPCName, settings.bAddPCName);
+            SetRegValue(out sContext, reg,
+                Settings.RegistryValueName.AddProcID, settings.bAddProcID);
+            SetRegValue(out sContext, reg,
+                Settings.RegistryValueName.AddExeName, settings.bAddExeName);
             sContext = "leaving using block";
         }
         sContext = "recording successful completion";
@@ -877,18 +892,44 @@ void AdjustAppenders()
     // ITraceAppender : IAppender
     if (settings.bLogToTrace)
     {
+        // Trace may have been off at startup, so the appender is made here if need be; adding
+        // one that is already attached to the root changes nothing.
+        if (null == tracer)
+            tracer = new TraceAppender();
         tracer.Layout = patternLayout;
 
         tracer.ActivateOptions();
+        h.Root.AddAppender(tracer);
+    }
+    else if (null != tracer)
+    {
+        h.Root.RemoveAppender(tracer);
+        tracer = null;
     }
 
     // IRollingFileAppender : IAppender
     if (settings.bLogToFile)
     {
+        // As for trace, made as InitializeAppenders makes it if file output was off.
+        if (null == roller)
+        {
+            roller = new RollingFileAppender();
+            roller.AppendToFile = true;
+            roller.RollingStyle = RollingFileAppender.RollingMode.Size;
+            roller.MaxSizeRollBackups = 4;
+            roller.StaticLogFileName = true;
+        }
         roller.Layout = patternLayout;
         roller.MaxFileSize = settings.nMaxFileSize;
         roller.File = settings.sFileName;
         roller.ActivateOptions();   // Defer setting properties until the last minute
+        h.Root.AddAppender(roller);
+    }
+    else if (null != roller)
+    {
+        h.Root.RemoveAppender(roller);
+        roller.Close();
+        roller = null;
     }
 
     // Both destinations...
