@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using log4net.Appender;
+using Microsoft.Win32;
 using SolsaTo;
 using Xunit;
 using static Tests.Dialogs;
@@ -26,16 +30,18 @@ namespace Tests
         }
 
         /// <summary>
-        /// Imports a temporary NIfTI file and a DICOM folder of two files into root as the imaging
-        /// tools do.
+        /// Imports a temporary NIfTI file and a DICOM folder of two (or nDcms) files into root as
+        /// the imaging tools do.
         /// </summary>
-        static bool Import(string root, PiwImageMetadata meta, bool deleteTempDcmDir, out string nii, out string tempDcmDir)
+        static bool Import(string root, PiwImageMetadata meta, bool deleteTempDcmDir, out string nii, out string tempDcmDir, int nDcms = 2)
         {
             string temp = NewDir();
             File.WriteAllText(Path.Combine(temp, "t.nii.gz"), "nii");
             tempDcmDir = Directory.CreateDirectory(Path.Combine(temp, "dcms")).FullName;
             File.WriteAllText(Path.Combine(tempDcmDir, "1.dcm"), "a");
             File.WriteAllText(Path.Combine(tempDcmDir, "2.dcm"), "b");
+            for (int i = 3; i <= nDcms; i++)
+                File.WriteAllText(Path.Combine(tempDcmDir, i + ".dcm"), "c");
             nii = "";
             string msg = "";
             return MoveFilesForm.MvTempFilesToDatabase(Path.Combine(temp, "t.nii.gz"), tempDcmDir, root, ref nii, meta, ref msg, false, "", null, deleteTempDcmDir);
@@ -84,6 +90,124 @@ namespace Tests
             Assert.True(Import(NewDir(), Series(), false, out string nii, out string tempDcmDir));
             Assert.True(File.Exists(nii));
             Assert.Equal(2, Directory.GetFiles(tempDcmDir).Length);
+        }
+
+        [Fact]
+        public void ImportCancelledOrFailedLeavesNoSeriesAndKeepsTheTemporaryFiles()
+        {
+            // Cancel pressed while the DICOM files are copied, at the first message the shown
+            // dialog's loop takes (a timer would wait for the progress messages to drain)
+            string root = NewDir();
+            var cancel = new CancelAtFirstMessage();
+            Application.AddMessageFilter(cancel);
+            bool moved = Import(root, Series(), true, out string nii, out string tempDcmDir, 3000);
+            Application.RemoveMessageFilter(cancel);
+            Assert.False(moved);
+            Assert.Empty(Directory.GetDirectories(root));
+            Assert.Equal("nii", File.ReadAllText(Path.Combine(Path.GetDirectoryName(tempDcmDir), "t.nii.gz")));
+            Assert.Equal(3000, Directory.GetFiles(tempDcmDir).Length);
+
+            // The temporary volume is missing, so moving it fails in the worker
+            nii = "";
+            string msg = "";
+            Assert.False(MoveFilesForm.MvTempFilesToDatabase(Path.Combine(root, "none.nii.gz"), "", root, ref nii, Series(), ref msg, false, "", null));
+            Assert.Contains("none.nii.gz", msg);
+            Assert.Empty(Directory.GetDirectories(root));
+        }
+
+        class CancelAtFirstMessage : IMessageFilter
+        {
+            bool done;
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                Form form = Application.OpenForms.OfType<MoveFilesForm>().FirstOrDefault();
+                // PerformClick does nothing until the dialog shows
+                if (!done && form != null && C<Button>(form, "button1").CanSelect)
+                {
+                    done = true;
+                    Click(form, "button1")();
+                }
+                return false;
+            }
+        }
+
+        [Fact]
+        public void ChildFillingStderrBeforeClosingStdoutCompletes()
+        {
+            string args = "-c \"head -c 100000 /dev/zero | tr -c e e >&2; echo ok\"";
+            int exitCode = -1;
+            Task<string> bkgnd = Task.Run(() => RunExe.RunCmdBkgnd("/bin/sh", args, ref exitCode, out string err) + err.Length);
+            Assert.True(bkgnd.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("ok\n100000", bkgnd.Result);
+            Assert.Equal(0, exitCode);
+
+            Task foregnd = Task.Run(() => RunExe.RunCmdForegnd("/bin/sh", args, ref exitCode, out _));
+            Assert.True(((IAsyncResult)foregnd).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)));
+            Assert.Contains("exitCode=0 stdEr=eee", foregnd.Exception.InnerException.Message);
+        }
+
+        [Fact]
+        public void RadixStringFillsToWidthAndNullTakesAnEmptyPlaceholder()
+        {
+            Assert.Equal("00000000000000000005", 5.ToRadixString(36, 20));
+            Assert.Equal("", ((object)null).OrPlaceHolder(""));
+        }
+
+        /// <summary>
+        /// The logger of a process whose registry turns trace and file output off, in a domain of
+        /// its own: two threads use it first at once, then settings that turn trace on and select
+        /// features are adopted at once and saved.
+        /// </summary>
+        [Fact]
+        public void LoggerFirstUsedOnTwoThreadsThenAdoptsAndSavesSettings()
+        {
+            PSLog.Core.Debug("This domain's logger is set up before the registry changes.");
+            using (RegistryKey reg = Registry.LocalMachine.CreateSubKey(PSLog.LOG_SETTINGS_ROOT_PATH + "PIW"))
+            {
+                string[] before = reg.GetValueNames();
+                reg.SetValue("LogToTrace", 0);
+                reg.SetValue("LogToFile", 0);
+                reg.Flush();
+                AppDomain domain = AppDomain.CreateDomain("PSLog", null, new AppDomainSetup
+                {
+                    ApplicationBase = Path.GetDirectoryName(typeof(SolsaToTests).Assembly.Location),
+                    ConfigurationFile = typeof(SolsaToTests).Assembly.Location + ".config",
+                });
+                try
+                {
+                    domain.DoCallBack(LoggerInFreshDomain);
+                    Assert.Equal(new object[] { true, true, true, true, "INFO", (int)PSLog.Feature.PIWcore, 1, 0 }, (object[])domain.GetData("result"));
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                    foreach (string name in reg.GetValueNames().Except(before))
+                        reg.DeleteValue(name);
+                    reg.Flush();
+                }
+            }
+        }
+
+        static void LoggerInFreshDomain()
+        {
+            log4net.ILog second = null;
+            var thread = new Thread(() => { while (PSLog.LogFilePath == null) Thread.SpinWait(10); second = PSLog.Core; });
+            thread.Start();
+            bool first = PSLog.Core != null;
+            thread.Join();
+
+            PSLog.Settings settings = PSLog.CurrentSettings;
+            settings.bLogToTrace = true;
+            settings.sLogLevelSelected = PSLog.LogLevel.Info;
+            settings.nFtMask = (int)PSLog.Feature.PIWcore;
+            bool saved = PSLog.CurrentSettingSaveIfDifferent(settings, true);
+            using (RegistryKey reg = Registry.LocalMachine.OpenSubKey(PSLog.LOG_SETTINGS_ROOT_PATH + "PIW"))
+            {
+                AppDomain.CurrentDomain.SetData("result", new object[] { first, second != null, saved,
+                    log4net.LogManager.GetRepository().GetAppenders().OfType<TraceAppender>().Any(),
+                    reg.GetValue("SeverityLevelSelected"), reg.GetValue("SelectedFeatures"), reg.GetValue("LogToTrace"), reg.GetValue("LogToFile") });
+            }
         }
 
         [Fact]
