@@ -137,6 +137,9 @@ namespace Tests
             Assert.Contains("FFT_Spectrogram 0-150 G9-16Bi_avg", instruments);
             Assert.Contains("VsBaselineNValue <1> [FFT_Spectrogram 0-150 LA1-LA2_avg]", instruments);
             Assert.Contains("EventDensity Spike <Detector,Count_sec>", instruments); // escaped once in the file
+            XmlElement[] freqCharts = montage.SelectNodes("Instrument/Chart[@YDisplayMax='150']").Cast<XmlElement>().ToArray();
+            Assert.Contains(freqCharts, c => ((XmlElement)c.ParentNode).GetAttribute("GraphTitle").StartsWith("% FFT"));
+            Assert.All(freqCharts, c => Assert.Equal("00", c.GetAttribute("YDisplayMinUseDefault") + c.GetAttribute("YDisplayMaxUseDefault")));
             Assert.All(montage.SelectNodes("Instrument[@ClsId='{495505DA-D59E-4E15-9D49-B5B1F7CFCA1D}']").Cast<XmlElement>(),
                 e => Assert.True(e.HasAttribute("EpochStepUseDefault")));
             string[] panels = Attrs(doc.DocumentElement, "Panel", "Name");
@@ -145,6 +148,52 @@ namespace Tests
             Assert.Equal("FFT Spectrogram 0-150 Hz: All Channels", ((XmlElement)doc.SelectSingleNode("//ActivePanel")).GetAttribute("Name"));
             Assert.Contains("Heart Rate", Attrs(doc.SelectSingleNode("//Panel"), "Instrument", "Name"));
             Assert.Equal("ECG-Ref", ((XmlElement)doc.SelectSingleNode("//AutoEKGChannels/EKGChannel")).GetAttribute("Channel"));
+        }
+
+        /// <summary>
+        /// Merged into a scalp trend page, the iEEG engines, instruments and panels keep their order
+        /// after the template's anchors, so each instrument follows those it names.
+        /// </summary>
+        [Fact]
+        public void MergedTrendPageKeepsTheIeegOrder()
+        {
+            string dir = NewDir();
+            ImplantInfo implant = Implant(Defaults(), dir, out List<string> nonIEeg);
+            Generate(dir, implant, nonIEeg, out string mmx, out List<string> missed);
+            var ieeg = new XmlDocument();
+            ieeg.Load(mmx);
+            string scalp = Path.Combine(dir, "ScalpEEG.mmx");
+            File.WriteAllText(scalp, "<LTMPage><Channels/><Instruments><Montage><Engine EngineName='FFTEngine01'/><Engine/>" +
+                "<Instrument Name='Artifact' GraphTitle='Artifact Intensity'/><Instrument Name='Scalp' GraphTitle='Scalp'/></Montage></Instruments>" +
+                "<Panel Name='VsBaseline RAV'/><Panel Name='Scalp'/><PanelGroups><Group2-Member2/></PanelGroups></LTMPage>");
+
+            new MmxGenLib().MergeIeegAndScalpMmx(mmx, "Bi", scalp);
+            var merged = new XmlDocument();
+            merged.Load(mmx);
+            XmlNode montage = merged.SelectSingleNode("//Montage");
+            Func<string, string, string[]> named = (tag, attr) => ieeg.GetElementsByTagName(tag).Cast<XmlElement>()
+                .Where(e => e.HasAttribute(attr)).Select(e => e.GetAttribute("Name") + e.GetAttribute("EngineName")).ToArray();
+            Assert.Equal(new[] { "FFTEngine01" }.Concat(named("Engine", "EngineName")).Concat(new[] { "" }), Attrs(montage, "Engine", "EngineName"));
+            Assert.Equal(new[] { "Artifact" }.Concat(named("Instrument", "GraphTitle")).Concat(new[] { "Scalp" }), Attrs(montage, "Instrument", "Name"));
+            Assert.Equal(new[] { "VsBaseline RAV" }.Concat(named("Panel", "Name")).Concat(new[] { "Scalp" }), Attrs(merged.DocumentElement, "Panel", "Name"));
+        }
+
+        /// <summary>
+        /// 150 Hz is sampled at 512/s. At 0.5 Hz a window is 2 s: half-window steps fit one window
+        /// in a 2 s epoch, with 512 bins of 0.5 Hz; at 1.5 Hz a window of 341 points gives 170 bins.
+        /// </summary>
+        [Fact]
+        public void FftEngineFitsWindowsAndBinsToTheResolution()
+        {
+            var engine = new MmxFftEngine(1, 150, 2, 1, 0.5, true);
+            Assert.Equal(1024, engine.PtsPerWindow);
+            Assert.Equal(1, engine.WindowsPerEpoch);
+            Assert.Equal(512, engine.GetNumberOfFrequencies());
+
+            engine = new MmxFftEngine(1, 150, 2, 1, 1.5, true);
+            Assert.Equal(341, engine.PtsPerWindow);
+            Assert.Equal(5, engine.WindowsPerEpoch);
+            Assert.Equal(170, engine.GetNumberOfFrequencies());
         }
 
         [Fact]

@@ -43,8 +43,8 @@ namespace iElecGeometryGenerator
 
 			FileMgmt.Object2XmlWithAttributes("Instrument", this, writer, false);
 			{
-				// X spans 0 to 1800 with its bounds fixed, and Y runs up to maxFreq.
-				var myChart = new Mmx3dChart(0.0, 1800.0, 0, 0, 0.0, maxFreq, 1, 1, 1, 1, 1);
+				// X spans 0 to 1800 and Y 0 to maxFreq, both with their bounds fixed.
+				var myChart = new Mmx3dChart(0.0, 1800.0, 0, 0, 0.0, maxFreq, 0, 0, 1, 1, 1);
 				myChart.ZDisplayMax = defaultZDisplayMax;
 				myChart.ZDisplayMaxUseDefault = 0;
 				FileMgmt.Object2XmlWithAttributes("Chart", myChart, writer, false);

@@ -74,8 +74,8 @@ namespace iElecGeometryGenerator
                 0,
                 0,
                 maxFreq,
-                1,
-                1,
+                0,
+                0,
                 1,
                 1,
                 1

@@ -49,9 +49,9 @@ namespace iElecGeometryGenerator
             if (myOverlapWindows)
             {
                 OverlapWindows = 1;
-                // With overlap the windows advance by half a window, so twice as many fit in the
-                // epoch, for example a 2 s epoch with 1 s windows gives 4.
-                WindowsPerEpoch = (int)Math.Floor((EpochDuration * 2) / WindowDurationSecond);
+                // With overlap the windows advance by half a window, so one less than twice as
+                // many fit in the epoch, for example a 2 s epoch with 1 s windows gives 3.
+                WindowsPerEpoch = (int)Math.Floor((EpochDuration * 2) / WindowDurationSecond) - 1;
             }
             else
             {
@@ -71,10 +71,9 @@ namespace iElecGeometryGenerator
         {
             double maxFreqSpectral = WaveformRate / 2;
             double WindowDurationSecond = (double)PtsPerWindow / WaveformRate;
-            double dfConst = Math.Round(1.0 / WindowDurationSecond);
-            // The integer division truncates the result; if a window is over 2 s, the width rounds
-            // to 0 and this throws a divide-by-zero error.
-            int totalNumFreq = (int)maxFreqSpectral / (int)dfConst;
+            // Multiplying by the window duration divides by the bin width, which may be
+            // fractional: a 2 s window has bins of 0.5 Hz. Only the count is truncated.
+            int totalNumFreq = (int)(maxFreqSpectral * WindowDurationSecond);
             return totalNumFreq;
         }
     }
@@ -117,8 +116,8 @@ namespace iElecGeometryGenerator
                 0,
                 0,
                 FreqMax,
-                1,
-                1,
+                0,
+                0,
                 1,
                 1,
                 1

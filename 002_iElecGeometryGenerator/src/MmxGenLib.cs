@@ -19,6 +19,7 @@ public class MmxGenLib
     {
         bool bRetVal = false;
         bool bIncludeFsgAsPcntPower = false;
+        XmlWriter xWriter = null;
         
         try
         {
@@ -66,7 +67,7 @@ public class MmxGenLib
             XmlWriterSettings mySettings = new XmlWriterSettings();
             mySettings.Indent = true;
             mySettings.Encoding = System.Text.Encoding.UTF8;
-            XmlWriter xWriter = XmlWriter.Create(OutputFileName, mySettings);
+            xWriter = XmlWriter.Create(OutputFileName, mySettings);
 
             MmxLTMPage myPage = new MmxLTMPage("15", montageName);
             SolsaTo.FileMgmt.Object2XmlWithAttributes("LTMPage", myPage, xWriter);
@@ -786,7 +787,8 @@ public class MmxGenLib
         {
             SolsaTo.PSLog.iElecGeoGen.Error("GenMmx " + e.Message);
             System.Windows.Forms.MessageBox.Show("Unable to create mmx file " +Path.GetFileName(this.OutputFileName) +". Error: " +e.Message);
-            // Any failure deletes the partly written file, and the method returns false.
+            // Any failure closes and deletes the partly written file, and the method returns false.
+            xWriter?.Close();
             SolsaTo.FileMgmt.RmFile(this.OutputFileName); //remove the incomplete file
         }
         return bRetVal;
@@ -1013,14 +1015,14 @@ public class MmxGenLib
                 throw new Exception("[" + SolsaTo.PsSrc.Method("MergeIeegAndScalpMmx") + "] Montage node not found in " + scalpMmxFullFname + ". Unable to insert iEEG engines.");
             }
             XmlNodeList iEegEngines = iEegDoc.GetElementsByTagName("Engine");
-            // Each engine is inserted directly after FFTEngine01, so the iEEG engines end up in
-            // reverse order. Only named engines are copied.
+            // Each engine is inserted after the one inserted before it, starting at FFTEngine01, so
+            // the iEEG engines keep their order. Only named engines are copied.
             foreach (XmlNode node in iEegEngines)
             {
                 if (node.Attributes["EngineName"] != null)
                 {//Engines in iEEG have name. Those in scalp do not.
                     XmlNode importedNode = bMontage[0].OwnerDocument.ImportNode(node, true);
-                    bMontage[0].InsertAfter(importedNode, bFftEngine01);
+                    bFftEngine01 = bMontage[0].InsertAfter(importedNode, bFftEngine01);
                 }
             }
 
@@ -1049,9 +1051,10 @@ public class MmxGenLib
                 if (node.Attributes["GraphTitle"] != null)
                 {
                     XmlNode importedNode = bMontage[0].OwnerDocument.ImportNode(node, true);
-                    // Instruments are also inserted one at a time after the same anchor, which
-                    // reverses their order. Only those with a GraphTitle are moved.
-                    bMontage[0].InsertAfter(importedNode, bInstrumentArtIntensity);
+                    // Instruments are also inserted one at a time, each after the one before, which
+                    // keeps their order, so each follows those it names. Only those with a
+                    // GraphTitle are moved.
+                    bInstrumentArtIntensity = bMontage[0].InsertAfter(importedNode, bInstrumentArtIntensity);
                 }
             }
 
@@ -1081,9 +1084,9 @@ public class MmxGenLib
                 if (node.Attributes["Name"] != null)
                 {
                     XmlNode importedNode = bLTMPage[0].OwnerDocument.ImportNode(node, true);
-                    // Panels are likewise inserted in reverse order after "VsBaseline RAV" in the
-                    // first LTMPage.
-                    bLTMPage[0].InsertAfter(importedNode, bPanelArtIntensity);
+                    // Panels likewise keep their order after "VsBaseline RAV" in the first
+                    // LTMPage.
+                    bPanelArtIntensity = bLTMPage[0].InsertAfter(importedNode, bPanelArtIntensity);
                 }
             }
 

@@ -40,7 +40,7 @@ namespace iElecGeometryGenerator
             writer.WriteAttributeString("EngineName", myEngine.EngineName);
             writer.WriteEndElement();
 
-            Mmx3dChart my3dChart = new Mmx3dChart(38239, 40039, 0, 0, 1, this.FreqMax, 1, 1, 1, 1, 1);
+            Mmx3dChart my3dChart = new Mmx3dChart(38239, 40039, 0, 0, 1, this.FreqMax, 0, 0, 1, 1, 1);
             FileMgmt.Object2XmlWithAttributes("Chart", my3dChart, writer, false);
 
             MmxLegend myLegend = new MmxLegend("YellowGreenBlue9CB", 8, 0, 6, 1);
