@@ -179,6 +179,31 @@ namespace Tests
         }
 
         /// <summary>
+        /// A 4 x 7 grid's bipolar pairs in rows and columns: the last row and the last column are
+        /// paired apart from the tiling, each in clusters of its own, and no pair is lost.
+        /// </summary>
+        [Fact]
+        public void BipolarGridPairsKeepTheirClusters()
+        {
+            var g = new ElecGroupInfo(4, 7, 3, ElecType.Subdural, 8);
+            var pairs = new List<int[]>(g.Neighbors);
+            List<string> names = pairs.Select(p => p[0] + "-" + p[1]).ToList(), shown = new List<string>(names);
+            List<int> clusters = ChanList.GetOlapClusters(g, GridNeighborTypes.RowsAndColumns, true, ref pairs, ref names, ref shown);
+
+            Assert.Equal(g.Neighbors.Count, pairs.Distinct(new PairComparer()).Count());
+            Assert.Equal(pairs.Count, clusters.Count);
+            int[] lastRow = clusters.Where((c, i) => pairs[i][0] > 21).Distinct().ToArray();
+            int[] lastCol = clusters.Where((c, i) => pairs[i][1] == pairs[i][0] + 7 && pairs[i][1] % 7 == 0).Distinct().ToArray();
+            Assert.Empty(lastRow.Intersect(lastCol));
+        }
+
+        class PairComparer : IEqualityComparer<int[]>
+        {
+            public bool Equals(int[] a, int[] b) => a.SequenceEqual(b);
+            public int GetHashCode(int[] a) => a[0] * 1000 + a[1];
+        }
+
+        /// <summary>
         /// 150 Hz is sampled at 512/s. At 0.5 Hz a window is 2 s: half-window steps fit one window
         /// in a 2 s epoch, with 512 bins of 0.5 Hz; at 1.5 Hz a window of 341 points gives 170 bins.
         /// </summary>

@@ -259,6 +259,8 @@ namespace iElecGeometryGenerator
                     TryToAddChan(g.Dimensions[0], i, g.Dimensions[0], i + 1, g.Dimensions[0], g.Dimensions[1],
                         clustCt + (int)Math.Floor((decimal)(i - 1) / (decimal)j), ref clustIds, ref outChanList);
                 }
+                // The last column's clusters follow the last row's.
+                clustCt = clustIds[clustIds.Count - 1] + 1;
             }
 
             //do last col
@@ -273,8 +275,8 @@ namespace iElecGeometryGenerator
 
                 for (int i = 1; i < g.Dimensions[0]; i++)
                 {
-                    // The last row and the last column both start from the same clustCt, so when
-                    // both leftovers exist their first clusters share ids.
+                    // When the last row was paired too, clustCt already lies past its ids, so the
+                    // two leftovers never share a cluster.
                     TryToAddChan(i, g.Dimensions[1], i + 1, g.Dimensions[1], g.Dimensions[0], g.Dimensions[1],
                         clustCt + (int)Math.Floor((decimal)(i - 1) / (decimal)j), ref clustIds, ref outChanList);
                 }
@@ -700,13 +702,14 @@ namespace iElecGeometryGenerator
                 //so mitigated by a try/catch here
                 try
                 {
-                    // When Cluster throws, the previous attempt's ids and centroids are scored
-                    // again, so a failed seed cannot raise the best score.
+                    // When Cluster throws, the seed is skipped unscored, so a failed seed can
+                    // never be taken as the best.
                     tempInitClustIds = Kmeans.Cluster(recChanCoords, nClusters, seed, ref outCentroids, true);
                 }
                 catch (Exception ex)
                 {
                     Nothing.NoOp(ex);
+                    continue;
                 }
 
                 double newClustScore = GetClustScore(tempInitClustIds, nClusters);
