@@ -221,6 +221,34 @@ namespace Tests
             Assert.Equal(170, engine.GetNumberOfFrequencies());
         }
 
+        /// <summary>
+        /// Reset in the montage and trend dialog brings back the scalp trends, non-intracranial
+        /// channels and grid pairing boxes and the size estimate along with the settings.
+        /// </summary>
+        [Fact]
+        public void ResetBringsBackEveryTrendControl()
+        {
+            ImplantInfo implant = Implant(Defaults(), NewDir(), out List<string> nonIEeg);
+            implant.HardwareElecGroupInfo[2].Dimensions = new[] { 4, 4 };
+            nonIEeg.Add("Fp1-Ref");
+            var form = new MontageNameAndMmxParamForm("Implant", NewDir(), new MmxSettings(), implant, nonIEeg);
+            form.Show();
+            Label size = C<Label>(form, "mg2FileSize_label");
+            string initialSize = size.Text;
+            C<CheckBox>(form, "addScalpTrends_checkBox").Checked = true;
+            C<CheckBox>(form, "includeNonIntraChan_checkBox").Checked = true;
+            C<RadioButton>(form, "gridRowsAndColumns_radioButton").Checked = true;
+            Assert.NotEqual(initialSize, size.Text);
+
+            Click(form, "resetButton")();
+            Assert.False(form._tempMmxSettings.MergeWithScalpMmx || form._tempMmxSettings.IncludeNonIeegChans);
+            Assert.False(C<CheckBox>(form, "addScalpTrends_checkBox").Checked);
+            Assert.False(C<CheckBox>(form, "includeNonIntraChan_checkBox").Checked);
+            Assert.True(C<RadioButton>(form, "gridRows_radioButton").Checked);
+            Assert.Equal(initialSize, size.Text);
+            form.Dispose();
+        }
+
         [Fact]
         public void ImplantIsSavedFoundUndoneAndNamedUniquely()
         {

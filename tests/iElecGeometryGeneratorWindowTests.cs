@@ -168,6 +168,41 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// LA's row dragged down between RH and G lands between them.
+        /// </summary>
+        [Fact]
+        public void RowDraggedDownLandsWhereItIsDropped()
+        {
+            ChanGeometryGui form = Start(null, Request(NewDir()), out Task<string> reply, out NamedPipeServerStream pipe);
+            using (pipe)
+            {
+                Control la = C<Control>(form, "LA_ctrlRow");
+                la.Top = (C<Control>(form, "RH_ctrlRow").Top + C<Control>(form, "G_ctrlRow").Top) / 2;
+                form.DragIcon_MouseUp(la, EventArgs.Empty);
+                Assert.Equal(new[] { "RH", "LA", "G" }, form._implant.HardwareElecGroupInfo.Select(e => e.Name));
+                Answer(Click(form, "cancelButton"));
+            }
+        }
+
+        /// <summary>
+        /// The implant settings, confirmed with a spacing that is no number, warn and close,
+        /// keeping the stored spacing.
+        /// </summary>
+        [Fact]
+        public void SettingsWithASpacingThatIsNoNumberKeepTheStoredOne()
+        {
+            var form = new ImplantSettingsForm();
+            form.Show();
+            double spacing = form._tempSettings.DefaultElecSpacingMm;
+            C<TextBox>(form, "spacingTextBox").Text = "3 mm";
+            Func<string> box = AnswerNextBox(DialogResult.OK);
+            Click(form, "continueButton")();
+            Assert.NotNull(box());
+            Assert.True(form.IsDisposed);
+            Assert.Equal(spacing, Settings.GetSettingsFromPermFile().DefaultElecSpacingMm);
+        }
+
         [Fact]
         public void ImplantIsFoundAgainAndDeleted()
         {

@@ -510,9 +510,14 @@ namespace iElecGeometryGenerator
                     // adjust order of electrode groups
                     ElecGroupInfo tempElecGroupInfo = _implant.HardwareElecGroupInfo[index];
                     _implant.HardwareElecGroupInfo.RemoveAt(index);
-                    // Dropping below every row gives an index equal to the old count, which is one
-                    // past the shortened list. Insert would throw there, so the group is appended
-                    // instead.
+                    // The rows above the drop point were counted with the dragged row's own place,
+                    // which is gone from the shortened list when it lay above.
+                    if (rowToInsAfter > index)
+                    {
+                        rowToInsAfter--;
+                    }
+                    // Dropping below every row then gives the shortened list's count, where the
+                    // group is appended.
                     if (rowToInsAfter > _implant.HardwareElecGroupInfo.Count)
                     {
                         _implant.HardwareElecGroupInfo.Add(tempElecGroupInfo);

@@ -45,10 +45,10 @@ namespace iElecGeometryGenerator
 
             //Set up radio buttons/boxes for setting the percentage of channels per electrode trend.
             this.usePercentOfChans_radioButton.Checked = _tempSettings.DivideGroupsByProportion;
-            // Converts a proportion to a percent and truncates: 0.5 becomes 50, and 0.29 becomes
-            // 28 because 0.29 * 100 is 28.999…. Value must be between 1 and the control's maximum,
+            // Converts a proportion to a percent and rounds: 0.5 becomes 50, and 0.29 becomes 29
+            // although 0.29 * 100 is 28.999…. Value must be between 1 and the control's maximum,
             // or the setter throws.
-            this.pcntChansPerTrendNumUpDown.Value = (int)(_tempSettings.DefaultProportionChansPerChanList * 100);
+            this.pcntChansPerTrendNumUpDown.Value = (int)Math.Round(_tempSettings.DefaultProportionChansPerChanList * 100);
             // Enabled is set explicitly because CheckedChanged fires only when Checked actually
             // changes. When the saved mode matches the designer default, neither handler runs.
             this.pcntChansPerTrendNumUpDown.Enabled = this.usePercentOfChans_radioButton.Checked;
@@ -209,8 +209,12 @@ namespace iElecGeometryGenerator
                 _tempSettings.StudyCreator = this.currentUserTextBox.Text;
                 _tempSettings.DefaultElecType = (ElecType)this.elecTypeComboBox.SelectedIndex;
                 // Parsed with the current culture, the same as in CheckSpacingTextBoxValidity, so
-                // whether "2.5" or "2,5" is accepted depends on the regional setting.
-                _tempSettings.DefaultElecSpacingMm = Double.Parse(this.spacingTextBox.Text, CultureInfo.CurrentCulture);
+                // whether "2.5" or "2,5" is accepted depends on the regional setting. A spacing that
+                // is no number gets the same warning and leaves the stored one.
+                if (Double.TryParse(this.spacingTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out double spacingMm))
+                    _tempSettings.DefaultElecSpacingMm = spacingMm;
+                else
+                    CheckSpacingTextBoxValidity();
                 _tempSettings.ignore10_20Chans = this.ignore1020CheckBox.Checked;
                 _tempSettings.DefaultMaxChansPerChanList = (int)this.nChansPerTrendNumericUpDown.Value;
                 // For example, 50 becomes 0.5.

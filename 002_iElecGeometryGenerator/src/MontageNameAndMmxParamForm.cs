@@ -313,6 +313,11 @@ namespace iElecGeometryGenerator
             avgRefOlapCheckBox.Checked = _tempMmxSettings.GenAvgRefOlapMntg;
 
             genMmx_checkBox.Checked = _tempMmxSettings.GenMmx;
+            addScalpTrends_checkBox.Checked = _tempMmxSettings.MergeWithScalpMmx;
+            includeNonIntraChan_checkBox.Checked = _tempMmxSettings.IncludeNonIeegChans;
+            gridRows_radioButton.Checked = _tempMmxSettings.GridNeighborType == GridNeighborTypes.Rows;
+            gridColumns_radioButton.Checked = _tempMmxSettings.GridNeighborType == GridNeighborTypes.Columns;
+            gridRowsAndColumns_radioButton.Checked = _tempMmxSettings.GridNeighborType == GridNeighborTypes.RowsAndColumns;
 
             mmxRef_comboBox.SelectedIndex = (int)_tempMmxSettings.MmxReference;
 
@@ -356,6 +361,8 @@ namespace iElecGeometryGenerator
             }
 
             UpdateControlEnabling();
+            // The bipolar count follows the restored grid neighbor type.
+            ComputeNBipolarChans(_implant);
             EstMaxTrendHours();
             UpdateGridBiChanEnabling();
             // Restoring controls fires TextChanged and CheckedChanged handlers that enable Reset,
@@ -592,17 +599,23 @@ namespace iElecGeometryGenerator
                 {
                     /* For each montage file found, reads the montage file and adds it to the list. */
                     XmlReader reader = XmlReader.Create(i.FullName);  /* Create a reader */
-                    while (reader.Read())
+                    try
                     {
-                        if (reader.Name.Equals("Template") && (reader.NodeType == XmlNodeType.Element))
+                        while (reader.Read())
                         {
-                            // GetAttribute gives null when the attribute is absent, and that null
-                            // is stored as a name.
-                            existingMntgNames.Add(reader.GetAttribute("Name"));  /* Adds montage. */
-                            existingMntgFullFnameList.Add(i.FullName);
+                            if (reader.Name.Equals("Template") && (reader.NodeType == XmlNodeType.Element))
+                            {
+                                // GetAttribute gives null when the attribute is absent, and that null
+                                // is stored as a name.
+                                existingMntgNames.Add(reader.GetAttribute("Name"));  /* Adds montage. */
+                                existingMntgFullFnameList.Add(i.FullName);
+                            }
                         }
                     }
-                    reader.Close();  /* Close the reader and move on to the next montage file found */
+                    finally
+                    {
+                        reader.Close();  /* Close the reader, also when reading a malformed file throws */
+                    }
                 }
             }
 

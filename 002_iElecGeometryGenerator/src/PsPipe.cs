@@ -156,7 +156,9 @@ namespace iElecGeometryGenerator
             byte[] buf = new byte[m_PipeClient.InBufferSize];
             StringBuilder msgBuilder = new StringBuilder();
             // A message longer than InBufferSize arrives in several reads, so chunks are appended
-            // until the pipe reports the message complete.
+            // until the pipe reports the message complete. One decoder serves all of them, so a
+            // character split between two reads is kept whole.
+            Decoder decoder = Encoding.UTF8.GetDecoder();
             do
             {
                 int b;
@@ -171,7 +173,8 @@ namespace iElecGeometryGenerator
 
                 if (b > 0)
                 {
-                    String msg = Encoding.UTF8.GetString(buf, 0, b);
+                    char[] msg = new char[decoder.GetCharCount(buf, 0, b)];
+                    decoder.GetChars(buf, 0, b, msg, 0);
 
                     msgBuilder.Append(msg);
                 }
