@@ -266,7 +266,8 @@ namespace iElecGeometryGenerator
                 XmlWriterSettings xmlSettings = new XmlWriterSettings();
                 xmlSettings.Indent = true;
                 xmlSettings.Encoding = Encoding.UTF8;
-                XmlWriter writer = XmlWriter.Create(mntgOutputFileName, xmlSettings);
+                // Closed also when a montage cannot be generated.
+                using XmlWriter writer = XmlWriter.Create(mntgOutputFileName, xmlSettings);
 
                 PSLog.iElecGeoGen.Debug("Writing " + mntgOutputFileName);
 

@@ -598,24 +598,18 @@ namespace iElecGeometryGenerator
                 foreach (FileInfo i in ieeg_rec_dir.GetFiles("*.mntg"))
                 {
                     /* For each montage file found, reads the montage file and adds it to the list. */
-                    XmlReader reader = XmlReader.Create(i.FullName);  /* Create a reader */
-                    try
+                    using XmlReader reader = XmlReader.Create(i.FullName);  /* Create a reader, closed also when reading a malformed file throws */
+                    while (reader.Read())
                     {
-                        while (reader.Read())
+                        if (reader.Name.Equals("Template") && (reader.NodeType == XmlNodeType.Element))
                         {
-                            if (reader.Name.Equals("Template") && (reader.NodeType == XmlNodeType.Element))
-                            {
-                                // GetAttribute gives null when the attribute is absent, and that null
-                                // is stored as a name.
-                                existingMntgNames.Add(reader.GetAttribute("Name"));  /* Adds montage. */
-                                existingMntgFullFnameList.Add(i.FullName);
-                            }
+                            // GetAttribute gives null when the attribute is absent, and that null
+                            // is stored as a name.
+                            existingMntgNames.Add(reader.GetAttribute("Name"));  /* Adds montage. */
+                            existingMntgFullFnameList.Add(i.FullName);
                         }
                     }
-                    finally
-                    {
-                        reader.Close();  /* Close the reader, also when reading a malformed file throws */
-                    }
+                    reader.Close();  /* Close the reader and move on to the next montage file found */
                 }
             }
 
