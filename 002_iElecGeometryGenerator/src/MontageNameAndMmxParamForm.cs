@@ -313,6 +313,11 @@ namespace iElecGeometryGenerator
             avgRefOlapCheckBox.Checked = _tempMmxSettings.GenAvgRefOlapMntg;
 
             genMmx_checkBox.Checked = _tempMmxSettings.GenMmx;
+            addScalpTrends_checkBox.Checked = _tempMmxSettings.MergeWithScalpMmx;
+            includeNonIntraChan_checkBox.Checked = _tempMmxSettings.IncludeNonIeegChans;
+            gridRows_radioButton.Checked = _tempMmxSettings.GridNeighborType == GridNeighborTypes.Rows;
+            gridColumns_radioButton.Checked = _tempMmxSettings.GridNeighborType == GridNeighborTypes.Columns;
+            gridRowsAndColumns_radioButton.Checked = _tempMmxSettings.GridNeighborType == GridNeighborTypes.RowsAndColumns;
 
             mmxRef_comboBox.SelectedIndex = (int)_tempMmxSettings.MmxReference;
 
@@ -356,6 +361,8 @@ namespace iElecGeometryGenerator
             }
 
             UpdateControlEnabling();
+            // The bipolar count follows the restored grid neighbor type.
+            ComputeNBipolarChans(_implant);
             EstMaxTrendHours();
             UpdateGridBiChanEnabling();
             // Restoring controls fires TextChanged and CheckedChanged handlers that enable Reset,
@@ -591,7 +598,7 @@ namespace iElecGeometryGenerator
                 foreach (FileInfo i in ieeg_rec_dir.GetFiles("*.mntg"))
                 {
                     /* For each montage file found, reads the montage file and adds it to the list. */
-                    XmlReader reader = XmlReader.Create(i.FullName);  /* Create a reader */
+                    using XmlReader reader = XmlReader.Create(i.FullName);  /* Create a reader, closed also when reading a malformed file throws */
                     while (reader.Read())
                     {
                         if (reader.Name.Equals("Template") && (reader.NodeType == XmlNodeType.Element))
