@@ -56,17 +56,23 @@ namespace Tests
             return thread;
         }
 
-        /// <summary>The log once it matches all the patterns, or after 30 s.</summary>
+        /// <summary>The log, with the part the logger has moved to the _old file, once it matches all the patterns, or after 30 s.</summary>
         static string WaitFor(params string[] patterns)
         {
             for (int i = 0; ; i++)
             {
-                using (var s = new FileStream(Path.Combine(PsCommonSettings.LogDir, "PsTestHarness.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                {
-                    string log = new StreamReader(s).ReadToEnd();
-                    if (i == 300 || Array.TrueForAll(patterns, p => Regex.IsMatch(log, p)))
-                        return log;
-                }
+                string log = "";
+                foreach (string name in new[] { "PsTestHarness_old.log", "PsTestHarness.log" })
+                    try
+                    {
+                        using (var s = new FileStream(Path.Combine(PsCommonSettings.LogDir, name), FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+                            log += new StreamReader(s).ReadToEnd();
+                    }
+                    catch (FileNotFoundException)
+                    {
+                    }
+                if (i == 300 || Array.TrueForAll(patterns, p => Regex.IsMatch(log, p)))
+                    return log;
                 Thread.Sleep(100);
             }
         }
