@@ -198,8 +198,7 @@ namespace PSDiagnostics
                     // The anchor is the first trend in the panel that was not removed, stored by
                     // name because AddSzP14 looks it up again by Name. A null value still marks
                     // the panel as needing new trends.
-                    var p = insertPosTrend == null ? null : insertPosTrend.Attributes["Name"].Value;
-                    InsertPlacePanelAndTrend[panelName] = p;
+                    InsertPlacePanelAndTrend[panelName] = insertPosTrend == null ? null : insertPosTrend.Attributes["Name"].Value;
                 }
             }
         }
