@@ -286,9 +286,9 @@ namespace iElecGeometryGenerator
                 List<int> newclustIds = new List<int>();
                 // Sorting and renumbering only happens when the column leftover exists; otherwise
                 // the ids stay in generation order.
-                List<int[]> outChanList2 = SortGridClusters(clustIds, outChanList, out newclustIds, g);
+                List<int[]> sortedChanList = SortGridClusters(clustIds, outChanList, out newclustIds, g);
                 clustIds = newclustIds;
-                return outChanList2;
+                return sortedChanList;
             }
 
             return outChanList; 
@@ -322,16 +322,16 @@ namespace iElecGeometryGenerator
                 throw new Exception("BipolrRowOrColumnCluster only supports row or column pairs (not both)");
             }
 
-            ElecGroupInfo g2 = new ElecGroupInfo(nRow, nCol, g.SpacingMm, g.Type, g.MaxChansPerChanList);
+            ElecGroupInfo pairGrid = new ElecGroupInfo(nRow, nCol, g.SpacingMm, g.Type, g.MaxChansPerChanList);
 
             List<int[]> origChanList = new List<int[]>();
             if (nRow == 1 ||nCol == 1)
             {
-                origChanList = Cluster1D(g2, out clustIds, false);
+                origChanList = Cluster1D(pairGrid, out clustIds, false);
             }
             else
             {
-                clustIds = ReferentialGridCluster(g2, out origChanList);
+                clustIds = ReferentialGridCluster(pairGrid, out origChanList);
             }
             
             Dictionary<int,int[]> bipolarPairs = new Dictionary<int, int[]>();
@@ -591,23 +591,23 @@ namespace iElecGeometryGenerator
             Dictionary<string, List<Chan>> chanListClusts = new Dictionary<string, List<Chan>>();
 
             int chansToCluster = inMntgRecdChans.Count;
-            int weirdClustCt = (int)Math.Ceiling((double)chansToCluster / (double)g.MaxChansPerChanList);
+            int nChanLists = (int)Math.Ceiling((double)chansToCluster / (double)g.MaxChansPerChanList);
 
             if (g.IsGrid())
             {
                 // Grid lists come from k-means over the channel XY coordinates, so they do not
                 // need to be contiguous.
-                chanListClusts = KmeansChanLists(inMntgRecdChans, weirdClustCt);
+                chanListClusts = KmeansChanLists(inMntgRecdChans, nChanLists);
             }
             else
             {
                 //1-d group (also chans in each chanlist will be contiguous)
                 int currElec = 0;
-                for (int i = 0; i < weirdClustCt; i++)
+                for (int i = 0; i < nChanLists; i++)
                 {
                     // Spreads the remainder over the earliest lists. For 10 channels in 3 lists
                     // the sizes are 4, 3, 3.
-                    int nChansInClust = (int)Math.Ceiling(((double)chansToCluster - currElec) / (weirdClustCt - i));
+                    int nChansInClust = (int)Math.Ceiling(((double)chansToCluster - currElec) / (nChanLists - i));
                     List<Chan> outChanList = new List<Chan>();
 
 
@@ -623,7 +623,7 @@ namespace iElecGeometryGenerator
             }
 
             //rename ChanLists to be meaningful
-            Dictionary<string, List<Chan>> chanListClusts2 = new Dictionary<string, List<Chan>>();
+            Dictionary<string, List<Chan>> namedChanListClusts = new Dictionary<string, List<Chan>>();
             int elecListLength = 1;
             if (refType == Reference.Bipolar)
             {
@@ -648,10 +648,10 @@ namespace iElecGeometryGenerator
                 string chanListName = ChanList.GetChanListName(g.Name, newElecIds, refType); 
 
                 // Throws if two clusters produce the same name.
-                chanListClusts2.Add(chanListName, chanListClusts[key]);
+                namedChanListClusts.Add(chanListName, chanListClusts[key]);
             }
 
-            return chanListClusts2;
+            return namedChanListClusts;
         }       
 
         /// <summary>
@@ -905,11 +905,11 @@ namespace iElecGeometryGenerator
                 int nRows = g.Dimensions[0];
                 // When both dimensions are odd, the unpaired last row is added as 1D runs of 3 or
                 // 4, with ids continuing after the 2-row clusters.
-                int start2 = 1 + (nRows - 1) * (nColumn);
+                int lastRowStart = 1 + (nRows - 1) * (nColumn);
                 int numClusts = GetNumOverlapPairs(nColumn);
                 for(int i = 0; i < nColumn; i++)
                 {
-                    outChanList.Add(new int[] { start2 + i, -1 });
+                    outChanList.Add(new int[] { lastRowStart + i, -1 });
                     clustIds.Add(clust + (int)(i / numClusts));
                 }
             }
@@ -1002,17 +1002,17 @@ namespace iElecGeometryGenerator
         /// </summary>
         public static int GetNumOverlapPairs(int nChans)
         {
-            int tmpRemainder = nChans % 4;
-            int tmpRemainder2 = nChans % 3;
-            if (tmpRemainder == 0)
+            int remainderBy4 = nChans % 4;
+            int remainderBy3 = nChans % 3;
+            if (remainderBy4 == 0)
             {
                 return 4;
             }
-            else if (tmpRemainder2 == 0)
+            else if (remainderBy3 == 0)
             {
                 return 3;
             }
-            else if (tmpRemainder > tmpRemainder2)
+            else if (remainderBy4 > remainderBy3)
             {
                 return 4;
             }
