@@ -385,23 +385,23 @@ namespace iElecGeometryGenerator
             {
                 g.DeriveNeighbors();
                 int nPairs = g.Neighbors.Count();
-                int numClusts = GetNumOverlapPairs(nPairs);
+                int clustSize = GetNumOverlapPairs(nPairs);
                 for(int i = 0; i < nPairs; i++)
                 {
                     outChanList.Add(g.Neighbors[i]);
                     // For 10 neighbour pairs GetNumOverlapPairs gives 3, so the ids are
                     // 0,0,0,1,1,1,2,2,2,3.
-                    clustIds.Add((int)(i/numClusts));
+                    clustIds.Add(i / clustSize);
                 }
             }
             else
             {
                 int nElecs = g.Electrodes.Count;
-                int numClusts = GetNumOverlapPairs(nElecs);
+                int clustSize = GetNumOverlapPairs(nElecs);
                 for(int i = 0; i < nElecs; i++)
                 {
                     outChanList.Add(new int[] { i + 1, -1 });
-                    clustIds.Add((int)(i / numClusts));
+                    clustIds.Add(i / clustSize);
                 }
             }
 
@@ -415,11 +415,11 @@ namespace iElecGeometryGenerator
             int nChans = chanList.Count;
 
             //Cluster in sets of 3 or 4 with 1-overlap
-            int numClusts = GetNumOverlapPairs(nChans);            
+            int clustSize = GetNumOverlapPairs(nChans);            
             for (int i = 0; i < nChans; i++)
             {
                 //assign id
-                clustIds.Add((int)(i / numClusts));
+                clustIds.Add(i / clustSize);
             }
 
             return clustIds;
@@ -906,11 +906,11 @@ namespace iElecGeometryGenerator
                 // When both dimensions are odd, the unpaired last row is added as 1D runs of 3 or
                 // 4, with ids continuing after the 2-row clusters.
                 int lastRowStart = 1 + (nRows - 1) * (nColumn);
-                int numClusts = GetNumOverlapPairs(nColumn);
+                int clustSize = GetNumOverlapPairs(nColumn);
                 for(int i = 0; i < nColumn; i++)
                 {
                     outChanList.Add(new int[] { lastRowStart + i, -1 });
-                    clustIds.Add(clust + (int)(i / numClusts));
+                    clustIds.Add(clust + i / clustSize);
                 }
             }
             return clustIds;
