@@ -257,7 +257,7 @@ namespace iElecGeometryGenerator
                     // Cluster ids continue from clustCt, so leftover-row clusters never share an
                     // id with the tiled clusters.
                     TryToAddChan(g.Dimensions[0], i, g.Dimensions[0], i + 1, g.Dimensions[0], g.Dimensions[1],
-                        clustCt + (int)Math.Floor((decimal)(i - 1) / (decimal)j), ref clustIds, ref outChanList);
+                        clustCt + (int)Math.Floor((decimal)(i - 1) / j), ref clustIds, ref outChanList);
                 }
                 // The last column's clusters follow the last row's.
                 clustCt = clustIds[clustIds.Count - 1] + 1;
@@ -278,7 +278,7 @@ namespace iElecGeometryGenerator
                     // When the last row was paired too, clustCt already lies past its ids, so the
                     // two leftovers never share a cluster.
                     TryToAddChan(i, g.Dimensions[1], i + 1, g.Dimensions[1], g.Dimensions[0], g.Dimensions[1],
-                        clustCt + (int)Math.Floor((decimal)(i - 1) / (decimal)j), ref clustIds, ref outChanList);
+                        clustCt + (int)Math.Floor((decimal)(i - 1) / j), ref clustIds, ref outChanList);
                 }
 
                 //Make independent groups out of the channel list by sorting the outChanList by clustIds.
@@ -591,7 +591,7 @@ namespace iElecGeometryGenerator
             Dictionary<string, List<Chan>> chanListClusts = new Dictionary<string, List<Chan>>();
 
             int chansToCluster = inMntgRecdChans.Count;
-            int nChanLists = (int)Math.Ceiling((double)chansToCluster / (double)g.MaxChansPerChanList);
+            int nChanLists = (int)Math.Ceiling((double)chansToCluster / g.MaxChansPerChanList);
 
             if (g.IsGrid())
             {
@@ -688,7 +688,6 @@ namespace iElecGeometryGenerator
             bool foundSol = false;
             //for up to every possibile assignment of init clust IDs
             double nClustSets = MyMath.MaxEntropy(nClusters, nChans);
-            double[][] clustCentroids = new double[nClusters][];
             double[][] outCentroids = new double[nClusters][];
 
             for (int i = 0; i < 1000; i++)
@@ -749,7 +748,6 @@ namespace iElecGeometryGenerator
             Array.Sort(chanClusters, outCentroidIds);
 
             List<int> returnedClustIds = new List<int>();
-            List<int[]> outChanList = new List<int[]>();
             foreach (int j in outCentroidIds)
             {
                 List<Chan> newChanList = new List<Chan>();
@@ -774,11 +772,9 @@ namespace iElecGeometryGenerator
         {
             PSLog.iElecGeoGen.Debug("Running ReferentialGridCluster");
 
-            List<int[]> outChanList1 = new List<int[]>();
             int nElecs = g.Electrodes.Count;
             List<int> clustIds = new List<int>();
             outChanList = new List<int[]>();
-            int[] ret = new int[nElecs];
            // ways to cluster: into squares for even,row/col pairs for even,
             //              into row/col pairs for odd.  
             //Both odd will need to be fed thru another optimization
@@ -1057,9 +1053,7 @@ namespace iElecGeometryGenerator
                 clustAssignmentCt[clustIds[i]]++;
             }
 
-            double clustEntropy = MyMath.Entropy(clustAssignmentCt, len);
-
-            return clustEntropy;
+            return MyMath.Entropy(clustAssignmentCt, len);
         }
 
     }
