@@ -557,12 +557,12 @@ namespace iElecGeometryGenerator
             int chanInd = 0;
             foreach (var str in nonIEegChanNames)
             {
-                var str2 = str.Split('-');
-                if (str2[0] == myMmxSettings.EcgChannelName)
+                var toks = str.Split('-');
+                if (toks[0] == myMmxSettings.EcgChannelName)
                 {
                     ecgPos = chanInd;
-                    if (str2.Length > 1)
-                        ecgPolarity = str2[1];
+                    if (toks.Length > 1)
+                        ecgPolarity = toks[1];
                     break;
                 }
                 chanInd++;

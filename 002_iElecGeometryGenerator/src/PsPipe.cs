@@ -161,20 +161,20 @@ namespace iElecGeometryGenerator
             Decoder decoder = Encoding.UTF8.GetDecoder();
             do
             {
-                int b;
+                int nRead;
                 try
                 {
-                    b = m_PipeClient.Read(buf, 0, buf.Length);
+                    nRead = m_PipeClient.Read(buf, 0, buf.Length);
                 }
                 catch (Exception )
                 {
                     return false;
                 }
 
-                if (b > 0)
+                if (nRead > 0)
                 {
-                    char[] msg = new char[decoder.GetCharCount(buf, 0, b)];
-                    decoder.GetChars(buf, 0, b, msg, 0);
+                    char[] msg = new char[decoder.GetCharCount(buf, 0, nRead)];
+                    decoder.GetChars(buf, 0, nRead, msg, 0);
 
                     msgBuilder.Append(msg);
                 }
