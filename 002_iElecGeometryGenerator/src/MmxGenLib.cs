@@ -264,7 +264,7 @@ public class MmxGenLib
                     string combinedChanListMaxFFtNamesGraphTitle = "All Channel Lists FFT Max";
                     // Flag 3 is passed straight into MmxCombinationInstrument. The combo takes as
                     // inputs the averaged spectrograms of every channel list.
-                    MmxCombinationInstrument combinedChanListMaxFFtNamesInst = new MmxCombinationInstrument(3, chanListMaxFFtNames, combinedChanListMaxFFtNamesInstID, combinedChanListMaxFFtNamesName, combinedChanListMaxFFtNamesGraphTitle);
+                    MmxCombinationInstrument combinedChanListMaxFFtNamesInst = new MmxCombinationInstrument((int)MmxCombinationInstrument.MaxMinFlag.MaxAll, chanListMaxFFtNames, combinedChanListMaxFFtNamesInstID, combinedChanListMaxFFtNamesName, combinedChanListMaxFFtNamesGraphTitle);
                     combinedChanListMaxFFtNamesInst.ToXmlWriter(xWriter, myMmxSettings.MaxFreqInHz);
 
                     string combinedChanListMaxFFtNamesNormDivisorID = "{" + Guid.NewGuid() + "}";
@@ -823,8 +823,7 @@ public class MmxGenLib
             }
             ++i;
         }
-        (int, int) retVal = (indices[0], indices[1]);
-        return retVal;
+        return (indices[0], indices[1]);
     }
 
     public static string GetScalpMmxFullFname()
