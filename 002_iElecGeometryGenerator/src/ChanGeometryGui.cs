@@ -378,7 +378,7 @@ namespace iElecGeometryGenerator
                 // Safe to set here because _generatingCtrls is true, so the TextChanged handler
                 // does not save an undo step.
                 this.implantNameTextBox.Text = this._implant.ImplantName;
-                this.toolTip1.SetToolTip(this.implantNameTextBox, string.Format("Edit implant name.", Array.Empty<object>()));
+                this.toolTip1.SetToolTip(this.implantNameTextBox, "Edit implant name.");
 
                 int xStart = 0;
                 for (int i = 0; i < numGroups; i++)
@@ -405,7 +405,7 @@ namespace iElecGeometryGenerator
                     sortButton.Location = new Point(this.addNewGroupButton.Location.X - 6 - sortButtonWidth, this.addNewGroupButton.Location.Y);
                     sortButton.Size = new Size(sortButtonWidth, this.helpButton.Height);
                     sortButton.Font = new Font(Global.defaulPiwFontFamily, 10);
-                    sortButton.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Right));
+                    sortButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
                     sortButton.Click += new EventHandler(this.sortButton_Click);
                     sortButton.Text = "Sort";
                     this.Controls.Add(sortButton);
@@ -422,7 +422,7 @@ namespace iElecGeometryGenerator
                     // fix locations of button near the bottom of the form
                     this.helpButton.Location = new Point(this.helpButton.Location.X + 4, this.helpButton.Location.Y);
                     this.deleteImplantButton.Location = new Point(this.helpButton.Location.X + this.helpButton.Width + 6, this.helpButton.Location.Y);
-                    this.deleteImplantButton.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Left));
+                    this.deleteImplantButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
 
                     // font settings
                     nameLabel.Font = new System.Drawing.Font(SolsaTo.Global.defaulPiwFontFamily, 12F, FontStyle.Regular);
@@ -550,8 +550,7 @@ namespace iElecGeometryGenerator
             int index = GetGroupListId(groupName);
             if (index >= 0)
             {
-                ElecGroupInfo editedInfo = new ElecGroupInfo();
-                editedInfo = _implant.HardwareElecGroupInfo[index].DeepCopy();
+                ElecGroupInfo editedInfo = _implant.HardwareElecGroupInfo[index].DeepCopy();
                 MissingChanForm missingForm = new MissingChanForm(editedInfo, _implant);
                 if (missingForm.ShowDialog(this) == DialogResult.OK)
                 {
