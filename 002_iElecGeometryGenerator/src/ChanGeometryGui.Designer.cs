@@ -45,7 +45,7 @@ namespace iElecGeometryGenerator
             this.cancelButton = new System.Windows.Forms.Button();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.hemisphereLabel = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.chansPerTrendLabel = new System.Windows.Forms.Label();
             this.implantNameTextBox = new System.Windows.Forms.TextBox();
             this.implantNameLabel = new System.Windows.Forms.Label();
             this.settingsButton = new System.Windows.Forms.Button();
@@ -195,16 +195,16 @@ namespace iElecGeometryGenerator
             this.hemisphereLabel.Text = "Hemisphere";
             this.toolTip1.SetToolTip(this.hemisphereLabel, "The cerebral hemisphere most electrode contacts lie in or on.");
             // 
-            // label1
+            // chansPerTrendLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label1.Location = new System.Drawing.Point(720 + typePadding, 35);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(100, 20);
-            this.label1.TabIndex = 18;
-            this.label1.Text = "Chans/Trend";
-            this.toolTip1.SetToolTip(this.label1, "The desired number of channels per trend. If this value is less than the number o" +
+            this.chansPerTrendLabel.AutoSize = true;
+            this.chansPerTrendLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.chansPerTrendLabel.Location = new System.Drawing.Point(720 + typePadding, 35);
+            this.chansPerTrendLabel.Name = "chansPerTrendLabel";
+            this.chansPerTrendLabel.Size = new System.Drawing.Size(100, 20);
+            this.chansPerTrendLabel.TabIndex = 18;
+            this.chansPerTrendLabel.Text = "Chans/Trend";
+            this.toolTip1.SetToolTip(this.chansPerTrendLabel, "The desired number of channels per trend. If this value is less than the number o" +
         "f channels in the group,\nthe channels will be divided into n subgroups for trend" +
         "ing, where n=(channels in group)/(desired # of channels per trend).");
             // 
@@ -283,7 +283,7 @@ namespace iElecGeometryGenerator
             this.Controls.Add(this.grpCtrlPanel);
             this.Controls.Add(this.settingsButton);
             this.Controls.Add(this.helpButton);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.chansPerTrendLabel);
             this.Controls.Add(this.hemisphereLabel);
             this.Controls.Add(this.implantNameLabel);
             this.Controls.Add(this.implantNameTextBox);
@@ -331,7 +331,7 @@ namespace iElecGeometryGenerator
         private TextBox implantNameTextBox;
         private Label implantNameLabel;
         private Label hemisphereLabel;
-        private Label label1;
+        private Label chansPerTrendLabel;
         private Button settingsButton;
         private Button helpButton;
         private Panel grpCtrlPanel;

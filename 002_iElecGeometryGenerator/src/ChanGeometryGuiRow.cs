@@ -79,10 +79,10 @@ namespace iElecGeometryGenerator
 
                 AddColorButton(ColumnX(gui.waveformColorLabel), elecGroupInfo.WaveformColor, (g, rgb) => g.WaveformColor = rgb);
 
-                ComboBox type = AddCombo(ColumnX(gui.typeLabel), ColumnX(gui.label1) - ColumnX(gui.typeLabel) - 8, typeof(ElecType), (int)elecGroupInfo.Type);
+                ComboBox type = AddCombo(ColumnX(gui.typeLabel), ColumnX(gui.chansPerTrendLabel) - ColumnX(gui.typeLabel) - 8, typeof(ElecType), (int)elecGroupInfo.Type);
                 type.SelectedIndexChanged += (s, e) => Edit(g => g.Type = (ElecType)type.SelectedIndex);
 
-                NumericUpDown chansPerTrend = AddNumber(ColumnX(gui.label1), 50, elecGroupInfo.MaxChansPerChanList, 0, 0);
+                NumericUpDown chansPerTrend = AddNumber(ColumnX(gui.chansPerTrendLabel), 50, elecGroupInfo.MaxChansPerChanList, 0, 0);
                 chansPerTrend.ValueChanged += (s, e) => Edit(g => g.MaxChansPerChanList = (int)chansPerTrend.Value);
                 this.Size = new Size(Math.Max(width, chansPerTrend.Right + 8), 33);
             }
