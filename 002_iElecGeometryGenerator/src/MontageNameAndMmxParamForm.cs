@@ -844,7 +844,7 @@ namespace iElecGeometryGenerator
         {
             if (!_formInitializing)
             {
-                bool changed = true;
+                bool rejected = true;
                 // A step is accepted only if it is above 0 and no more than the epoch duration.
                 // Example: with a 2 s duration, 0.5 is kept and 3 is rejected. A value that fails
                 // to parse or lies out of range leaves the flag true.
@@ -853,16 +853,16 @@ namespace iElecGeometryGenerator
                     // Leave and Enter can both call this for the same text; an unchanged value is
                     // a no-op and shows no message.
                     if (epchStep == _tempMmxSettings.SpectrogramEpochStep) // If the value being entered is exactly the same as what is already there, do nothing.
-                        changed = false;
+                        rejected = false;
                     else if ((epchStep > 0) && (epchStep <= _tempMmxSettings.SpectrogramEpochDuration))
                     {
                         _tempMmxSettings.SpectrogramEpochStep = epchStep;
                         resetButton.Enabled = true;
-                        changed = false;
+                        rejected = false;
                     }
                 }
 
-                if (changed)
+                if (rejected)
                 {
                     MessageBox.Show(string.Format("Epoch step size must be a number greater than 0 and less than or equal to epoch duration, {0}.", _tempMmxSettings.SpectrogramEpochDuration), "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     // The box is put back to the stored step, so the text never keeps a rejected
@@ -1092,8 +1092,8 @@ namespace iElecGeometryGenerator
             // The hourly total is multiplied by 24 and divided by 1024, then rounded for the
             // label. Example: 10 bipolar channels, FFT only, 0.5 s step, 50 Hz, 1 Hz resolution
             // gives 1 + 21782.9 per hour, and 24 * 21783.9 / 1024 = 510.6, shown as "511 MB".
-            double estTrendMb120h = Math.Round(24 * estMinFileSize / 1024.0);  // Convert back to MB
-            mg2FileSize_label.Text = estTrendMb120h.ToString() + " MB";
+            double estTrendMbPer24h = Math.Round(24 * estMinFileSize / 1024.0);  // Convert back to MB
+            mg2FileSize_label.Text = estTrendMbPer24h.ToString() + " MB";
         }
 
         private void maxRecordDur_button_Click(object sender, EventArgs e)
