@@ -27,8 +27,8 @@ namespace iElecGeometryGenerator
 
             if (maxInstrument != null)
             {
-                MmxPanelInstrument myPanelInstrument3 = new MmxPanelInstrument(maxInstrument.Name, maxInstrument.InstanceID);
-                FileMgmt.Object2XmlWithAttributes("Instrument", myPanelInstrument3, writer, true);
+                MmxPanelInstrument maxPanelInstrument = new MmxPanelInstrument(maxInstrument.Name, maxInstrument.InstanceID);
+                FileMgmt.Object2XmlWithAttributes("Instrument", maxPanelInstrument, writer, true);
             }
 
             foreach (MmxChanList chanList in mmxCLists)
@@ -42,21 +42,21 @@ namespace iElecGeometryGenerator
             if (ecgRecorded)
             {
                 // The heart rate instrument must be non-null whenever ecgRecorded is true.
-                MmxPanelInstrument myPanelInstrument2 = new MmxPanelInstrument("Heart Rate", myHeartRateInstrument.InstanceID);
-                FileMgmt.Object2XmlWithAttributes("Instrument", myPanelInstrument2, writer, true);
+                MmxPanelInstrument heartRatePanelInstrument = new MmxPanelInstrument("Heart Rate", myHeartRateInstrument.InstanceID);
+                FileMgmt.Object2XmlWithAttributes("Instrument", heartRatePanelInstrument, writer, true);
             }
 
             if (myMmxSettings.ShowSpikeEventDensityTrend)
             {
                 // The matching density instrument must be non-null whenever its Show setting is
                 // true.
-                MmxPanelInstrument myPanelInstrument2 = new MmxPanelInstrument("Spike Rate", mySpikeEvDensityInstrument.InstanceID);
-                FileMgmt.Object2XmlWithAttributes("Instrument", myPanelInstrument2, writer, true);
+                MmxPanelInstrument spikePanelInstrument = new MmxPanelInstrument("Spike Rate", mySpikeEvDensityInstrument.InstanceID);
+                FileMgmt.Object2XmlWithAttributes("Instrument", spikePanelInstrument, writer, true);
             }
             if (myMmxSettings.ShowSzrEventDensityTrend)
             {
-                MmxPanelInstrument myPanelInstrument2 = new MmxPanelInstrument("Seizure Event", mySzrEvDensityInstrument.InstanceID);
-                FileMgmt.Object2XmlWithAttributes("Instrument", myPanelInstrument2, writer, true);
+                MmxPanelInstrument szrPanelInstrument = new MmxPanelInstrument("Seizure Event", mySzrEvDensityInstrument.InstanceID);
+                FileMgmt.Object2XmlWithAttributes("Instrument", szrPanelInstrument, writer, true);
             }
 
             writer.WriteEndElement();
