@@ -242,13 +242,13 @@ namespace iElecGeometryGenerator
             if (g.Dimensions[0] % 3 == 1)
             {
                 int n = g.Dimensions[1] - 1;
-                int j = 4;
+                int clustSize = 4;
                 // Picks runs of 4 or 3 using the same rule as GetNumOverlapPairs. For 9 columns, n
                 // = 8, 8 % 4 == 0, so runs of 4: pairs 1-4 take clustCt and pairs 5-8 take
                 // clustCt+1.
                 if (n % 4 != 0 && n % 3 > n % 4)
                 {
-                    j = 3;
+                    clustSize = 3;
                 }
 
 
@@ -257,7 +257,7 @@ namespace iElecGeometryGenerator
                     // Cluster ids continue from clustCt, so leftover-row clusters never share an
                     // id with the tiled clusters.
                     TryToAddChan(g.Dimensions[0], i, g.Dimensions[0], i + 1, g.Dimensions[0], g.Dimensions[1],
-                        clustCt + (int)Math.Floor((decimal)(i - 1) / j), ref clustIds, ref outChanList);
+                        clustCt + (int)Math.Floor((decimal)(i - 1) / clustSize), ref clustIds, ref outChanList);
                 }
                 // The last column's clusters follow the last row's.
                 clustCt = clustIds[clustIds.Count - 1] + 1;
@@ -267,10 +267,10 @@ namespace iElecGeometryGenerator
             if (g.Dimensions[1] % 3 == 1)
             {
                 int n = g.Dimensions[0] - 1;
-                int j = 4;
+                int clustSize = 4;
                 if (n % 4 != 0 && n % 3 > n % 4)
                 {
-                    j = 3;
+                    clustSize = 3;
                 }
 
                 for (int i = 1; i < g.Dimensions[0]; i++)
@@ -278,7 +278,7 @@ namespace iElecGeometryGenerator
                     // When the last row was paired too, clustCt already lies past its ids, so the
                     // two leftovers never share a cluster.
                     TryToAddChan(i, g.Dimensions[1], i + 1, g.Dimensions[1], g.Dimensions[0], g.Dimensions[1],
-                        clustCt + (int)Math.Floor((decimal)(i - 1) / j), ref clustIds, ref outChanList);
+                        clustCt + (int)Math.Floor((decimal)(i - 1) / clustSize), ref clustIds, ref outChanList);
                 }
 
                 //Make independent groups out of the channel list by sorting the outChanList by clustIds.
