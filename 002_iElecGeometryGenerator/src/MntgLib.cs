@@ -665,12 +665,12 @@ namespace iElecGeometryGenerator
                 // definitions are skipped.
                 if (mntgReference == Reference.Bipolar && contactsMissedInBipolarMontage.Count == 0 && (!myMmxSettings.MergeWithScalpMmx))
                 {
-                    foreach (var q in inRecordedChannelsList)
+                    foreach (var contact in inRecordedChannelsList)
                     {
-                        if (!allUsedDefs.Contains(q) && !allUsedDefsMmxNonIeeg.Contains(q))
+                        if (!allUsedDefs.Contains(contact) && !allUsedDefsMmxNonIeeg.Contains(contact))
                         {
                             int chanNum;
-                            string chanNameWithoutNumeric = GetChanCharPrefix(q, out chanNum);
+                            string chanNameWithoutNumeric = GetChanCharPrefix(contact, out chanNum);
 
                             // Names without a trailing number (-1) or with number 0 cannot be
                             // mapped to a contact and are skipped.
@@ -684,7 +684,7 @@ namespace iElecGeometryGenerator
                                 // purpose and are not reported.
                                 if (elecGroup.Name == chanNameWithoutNumeric && elecGroup.Electrodes.Count >= chanNum && elecGroup.Electrodes[chanNum - 1].Enabled)
                                 {
-                                    contactsMissedInBipolarMontage.Add(q);
+                                    contactsMissedInBipolarMontage.Add(contact);
                                     break;
                                 }
                             }

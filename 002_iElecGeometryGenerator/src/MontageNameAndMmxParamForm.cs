@@ -592,13 +592,13 @@ namespace iElecGeometryGenerator
             existingMntgFullFnameList = new List<string>();
 
             /* Returns list of existing montages in patient by searching for .mntg, montage files, within patient dir */
-            foreach (string e in ImplantInfo.FindiLocDirs(patientImagingRootDir))
+            foreach (string implantDir in ImplantInfo.FindiLocDirs(patientImagingRootDir))
             {
-                DirectoryInfo ieeg_rec_dir = new DirectoryInfo(e);
-                foreach (FileInfo i in ieeg_rec_dir.GetFiles("*.mntg"))
+                DirectoryInfo ieeg_rec_dir = new DirectoryInfo(implantDir);
+                foreach (FileInfo mntgFile in ieeg_rec_dir.GetFiles("*.mntg"))
                 {
                     /* For each montage file found, reads the montage file and adds it to the list. */
-                    using XmlReader reader = XmlReader.Create(i.FullName);  /* Create a reader, closed also when reading a malformed file throws */
+                    using XmlReader reader = XmlReader.Create(mntgFile.FullName);  /* Create a reader, closed also when reading a malformed file throws */
                     while (reader.Read())
                     {
                         if (reader.Name.Equals("Template") && (reader.NodeType == XmlNodeType.Element))
@@ -606,7 +606,7 @@ namespace iElecGeometryGenerator
                             // GetAttribute gives null when the attribute is absent, and that null
                             // is stored as a name.
                             existingMntgNames.Add(reader.GetAttribute("Name"));  /* Adds montage. */
-                            existingMntgFullFnameList.Add(i.FullName);
+                            existingMntgFullFnameList.Add(mntgFile.FullName);
                         }
                     }
                     reader.Close();  /* Close the reader and move on to the next montage file found */
