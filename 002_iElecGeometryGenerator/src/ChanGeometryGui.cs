@@ -18,7 +18,7 @@ namespace iElecGeometryGenerator
         /// Set only after a new implant folder is created under the temp directory. FormClosing
         /// then moves that folder to the patient root on OK, or deletes it on any other result.
         /// </summary>
-        private bool _tempElecInfoDir = false; // was the implantInfoDir created just for storing montage information? if so, should move to imaging folder at the end
+        private bool _implantDirIsTemp = false; // was the implantInfoDir created just for storing montage information? if so, should move to imaging folder at the end
 
         /// <summary>
         /// Button handlers strip this suffix from the button's Name to recover the group name, so
@@ -292,7 +292,7 @@ namespace iElecGeometryGenerator
                     // autoNameIfExists lets creation succeed when the generated folder name is
                     // already taken.
                     FileMgmt.DirSafeCreate(_implantInfoDir, autoNameIfExists: true, text: "temporary iLoc folder");
-                    _tempElecInfoDir = true;
+                    _implantDirIsTemp = true;
 
                     // Patient metadata is written into the new folder under the generated ID, so
                     // the folder carries its own patient information.
@@ -839,22 +839,22 @@ namespace iElecGeometryGenerator
 
             if (DialogResult == DialogResult.OK)
             {
-                if (_tempElecInfoDir) // if this was created just to store montage information, move it to it's final home
+                if (_implantDirIsTemp) // if this was created just to store montage information, move it to it's final home
                 {
                     // This is the destination folder path: the temp folder's last directory name
                     // placed under the patient imaging root.
-                    string fname = Path.Combine(_patientImagingRootDir, FileMgmt.GetLastDirInPath(_implantInfoDir));
+                    string implantDestDir = Path.Combine(_patientImagingRootDir, FileMgmt.GetLastDirInPath(_implantInfoDir));
 
-                    FileMgmt.DirMove(_implantInfoDir, fname);
+                    FileMgmt.DirMove(_implantInfoDir, implantDestDir);
 
                     if(_mntgFullFname != null)
                     {
-                        _mntgFullFname = Path.Combine(fname, Path.GetFileName(_mntgFullFname));
+                        _mntgFullFname = Path.Combine(implantDestDir, Path.GetFileName(_mntgFullFname));
                     }
 
                     if (_mmxFullFname != null)
                     {
-                        _mmxFullFname = Path.Combine(fname, Path.GetFileName(_mmxFullFname));
+                        _mmxFullFname = Path.Combine(implantDestDir, Path.GetFileName(_mmxFullFname));
                     }
                 }
 
@@ -896,7 +896,7 @@ namespace iElecGeometryGenerator
                 //we need to update the mmx file to remove reference to this montage in the Lanrelor mmx file
                 PipeWriteResults(_mntgFullFname, null);
             }
-            else if (_tempElecInfoDir)
+            else if (_implantDirIsTemp)
             {
                 // print to screen - mainly for debugging convenience
                 if (userCanceled) // "Cancel"
