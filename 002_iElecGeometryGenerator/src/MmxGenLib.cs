@@ -1059,7 +1059,7 @@ public class MmxGenLib
 
             // v. Insert the panels in the baseDoc. We place them after the panel which name="VsBaseline RAV"
             XmlNodeList bPanels = baseDoc.GetElementsByTagName("Panel");
-            XmlNode bPanelArtIntensity = null;
+            XmlNode bPanelVsBslnRav = null;
             for (int i = 0; i < bPanels.Count; ++i)
             {
                 XmlAttribute att = bPanels[i].Attributes["Name"];
@@ -1067,13 +1067,13 @@ public class MmxGenLib
                 {
                     if (att.Value == "VsBaseline RAV")
                     {
-                        bPanelArtIntensity = bPanels[i];
+                        bPanelVsBslnRav = bPanels[i];
                         break;
                     }
                 }
             }
             XmlNodeList bLTMPage = baseDoc.GetElementsByTagName("LTMPage");
-            if (bPanelArtIntensity == null)
+            if (bPanelVsBslnRav == null)
             {
                 throw new Exception("[" + SolsaTo.PsSrc.Method("MergeIeegAndScalpMmx") + "] VsBaseline RAV panel node not found in " + scalpMmxFullFname + ". Unable to insert iEEG panels.");
             }
@@ -1085,7 +1085,7 @@ public class MmxGenLib
                     XmlNode importedNode = bLTMPage[0].OwnerDocument.ImportNode(node, true);
                     // Panels likewise keep their order after "VsBaseline RAV" in the first
                     // LTMPage.
-                    bPanelArtIntensity = bLTMPage[0].InsertAfter(importedNode, bPanelArtIntensity);
+                    bPanelVsBslnRav = bLTMPage[0].InsertAfter(importedNode, bPanelVsBslnRav);
                 }
             }
 
