@@ -75,8 +75,7 @@ namespace iElecGeometryGenerator
                 try
                 {
                     string myXml = File.ReadAllText(mmxSettingsFullFname);
-                    MmxSettings myMmxSettings = (MmxSettings)FileMgmt.Xml2Object(myXml, typeof(MmxSettings));
-                    return myMmxSettings;
+                    return (MmxSettings)FileMgmt.Xml2Object(myXml, typeof(MmxSettings));
                 }
                 catch (Exception e)
                 {
