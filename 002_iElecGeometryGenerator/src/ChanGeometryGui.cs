@@ -18,7 +18,7 @@ namespace iElecGeometryGenerator
         /// Set only after a new implant folder is created under the temp directory. FormClosing
         /// then moves that folder to the patient root on OK, or deletes it on any other result.
         /// </summary>
-        private bool _tempElecInfoDir = false; // was the implantInfoDir created just for storing montage information? if so, should move to imaging folder at the end
+        private bool _implantDirIsTemp = false; // was the implantInfoDir created just for storing montage information? if so, should move to imaging folder at the end
 
         /// <summary>
         /// Button handlers strip this suffix from the button's Name to recover the group name, so
@@ -292,7 +292,7 @@ namespace iElecGeometryGenerator
                     // autoNameIfExists lets creation succeed when the generated folder name is
                     // already taken.
                     FileMgmt.DirSafeCreate(_implantInfoDir, autoNameIfExists: true, text: "temporary iLoc folder");
-                    _tempElecInfoDir = true;
+                    _implantDirIsTemp = true;
 
                     // Patient metadata is written into the new folder under the generated ID, so
                     // the folder carries its own patient information.
@@ -378,7 +378,7 @@ namespace iElecGeometryGenerator
                 // Safe to set here because _generatingCtrls is true, so the TextChanged handler
                 // does not save an undo step.
                 this.implantNameTextBox.Text = this._implant.ImplantName;
-                this.toolTip1.SetToolTip(this.implantNameTextBox, string.Format("Edit implant name.", Array.Empty<object>()));
+                this.toolTip1.SetToolTip(this.implantNameTextBox, "Edit implant name.");
 
                 int xStart = 0;
                 for (int i = 0; i < numGroups; i++)
@@ -405,7 +405,7 @@ namespace iElecGeometryGenerator
                     sortButton.Location = new Point(this.addNewGroupButton.Location.X - 6 - sortButtonWidth, this.addNewGroupButton.Location.Y);
                     sortButton.Size = new Size(sortButtonWidth, this.helpButton.Height);
                     sortButton.Font = new Font(Global.defaulPiwFontFamily, 10);
-                    sortButton.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Right));
+                    sortButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
                     sortButton.Click += new EventHandler(this.sortButton_Click);
                     sortButton.Text = "Sort";
                     this.Controls.Add(sortButton);
@@ -422,7 +422,7 @@ namespace iElecGeometryGenerator
                     // fix locations of button near the bottom of the form
                     this.helpButton.Location = new Point(this.helpButton.Location.X + 4, this.helpButton.Location.Y);
                     this.deleteImplantButton.Location = new Point(this.helpButton.Location.X + this.helpButton.Width + 6, this.helpButton.Location.Y);
-                    this.deleteImplantButton.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Left));
+                    this.deleteImplantButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
 
                     // font settings
                     nameLabel.Font = new System.Drawing.Font(SolsaTo.Global.defaulPiwFontFamily, 12F, FontStyle.Regular);
@@ -550,8 +550,7 @@ namespace iElecGeometryGenerator
             int index = GetGroupListId(groupName);
             if (index >= 0)
             {
-                ElecGroupInfo editedInfo = new ElecGroupInfo();
-                editedInfo = _implant.HardwareElecGroupInfo[index].DeepCopy();
+                ElecGroupInfo editedInfo = _implant.HardwareElecGroupInfo[index].DeepCopy();
                 MissingChanForm missingForm = new MissingChanForm(editedInfo, _implant);
                 if (missingForm.ShowDialog(this) == DialogResult.OK)
                 {
@@ -840,22 +839,22 @@ namespace iElecGeometryGenerator
 
             if (DialogResult == DialogResult.OK)
             {
-                if (_tempElecInfoDir) // if this was created just to store montage information, move it to it's final home
+                if (_implantDirIsTemp) // if this was created just to store montage information, move it to it's final home
                 {
                     // This is the destination folder path: the temp folder's last directory name
                     // placed under the patient imaging root.
-                    string fname = Path.Combine(_patientImagingRootDir, FileMgmt.GetLastDirInPath(_implantInfoDir));
+                    string implantDestDir = Path.Combine(_patientImagingRootDir, FileMgmt.GetLastDirInPath(_implantInfoDir));
 
-                    FileMgmt.DirMove(_implantInfoDir, fname);
+                    FileMgmt.DirMove(_implantInfoDir, implantDestDir);
 
                     if(_mntgFullFname != null)
                     {
-                        _mntgFullFname = Path.Combine(fname, Path.GetFileName(_mntgFullFname));
+                        _mntgFullFname = Path.Combine(implantDestDir, Path.GetFileName(_mntgFullFname));
                     }
 
                     if (_mmxFullFname != null)
                     {
-                        _mmxFullFname = Path.Combine(fname, Path.GetFileName(_mmxFullFname));
+                        _mmxFullFname = Path.Combine(implantDestDir, Path.GetFileName(_mmxFullFname));
                     }
                 }
 
@@ -897,7 +896,7 @@ namespace iElecGeometryGenerator
                 //we need to update the mmx file to remove reference to this montage in the Lanrelor mmx file
                 PipeWriteResults(_mntgFullFname, null);
             }
-            else if (_tempElecInfoDir)
+            else if (_implantDirIsTemp)
             {
                 // print to screen - mainly for debugging convenience
                 if (userCanceled) // "Cancel"

@@ -242,13 +242,13 @@ namespace iElecGeometryGenerator
             if (g.Dimensions[0] % 3 == 1)
             {
                 int n = g.Dimensions[1] - 1;
-                int j = 4;
+                int clustSize = 4;
                 // Picks runs of 4 or 3 using the same rule as GetNumOverlapPairs. For 9 columns, n
                 // = 8, 8 % 4 == 0, so runs of 4: pairs 1-4 take clustCt and pairs 5-8 take
                 // clustCt+1.
                 if (n % 4 != 0 && n % 3 > n % 4)
                 {
-                    j = 3;
+                    clustSize = 3;
                 }
 
 
@@ -257,7 +257,7 @@ namespace iElecGeometryGenerator
                     // Cluster ids continue from clustCt, so leftover-row clusters never share an
                     // id with the tiled clusters.
                     TryToAddChan(g.Dimensions[0], i, g.Dimensions[0], i + 1, g.Dimensions[0], g.Dimensions[1],
-                        clustCt + (int)Math.Floor((decimal)(i - 1) / (decimal)j), ref clustIds, ref outChanList);
+                        clustCt + (int)Math.Floor((decimal)(i - 1) / clustSize), ref clustIds, ref outChanList);
                 }
                 // The last column's clusters follow the last row's.
                 clustCt = clustIds[clustIds.Count - 1] + 1;
@@ -267,10 +267,10 @@ namespace iElecGeometryGenerator
             if (g.Dimensions[1] % 3 == 1)
             {
                 int n = g.Dimensions[0] - 1;
-                int j = 4;
+                int clustSize = 4;
                 if (n % 4 != 0 && n % 3 > n % 4)
                 {
-                    j = 3;
+                    clustSize = 3;
                 }
 
                 for (int i = 1; i < g.Dimensions[0]; i++)
@@ -278,7 +278,7 @@ namespace iElecGeometryGenerator
                     // When the last row was paired too, clustCt already lies past its ids, so the
                     // two leftovers never share a cluster.
                     TryToAddChan(i, g.Dimensions[1], i + 1, g.Dimensions[1], g.Dimensions[0], g.Dimensions[1],
-                        clustCt + (int)Math.Floor((decimal)(i - 1) / (decimal)j), ref clustIds, ref outChanList);
+                        clustCt + (int)Math.Floor((decimal)(i - 1) / clustSize), ref clustIds, ref outChanList);
                 }
 
                 //Make independent groups out of the channel list by sorting the outChanList by clustIds.
@@ -286,9 +286,9 @@ namespace iElecGeometryGenerator
                 List<int> newclustIds = new List<int>();
                 // Sorting and renumbering only happens when the column leftover exists; otherwise
                 // the ids stay in generation order.
-                List<int[]> outChanList2 = SortGridClusters(clustIds, outChanList, out newclustIds, g);
+                List<int[]> sortedChanList = SortGridClusters(clustIds, outChanList, out newclustIds, g);
                 clustIds = newclustIds;
-                return outChanList2;
+                return sortedChanList;
             }
 
             return outChanList; 
@@ -322,16 +322,16 @@ namespace iElecGeometryGenerator
                 throw new Exception("BipolrRowOrColumnCluster only supports row or column pairs (not both)");
             }
 
-            ElecGroupInfo g2 = new ElecGroupInfo(nRow, nCol, g.SpacingMm, g.Type, g.MaxChansPerChanList);
+            ElecGroupInfo pairGrid = new ElecGroupInfo(nRow, nCol, g.SpacingMm, g.Type, g.MaxChansPerChanList);
 
             List<int[]> origChanList = new List<int[]>();
             if (nRow == 1 ||nCol == 1)
             {
-                origChanList = Cluster1D(g2, out clustIds, false);
+                origChanList = Cluster1D(pairGrid, out clustIds, false);
             }
             else
             {
-                clustIds = ReferentialGridCluster(g2, out origChanList);
+                clustIds = ReferentialGridCluster(pairGrid, out origChanList);
             }
             
             Dictionary<int,int[]> bipolarPairs = new Dictionary<int, int[]>();
@@ -385,23 +385,23 @@ namespace iElecGeometryGenerator
             {
                 g.DeriveNeighbors();
                 int nPairs = g.Neighbors.Count();
-                int numClusts = GetNumOverlapPairs(nPairs);
+                int clustSize = GetNumOverlapPairs(nPairs);
                 for(int i = 0; i < nPairs; i++)
                 {
                     outChanList.Add(g.Neighbors[i]);
                     // For 10 neighbour pairs GetNumOverlapPairs gives 3, so the ids are
                     // 0,0,0,1,1,1,2,2,2,3.
-                    clustIds.Add((int)(i/numClusts));
+                    clustIds.Add(i / clustSize);
                 }
             }
             else
             {
                 int nElecs = g.Electrodes.Count;
-                int numClusts = GetNumOverlapPairs(nElecs);
+                int clustSize = GetNumOverlapPairs(nElecs);
                 for(int i = 0; i < nElecs; i++)
                 {
                     outChanList.Add(new int[] { i + 1, -1 });
-                    clustIds.Add((int)(i / numClusts));
+                    clustIds.Add(i / clustSize);
                 }
             }
 
@@ -415,11 +415,11 @@ namespace iElecGeometryGenerator
             int nChans = chanList.Count;
 
             //Cluster in sets of 3 or 4 with 1-overlap
-            int numClusts = GetNumOverlapPairs(nChans);            
+            int clustSize = GetNumOverlapPairs(nChans);            
             for (int i = 0; i < nChans; i++)
             {
                 //assign id
-                clustIds.Add((int)(i / numClusts));
+                clustIds.Add(i / clustSize);
             }
 
             return clustIds;
@@ -591,23 +591,23 @@ namespace iElecGeometryGenerator
             Dictionary<string, List<Chan>> chanListClusts = new Dictionary<string, List<Chan>>();
 
             int chansToCluster = inMntgRecdChans.Count;
-            int weirdClustCt = (int)Math.Ceiling((double)chansToCluster / (double)g.MaxChansPerChanList);
+            int nChanLists = (int)Math.Ceiling((double)chansToCluster / g.MaxChansPerChanList);
 
             if (g.IsGrid())
             {
                 // Grid lists come from k-means over the channel XY coordinates, so they do not
                 // need to be contiguous.
-                chanListClusts = KmeansChanLists(inMntgRecdChans, weirdClustCt);
+                chanListClusts = KmeansChanLists(inMntgRecdChans, nChanLists);
             }
             else
             {
                 //1-d group (also chans in each chanlist will be contiguous)
                 int currElec = 0;
-                for (int i = 0; i < weirdClustCt; i++)
+                for (int i = 0; i < nChanLists; i++)
                 {
                     // Spreads the remainder over the earliest lists. For 10 channels in 3 lists
                     // the sizes are 4, 3, 3.
-                    int nChansInClust = (int)Math.Ceiling(((double)chansToCluster - currElec) / (weirdClustCt - i));
+                    int nChansInClust = (int)Math.Ceiling(((double)chansToCluster - currElec) / (nChanLists - i));
                     List<Chan> outChanList = new List<Chan>();
 
 
@@ -623,7 +623,7 @@ namespace iElecGeometryGenerator
             }
 
             //rename ChanLists to be meaningful
-            Dictionary<string, List<Chan>> chanListClusts2 = new Dictionary<string, List<Chan>>();
+            Dictionary<string, List<Chan>> namedChanListClusts = new Dictionary<string, List<Chan>>();
             int elecListLength = 1;
             if (refType == Reference.Bipolar)
             {
@@ -648,10 +648,10 @@ namespace iElecGeometryGenerator
                 string chanListName = ChanList.GetChanListName(g.Name, newElecIds, refType); 
 
                 // Throws if two clusters produce the same name.
-                chanListClusts2.Add(chanListName, chanListClusts[key]);
+                namedChanListClusts.Add(chanListName, chanListClusts[key]);
             }
 
-            return chanListClusts2;
+            return namedChanListClusts;
         }       
 
         /// <summary>
@@ -688,7 +688,6 @@ namespace iElecGeometryGenerator
             bool foundSol = false;
             //for up to every possibile assignment of init clust IDs
             double nClustSets = MyMath.MaxEntropy(nClusters, nChans);
-            double[][] clustCentroids = new double[nClusters][];
             double[][] outCentroids = new double[nClusters][];
 
             for (int i = 0; i < 1000; i++)
@@ -749,7 +748,6 @@ namespace iElecGeometryGenerator
             Array.Sort(chanClusters, outCentroidIds);
 
             List<int> returnedClustIds = new List<int>();
-            List<int[]> outChanList = new List<int[]>();
             foreach (int j in outCentroidIds)
             {
                 List<Chan> newChanList = new List<Chan>();
@@ -774,11 +772,9 @@ namespace iElecGeometryGenerator
         {
             PSLog.iElecGeoGen.Debug("Running ReferentialGridCluster");
 
-            List<int[]> outChanList1 = new List<int[]>();
             int nElecs = g.Electrodes.Count;
             List<int> clustIds = new List<int>();
             outChanList = new List<int[]>();
-            int[] ret = new int[nElecs];
            // ways to cluster: into squares for even,row/col pairs for even,
             //              into row/col pairs for odd.  
             //Both odd will need to be fed thru another optimization
@@ -905,12 +901,12 @@ namespace iElecGeometryGenerator
                 int nRows = g.Dimensions[0];
                 // When both dimensions are odd, the unpaired last row is added as 1D runs of 3 or
                 // 4, with ids continuing after the 2-row clusters.
-                int start2 = 1 + (nRows - 1) * (nColumn);
-                int numClusts = GetNumOverlapPairs(nColumn);
+                int lastRowStart = 1 + (nRows - 1) * (nColumn);
+                int clustSize = GetNumOverlapPairs(nColumn);
                 for(int i = 0; i < nColumn; i++)
                 {
-                    outChanList.Add(new int[] { start2 + i, -1 });
-                    clustIds.Add(clust + (int)(i / numClusts));
+                    outChanList.Add(new int[] { lastRowStart + i, -1 });
+                    clustIds.Add(clust + i / clustSize);
                 }
             }
             return clustIds;
@@ -1002,17 +998,17 @@ namespace iElecGeometryGenerator
         /// </summary>
         public static int GetNumOverlapPairs(int nChans)
         {
-            int tmpRemainder = nChans % 4;
-            int tmpRemainder2 = nChans % 3;
-            if (tmpRemainder == 0)
+            int remainderBy4 = nChans % 4;
+            int remainderBy3 = nChans % 3;
+            if (remainderBy4 == 0)
             {
                 return 4;
             }
-            else if (tmpRemainder2 == 0)
+            else if (remainderBy3 == 0)
             {
                 return 3;
             }
-            else if (tmpRemainder > tmpRemainder2)
+            else if (remainderBy4 > remainderBy3)
             {
                 return 4;
             }
@@ -1057,9 +1053,7 @@ namespace iElecGeometryGenerator
                 clustAssignmentCt[clustIds[i]]++;
             }
 
-            double clustEntropy = MyMath.Entropy(clustAssignmentCt, len);
-
-            return clustEntropy;
+            return MyMath.Entropy(clustAssignmentCt, len);
         }
 
     }

@@ -557,12 +557,12 @@ namespace iElecGeometryGenerator
             int chanInd = 0;
             foreach (var str in nonIEegChanNames)
             {
-                var str2 = str.Split('-');
-                if (str2[0] == myMmxSettings.EcgChannelName)
+                var toks = str.Split('-');
+                if (toks[0] == myMmxSettings.EcgChannelName)
                 {
                     ecgPos = chanInd;
-                    if (str2.Length > 1)
-                        ecgPolarity = str2[1];
+                    if (toks.Length > 1)
+                        ecgPolarity = toks[1];
                     break;
                 }
                 chanInd++;
@@ -665,12 +665,12 @@ namespace iElecGeometryGenerator
                 // definitions are skipped.
                 if (mntgReference == Reference.Bipolar && contactsMissedInBipolarMontage.Count == 0 && (!myMmxSettings.MergeWithScalpMmx))
                 {
-                    foreach (var q in inRecordedChannelsList)
+                    foreach (var contact in inRecordedChannelsList)
                     {
-                        if (!allUsedDefs.Contains(q) && !allUsedDefsMmxNonIeeg.Contains(q))
+                        if (!allUsedDefs.Contains(contact) && !allUsedDefsMmxNonIeeg.Contains(contact))
                         {
                             int chanNum;
-                            string chanNameWithoutNumeric = GetChanCharPrefix(q, out chanNum);
+                            string chanNameWithoutNumeric = GetChanCharPrefix(contact, out chanNum);
 
                             // Names without a trailing number (-1) or with number 0 cannot be
                             // mapped to a contact and are skipped.
@@ -684,7 +684,7 @@ namespace iElecGeometryGenerator
                                 // purpose and are not reported.
                                 if (elecGroup.Name == chanNameWithoutNumeric && elecGroup.Electrodes.Count >= chanNum && elecGroup.Electrodes[chanNum - 1].Enabled)
                                 {
-                                    contactsMissedInBipolarMontage.Add(q);
+                                    contactsMissedInBipolarMontage.Add(contact);
                                     break;
                                 }
                             }
