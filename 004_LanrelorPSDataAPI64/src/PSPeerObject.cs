@@ -79,7 +79,7 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream ms = new MemoryStream())
 			{
-				ms.Write(1);
+				ms.Write((uint)Operation.Create);
 
 				ms.Write((uint)m_eObjectType);
 
@@ -98,7 +98,7 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream ms = new MemoryStream())
 			{
-				ms.Write(4u);
+				ms.Write((uint)Operation.Identify);
 
 				ms.Write(m_uObjectId);
 
@@ -136,7 +136,7 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream ms = new MemoryStream())
 			{
-				ms.Write(2u);
+				ms.Write((uint)Operation.Call);
 				ms.Write(m_uObjectId);
 				ms.Write(function);
 
@@ -292,7 +292,7 @@ namespace Lanrelor.PSDataAPI64
 				{
 					using (MemoryStream ms = new MemoryStream())
 					{
-						ms.Write(3u);
+						ms.Write((uint)Operation.Destroy);
 
 						ms.Write(this.m_uObjectId);
 
