@@ -188,10 +188,8 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream response = this.ReadResponse())
 			{
-				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
-				uint uValue = response.ReadUInt32();
-
-				return uValue;
+				ReadAndVerifyHResult(response);
+				return response.ReadUInt32();
 			}
 		}
 
@@ -199,10 +197,8 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream response = this.ReadResponse())
 			{
-				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
-				long lValue = response.ReadInt64();
-
-				return lValue;
+				ReadAndVerifyHResult(response);
+				return response.ReadInt64();
 			}
 		}
 
@@ -210,10 +206,8 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream response = this.ReadResponse())
 			{
-				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
-				ulong ulValue = response.ReadUInt64();
-
-				return ulValue;
+				ReadAndVerifyHResult(response);
+				return response.ReadUInt64();
 			}
 		}
 
@@ -221,10 +215,8 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream response = this.ReadResponse())
 			{
-				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
-				double dValue = response.ReadDouble();
-
-				return dValue;
+				ReadAndVerifyHResult(response);
+				return response.ReadDouble();
 			}
 		}
 
@@ -232,10 +224,8 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream response = this.ReadResponse())
 			{
-				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
-				string sValue = response.ReadString();
-
-				return sValue;
+				ReadAndVerifyHResult(response);
+				return response.ReadString();
 			}
 		}
 
@@ -243,10 +233,8 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream response = this.ReadResponse())
 			{
-				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
-				DateTime dtValue = DateTime.FromOADate(response.ReadDouble());
-
-				return dtValue;
+				ReadAndVerifyHResult(response);
+				return DateTime.FromOADate(response.ReadDouble());
 			}
 		}
 
@@ -254,10 +242,8 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream response = this.ReadResponse())
 			{
-				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
-				bool bVal = response.ReadVariantBool();
-
-				return bVal;
+				ReadAndVerifyHResult(response);
+				return response.ReadVariantBool();
 			}
 		}
 
@@ -265,7 +251,7 @@ namespace Lanrelor.PSDataAPI64
 		{
 			using (MemoryStream response = this.ReadResponse())
 			{
-				Lanrelor.PSDataAPI64.PSPeerObject.ReadAndVerifyHResult(response);
+				ReadAndVerifyHResult(response);
 			}
 		}
 
