@@ -17,14 +17,14 @@ namespace Lanrelor.PSDataAPI64
 		}
 
 		/// <summary>
-		/// Function codes are literals: 1 AttributeCount, 2 AttributeName, 3 AttributeValue, 4
+		/// Function codes: 1 AttributeCount, 2 AttributeName, 3 AttributeValue, 4
 		/// Attribute by name.
 		/// </summary>
 		public uint AttributeCount
 		{
 			get
 			{
-				CallFunction((uint)1);
+				CallFunction((uint)PatientInfoFunction.AttributeCount);
 				return ReadResponseUint32();
 			}
 		}
@@ -34,19 +34,19 @@ namespace Lanrelor.PSDataAPI64
 		/// </summary>
 		public string AttributeName(uint index)
 		{
-			CallFunction((uint)2, index);
+			CallFunction((uint)PatientInfoFunction.AttributeName, index);
 			return ReadResponseString();
 		}
 
 		public string AttributeValue(uint index)
 		{
-			CallFunction((uint)3, index);
+			CallFunction((uint)PatientInfoFunction.AttributeValue, index);
 			return ReadResponseString();
 		}
 
 		public string Attribute(string attribute)
 		{
-			CallFunction((uint)4, attribute);
+			CallFunction((uint)PatientInfoFunction.Attribute, attribute);
 			return ReadResponseString();
 		}
 	}

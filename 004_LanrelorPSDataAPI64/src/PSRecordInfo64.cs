@@ -20,7 +20,7 @@ namespace Lanrelor.PSDataAPI64
 		public DateTime StartDateTime {
 			get
 			{
-				CallFunction((uint)1);
+				CallFunction((uint)RecordInfoFunction.StartDateTime);
 				return ReadResponseDateTime();
 			}
 		}
@@ -29,7 +29,7 @@ namespace Lanrelor.PSDataAPI64
 		{
 			get
 			{
-				CallFunction((uint)2);
+				CallFunction((uint)RecordInfoFunction.SamplingRate);
 				return ReadResponseDouble();
 			}
 		}
@@ -41,7 +41,7 @@ namespace Lanrelor.PSDataAPI64
 		{
 			get
 			{
-				CallFunction((uint)3);
+				CallFunction((uint)RecordInfoFunction.SampleCount);
 				return ReadResponseUint64();
 			}
 		}
@@ -50,7 +50,7 @@ namespace Lanrelor.PSDataAPI64
 		{
 			get
 			{
-				CallFunction((uint)4);
+				CallFunction((uint)RecordInfoFunction.AcquisitionStation);
 				return ReadResponseString();
 			}
 		}
@@ -62,13 +62,13 @@ namespace Lanrelor.PSDataAPI64
 		public double ClockTimeToRecordedTime(DateTime dateTime)
 		{
 			// The DateTime goes as an OLE Automation date double.
-			CallFunction((uint)6, dateTime);
+			CallFunction((uint)RecordInfoFunction.ClockTimeToRecordedTime, dateTime);
 			return ReadResponseDouble();
 		}
 
 		public DateTime RecordedTimeToClockTime(double recordedSec)
 		{
-			CallFunction((uint)5, recordedSec);
+			CallFunction((uint)RecordInfoFunction.RecordedTimeToClockTime, recordedSec);
 			return ReadResponseDateTime();
 		}
 	}
@@ -81,7 +81,7 @@ namespace Lanrelor.PSDataAPI64
         StartDateTime = 1,
         SamplingRate,
         SampleCount,
-        AcqusitionStation,
+        AcquisitionStation,
         RecordedTimeToClockTime,
         ClockTimeToRecordedTime
     }
