@@ -50,15 +50,4 @@ namespace Lanrelor.PSDataAPI64
 			return ReadResponseString();
 		}
 	}
-
-    /// <summary>
-    /// Implicit values continue from 1, matching the DispIds one to one.
-    /// </summary>
-    internal enum PatientInfoFunction : uint
-    {
-        AttributeCount = 1,
-        AttributeName,
-        AttributeValue,
-        Attribute
-    }
 }
