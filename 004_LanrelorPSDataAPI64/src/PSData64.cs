@@ -26,8 +26,7 @@ namespace Lanrelor.PSDataAPI64
 			using (var stream = ReadResponse())
 			{
 				ReadAndVerifyHResult(stream);
-				var samples = stream.ReadFloatArray().ToArray();
-				return samples;
+				return stream.ReadFloatArray().ToArray();
 			}
 		}
 

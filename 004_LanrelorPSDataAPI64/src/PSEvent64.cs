@@ -51,8 +51,7 @@ namespace Lanrelor.PSDataAPI64
 				// The shim sends a uint that is reinterpreted through int, so values above
 				// int.MaxValue become negative enum values.
 				CallFunction((uint)EventFunction.Origin);
-				uint u = ReadResponseUint32();
-				return (EventOrigin)((int)u);
+				return (EventOrigin)ReadResponseUint32();
 			}
 		}
 
@@ -61,8 +60,7 @@ namespace Lanrelor.PSDataAPI64
 			get
 			{
 				CallFunction((uint)EventFunction.EvType);
-				uint u = ReadResponseUint32();
-				return (EventType)((int)u);
+				return (EventType)ReadResponseUint32();
 			}
 		}
 
@@ -73,8 +71,7 @@ namespace Lanrelor.PSDataAPI64
 				// State is a flags value. Several EventState bits can be set at once, so test it
 				// with masks.
 				CallFunction((uint)EventFunction.State);
-				uint u = ReadResponseUint32();
-				return (EventState)((int)u);
+				return (EventState)ReadResponseUint32();
 			}
 		}
 	}

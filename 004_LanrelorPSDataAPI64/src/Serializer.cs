@@ -87,8 +87,7 @@ public static class Serializer
 
 		for (int i = 0; i < nFloats; i++)
 		{
-			float f = s.ReadFloat();
-			floats.Add(f);
+			floats.Add(s.ReadFloat());
 		}
 
 		return floats;
@@ -99,8 +98,7 @@ public static class Serializer
 	/// </summary>
 	public static bool ReadVariantBool(this Stream s)
 	{
-		short i16 = s.ReadInt16();
-		return i16 != 0;
+		return s.ReadInt16() != 0;
 	}
 
 	public static void Write(this Stream s, int i)
@@ -145,8 +143,7 @@ public static class Serializer
 	/// </summary>
 	public static void Write(this Stream s, System.DateTime dt)
 	{
-		double d = dt.ToOADate();
-		s.Write(d);
+		s.Write(dt.ToOADate());
 	}
 
 	/// <summary>
