@@ -1,0 +1,66 @@
+namespace PsDataReaderSeldano {
+    enum FiffBlockType {
+        // * MNE BLOCKS
+        FIFFBT_ROOT = 999,
+        FIFFBT_MEAS = 100,
+        FIFFBT_MEAS_INFO = 101,
+        FIFFBT_RAW_DATA = 102,
+        FIFFBT_PROCESSED_DATA = 103,
+        FIFFBT_EVOKED = 104,
+        FIFFBT_ASPECT = 105,
+        FIFFBT_SUBJECT = 106,
+        FIFFBT_ISOTRAK = 107,
+        FIFFBT_HPI_MEAS = 108,
+        FIFFBT_HPI_RESULT = 109,
+        FIFFBT_HPI_COIL = 110,
+        FIFFBT_PROJECT = 111,
+        FIFFBT_CONTINUOUS_DATA = 112,
+        FIFFBT_BT_VOID = 114,
+        FIFFBT_EVENTS = 115,
+        FIFFBT_INDEX = 116,
+        FIFFBT_DACQ_PARS = 117,
+        FIFFBT_BT_REF = 118,
+        FIFFBT_MAXSHIELD_RAW_DATA = 119,
+        FIFFBT_MAXSHIELD_ASPECT = 120,
+        FIFFBT_HPI_SUBSYSTEM = 121,
+        FIFFBT_PHANTOM_SUBSYSTEM = 122,
+        FIFFBT_STATUS_SUBSYSTEM = 123,
+        FIFFBT_DEVICE_INFO = 124,
+        FIFFBT_HELIUM_INFO = 125,
+        FIFFBT_CHANNEL_INFO = 126,
+
+        FIFFBT_STRUCTURAL_DATA = 200, // * Structural data 
+        FIFFBT_VOLUME_DATA = 201,
+        FIFFBT_VOLUME_SLICE = 202,
+        FIFFBT_SCENERY = 203,
+        FIFFBT_SCENE = 204,
+        FIFFBT_MRI_SEG = 205,
+        FIFFBT_MRI_SEG_REGION = 206,
+
+        FIFFBT_SPHERE = 300, // * Concentric sphere model related 
+        FIFFBT_BEM = 310,
+        FIFFBT_BEM_SURF = 311,
+        FIFFBT_CONDUCTOR_MODEL = 312,
+        FIFFBT_SSP = 313,
+        FIFFBT_SSP_ITEM = 314,
+        FIFFBT_XFIT_AUX = 315,
+        FIFFBT_FIFF_COV = 355,
+        FIFFBT_BAD_CHANNELS = 359,
+
+        FIFFBT_VOL_INFO = 400,
+
+        FIFFBT_DATA_CORRECTION = 500,
+        FIFFBT_CHANNELS_DECOUPLER = 501,
+        FIFFBT_SSS_INFO = 502,
+        FIFFBT_SSS_CAL_ADJUST = 503,
+        FIFFBT_SSS_ST_INFO = 504,
+        FIFFBT_SSS_BASES = 505,
+        FIFFBT_SSS_OPERATOR = 506,
+
+        FIFFBT_CT_MEAS = 507,
+        FIFFBT_MAXSHIELD = 510,  // * Maxshield-related blocks *//
+
+        FIFFBT_PROCESSING_HISTORY = 900,
+        FIFFBT_PROCESSING_RECORD = 901,
+    };
+}
