@@ -62,10 +62,10 @@ namespace PsDataReaderSeldano
             m_StartDateTime = DateTime.MinValue;
             m_Segments = null;
             m_reader = new BinaryReader(File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-            bool ReadError = false;
+            bool done = false;
             // Walks the tag chain until it reaches the directory pointer, or until a tag reports
             // end of file; after the directory has been read the loop stops.
-            while (!ReadError)
+            while (!done)
             {
                 FiffTag tag = FiffTag.Read(m_reader);
                 if (tag.kind == FiffTagKind.FIFF_DIR_POINTER)
@@ -74,10 +74,10 @@ namespace PsDataReaderSeldano
                     int dir_ptr = (int)tag.GetData();
                     m_reader.BaseStream.Seek(dir_ptr, SeekOrigin.Begin);
                     ReadDirPtr(m_reader);
-                    ReadError = true;
+                    done = true;
                 }
                 else if (!tag.SeekNextTag(m_reader))
-                    ReadError = true;
+                    done = true;
             }
         }
 
