@@ -256,8 +256,7 @@ namespace PsDataReaderSeldano
                     throw new ApplicationException("FIFF_MEAS_DATE tag not found.");
                 // The measurement date is taken as whole Unix seconds; the first sample then
                 // shifts the base time forward.
-                long tsto = (int)val;
-                DateTime baseTime = FiffUtils.FromUnixTime((int)tsto);
+                DateTime baseTime = FiffUtils.FromUnixTime((int)val);
                 val = FindValue(FiffTagKind.FIFF_FIRST_SAMPLE);
                 if (val != null)
                 {
@@ -283,7 +282,7 @@ namespace PsDataReaderSeldano
                 // the time offset. Gaps therefore shift start times but never sample indices.
                 int currSample = 0;
                 int skipCount = 0;
-                SegmentInfo currSeg = new SegmentInfo() { };
+                SegmentInfo currSeg = new SegmentInfo();
                 foreach (FiffDirEntry de in tagDir)
                 {
                     bool StartNewSegment = false;
@@ -312,7 +311,7 @@ namespace PsDataReaderSeldano
                                 currSeg.dataTags = new List<FiffDirEntry>();
                                 var offsSamples = (currSample + skipCount);
                                 long offs = (long)(offsSamples / this.SamplingRate * 1e7);
-                                currSeg.start = baseTime + new TimeSpan((long)offs);
+                                currSeg.start = baseTime + new TimeSpan(offs);
                                 currSeg.startSample = currSample;
                                 currSeg.sampleCount = 0;
                                 currSeg.samplesPerBlock = samplesPerBlock;
