@@ -124,94 +124,93 @@ namespace PsDataReaderSeldano
             {
                 // Starts empty, so a unit code not matched below produces no base symbol. A known
                 // multiplier can still be prefixed onto the empty string.
-                string a = "";
-                FiffUnit unit_ = (FiffUnit)unit;
-                switch (unit_)
+                string symbol = "";
+                switch ((FiffUnit)unit)
                 {
                     // NONE returns straight away, so unit_mul is ignored for unitless channels.
                     case FiffUnit.NONE:
                         return "";
                     case FiffUnit.M:
-                        a = "m";
+                        symbol = "m";
                         break;
                     case FiffUnit.KG:
-                        a = "kg";
+                        symbol = "kg";
                         break;
                     case FiffUnit.SEC:
-                        a = "sec";
+                        symbol = "sec";
                         break;
                     case FiffUnit.A:
-                        a = "A";
+                        symbol = "A";
                         break;
                     case FiffUnit.K:
-                        a = "K";
+                        symbol = "K";
                         break;
                     case FiffUnit.MOL:
-                        a = "mol";
+                        symbol = "mol";
                         break;
                     case FiffUnit.RAD:
-                        a = "rad";
+                        symbol = "rad";
                         break;
                     case FiffUnit.SR:
-                        a = "sr";
+                        symbol = "sr";
                         break;
                     case FiffUnit.CD:
-                        a = "cd";
+                        symbol = "cd";
                         break;
                     case FiffUnit.HZ:
-                        a = "Hz";
+                        symbol = "Hz";
                         break;
                     case FiffUnit.N:
-                        a = "N";
+                        symbol = "N";
                         break;
                     case FiffUnit.PA:
-                        a = "Pa";
+                        symbol = "Pa";
                         break;
                     case FiffUnit.J:
-                        a = "J";
+                        symbol = "J";
                         break;
                     case FiffUnit.W:
-                        a = "W";
+                        symbol = "W";
                         break;
                     case FiffUnit.C:
-                        a = "C";
+                        symbol = "C";
                         break;
                     case FiffUnit.V:
-                        a = "V";
+                        symbol = "V";
                         break;
                     case FiffUnit.F:
-                        a = "F";
+                        symbol = "F";
                         break;
                     case FiffUnit.OHM:
-                        a = "Ohm";
+                        symbol = "Ohm";
                         break;
                     case FiffUnit.MHO:
-                        a = "Mho";
+                        symbol = "Mho";
                         break;
                     case FiffUnit.WB:
-                        a = "Wb";
+                        symbol = "Wb";
                         break;
                     case FiffUnit.T:
-                        a = "T";
+                        symbol = "T";
                         break;
                     case FiffUnit.H:
-                        a = "H";
+                        symbol = "H";
                         break;
                     case FiffUnit.CEL:
-                        a = "Cel";
+                        symbol = "Cel";
                         break;
                     case FiffUnit.LM:
-                        a = "lm";
+                        symbol = "lm";
                         break;
                     case FiffUnit.LX:
-                        a = "lx";
+                        symbol = "lx";
                         break;
                     // T/m is the unit that IsGradiometer tests for.
                     case FiffUnit.T_M:
-                        a = "T/m";
+                        symbol = "T/m";
                         break;
                     case FiffUnit.AM:
-                        a = "Am";
+                        symbol = "Am";
                         break;
 
                 }
@@ -219,62 +218,61 @@ namespace PsDataReaderSeldano
                 // The multiplier is applied after the base unit is chosen, as a text prefix. For
                 // example, unit T with multiplier MU gives "uT", and T_M with M gives "mT/m". An
                 // unlisted multiplier leaves the base symbol unprefixed.
-                FiffUnitMul unitMul_ = (FiffUnitMul)unit_mul;
-                switch (unitMul_)
+                switch ((FiffUnitMul)unit_mul)
                 {
                     case FiffUnitMul.NONE:
                         break;
                     case FiffUnitMul.E:
-                        a = "e" + a;
+                        symbol = "e" + symbol;
                         break;
                     case FiffUnitMul.PET:
-                        a = "pet" + a;
+                        symbol = "pet" + symbol;
                         break;
                     case FiffUnitMul.T:
-                        a = "t" + a;
+                        symbol = "t" + symbol;
                         break;
                     case FiffUnitMul.GIG:
-                        a = "gig" + a;
+                        symbol = "gig" + symbol;
                         break;
                     case FiffUnitMul.MEG:
-                        a = "meg" + a;
+                        symbol = "meg" + symbol;
                         break;
                     case FiffUnitMul.K:
-                        a = "k" + a;
+                        symbol = "k" + symbol;
                         break;
                     case FiffUnitMul.H:
-                        a = "h" + a;
+                        symbol = "h" + symbol;
                         break;
                     case FiffUnitMul.DA:
-                        a = "da" + a;
+                        symbol = "da" + symbol;
                         break;
                     case FiffUnitMul.D:
-                        a = "d" + a;
+                        symbol = "d" + symbol;
                         break;
                     case FiffUnitMul.C:
-                        a = "c" + a;
+                        symbol = "c" + symbol;
                         break;
                     case FiffUnitMul.M:
-                        a = "m" + a;
+                        symbol = "m" + symbol;
                         break;
                     case FiffUnitMul.MU:
-                        a = "u" + a;
+                        symbol = "u" + symbol;
                         break;
                     case FiffUnitMul.N:
-                        a = "n" + a;
+                        symbol = "n" + symbol;
                         break;
                     case FiffUnitMul.P:
-                        a = "p" + a;
+                        symbol = "p" + symbol;
                         break;
                     case FiffUnitMul.F:
-                        a = "f" + a;
+                        symbol = "f" + symbol;
                         break;
                     case FiffUnitMul.A:
-                        a = "a" + a;
+                        symbol = "a" + symbol;
                         break;
                 }
 
-                return a;
+                return symbol;
             }
         }
 
