@@ -25,7 +25,7 @@ namespace PsDataReaderSeldano
                 {
                     // Records shorter than the fixed 80-byte part are rejected here. The catch
                     // block below logs this and returns null instead of throwing.
-                    throw new Exception(string.Format("Expected at least {0} bytes but received {1} bytes.", (int)80, data.Length, "FiffChInfo"));
+                    throw new Exception(string.Format("Expected at least {0} bytes but received {1} bytes.", 80, data.Length, "FiffChInfo"));
                 }
 
                 FiffChInfo cic = new FiffChInfo();

@@ -90,7 +90,7 @@ namespace PsDataReaderSeldano
             // An entry fails if its kind or type is not a defined enum member, if its size is zero
             // or negative, or if its pos is negative. A zero-length tag therefore counts as
             // invalid. With Throw set, the same message is thrown after being logged.
-            if (!Enum.IsDefined(typeof(FiffTagKind), kind) || !Enum.IsDefined(typeof(FiffValueType), type) || size <= 0 || size > (int)Int32.MaxValue || pos < 0 || pos > (int)Int32.MaxValue)
+            if (!Enum.IsDefined(typeof(FiffTagKind), kind) || !Enum.IsDefined(typeof(FiffValueType), type) || size <= 0 || size > Int32.MaxValue || pos < 0 || pos > Int32.MaxValue)
             {
                 string msg = string.Format("Unexpected data on disk: {0}.", ToString());
                 PLog.Error(msg);
