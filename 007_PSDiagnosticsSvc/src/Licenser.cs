@@ -458,14 +458,4 @@ namespace PSDiagnosticsSvc
                                         + string.Format("Cumulative delay will be {0} minutes ({1}h {2}m).", _nRetryDelayCumulativeMinutes, nCumulativeHours, nCumulativeMinutes));
         }
     }
-
-    [System.ComponentModel.RunInstaller(true)]
-    public partial class ProjectInstaller : System.Configuration.Install.Installer
-    {
-
-        public ProjectInstaller()
-                {
-            InitializeComponent();
-        }
-    }
 }

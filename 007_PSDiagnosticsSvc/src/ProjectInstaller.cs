@@ -1,0 +1,12 @@
+namespace PSDiagnosticsSvc
+{
+    [System.ComponentModel.RunInstaller(true)]
+    public partial class ProjectInstaller : System.Configuration.Install.Installer
+    {
+
+        public ProjectInstaller()
+                {
+            InitializeComponent();
+        }
+    }
+}
