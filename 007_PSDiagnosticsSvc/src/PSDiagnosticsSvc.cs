@@ -96,7 +96,7 @@ namespace PSDiagnosticsSvc
         /// Blocks in one-second steps, logging the remaining time, until spanDelay of wall-clock
         /// time has passed; a zero or negative delay still sleeps once.
         /// </summary>
-        private void Slepp(TimeSpan spanDelay)
+        private void Sleep(TimeSpan spanDelay)
         {
             var dtNow = DateTime.Now;
             TimeSpan ts = spanDelay;
