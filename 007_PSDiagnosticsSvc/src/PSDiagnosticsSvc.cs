@@ -172,7 +172,7 @@ namespace PSDiagnosticsSvc
             macAddress = GetMacAddress();
             if (string.IsNullOrEmpty(macAddress))
             {
-                QLog.Log(QLog.Severity.INFO, $@"No registered MAC address found.  Checking again in {macRetryInterval/(60*1000)} minutes...");
+                QLog.Log(QLog.Severity.INFO, $@"No registered MAC address found.  Checking again in {macRetryInterval/MS_PER_MINUTE} minutes...");
                 timerMacAddr = new System.Timers.Timer();
                 timerMacAddr.AutoReset = true;
                 timerMacAddr.Interval = macRetryInterval; // Retry interval
