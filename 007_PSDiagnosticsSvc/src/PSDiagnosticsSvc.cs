@@ -149,12 +149,12 @@ namespace PSDiagnosticsSvc
             // ProductVersion is null when the executable has no version resource.
             if(version == null)
                 version = @"n/a";
-            var data = version + $@" {FileVersionInfo.GetVersionInfo(exeFile).FileVersion}";
+            var productAndFileVersion = version + $@" {FileVersionInfo.GetVersionInfo(exeFile).FileVersion}";
 
             QLog.FilePath = logFilePath;
             QLog.Enabled = logging;
             QLog.Log(QLog.Severity.INFO, @"Starting Service ...");
-            QLog.Log(QLog.Severity.INFO, $@"ExeFile=""{exeFile}"", version=""{data}"".");
+            QLog.Log(QLog.Severity.INFO, $@"ExeFile=""{exeFile}"", version=""{productAndFileVersion}"".");
             QLog.Log(QLog.Severity.INFO, $@"LogFile=""{logFilePath}"", configFile=""{configFilePath}"".");
 
             // The default set is taken once at start: "<machine>.*.log" files already in the log
