@@ -35,8 +35,7 @@ namespace PsTestHarness
 
                 string dir = PsCommonSettings.LogDir;
 
-                string res = Path.Combine(dir, PID);
-                return res;
+                return Path.Combine(dir, PID);
             }
         });
 
