@@ -29,13 +29,13 @@ namespace PsTestHarness
         private Lazy<string> m_LogFilePath = new Lazy<string>(() => {
             using (Process p = Process.GetCurrentProcess())
             {
-                string PID = typeof(Logger).Assembly.Location;
-                PID = Path.GetFileNameWithoutExtension(PID).Replace(".vshost", "");
-                PID += m_LogFileExtension;
+                string fileName = typeof(Logger).Assembly.Location;
+                fileName = Path.GetFileNameWithoutExtension(fileName).Replace(".vshost", "");
+                fileName += m_LogFileExtension;
 
                 string dir = PsCommonSettings.LogDir;
 
-                return Path.Combine(dir, PID);
+                return Path.Combine(dir, fileName);
             }
         });
 
