@@ -85,7 +85,7 @@ namespace PsTestHarness
 
                 foreach (P14SzDtStudy study in QueryStudies(_dbTables))
                 {
-                    bool UnderWarrenty = false;
+                    bool requeued = false;
 
 
                     // Queue and in-progress are checked before the success and failure lists, so a
@@ -106,7 +106,7 @@ namespace PsTestHarness
                             }
 
                             // EndTime has changed! The study database has been manually edited. Reprocess this study.
-                            UnderWarrenty = _success.Remove(succStudy);
+                            requeued = _success.Remove(succStudy);
                         } else if (_failure.TryGetValue(study, out P14SzDtStudy failStudy))
                         {
                             if (study.EndTime == failStudy.EndTime)
@@ -115,12 +115,12 @@ namespace PsTestHarness
                             }
 
                             // EndTime has changed! The study database has been manually edited. Reprocess this study.
-                            UnderWarrenty = _failure.Remove(failStudy);
+                            requeued = _failure.Remove(failStudy);
                         }
 
                         _queue.Add(study);
 
-                        if (UnderWarrenty)
+                        if (requeued)
                         {
                             Logger.Inf($"Requeued: {study}");
                         } else
