@@ -214,8 +214,7 @@ namespace PsTestHarness
             }
 
             StdErr += stdErr.Result;
-            var tmp = stdOut.Result;
-            StdOut += tmp;
+            StdOut += stdOut.Result;
             //ignoring the possibility of lost data since the run completed
             State = p.ExitCode == 0 ? StudyState.Succeeded : StudyState.Failed;
         }
