@@ -146,7 +146,6 @@ namespace PsTestHarness
             State = StudyState.Handling;
             // Run PSCLI.exe to do the actual run.
             var p = new Process();
-            var procName = Process.GetCurrentProcess();
             // PSCLI.exe is expected in the same folder as this program's executable (not the host
             // process, which under Mono is mono).
             var root = Path.GetDirectoryName(typeof(P14SzDtStudy).Assembly.Location);
