@@ -96,7 +96,7 @@ namespace PSDiagnosticsSvc
         /// Blocks in one-second steps, logging the remaining time, until spanDelay of wall-clock
         /// time has passed; a zero or negative delay still sleeps once.
         /// </summary>
-        private void Slepp(TimeSpan spanDelay)
+        private void Sleep(TimeSpan spanDelay)
         {
             var dtNow = DateTime.Now;
             TimeSpan ts = spanDelay;
@@ -149,12 +149,12 @@ namespace PSDiagnosticsSvc
             // ProductVersion is null when the executable has no version resource.
             if(version == null)
                 version = @"n/a";
-            var data = version + $@" {FileVersionInfo.GetVersionInfo(exeFile).FileVersion}";
+            var productAndFileVersion = version + $@" {FileVersionInfo.GetVersionInfo(exeFile).FileVersion}";
 
             QLog.FilePath = logFilePath;
             QLog.Enabled = logging;
             QLog.Log(QLog.Severity.INFO, @"Starting Service ...");
-            QLog.Log(QLog.Severity.INFO, $@"ExeFile=""{exeFile}"", version=""{data}"".");
+            QLog.Log(QLog.Severity.INFO, $@"ExeFile=""{exeFile}"", version=""{productAndFileVersion}"".");
             QLog.Log(QLog.Severity.INFO, $@"LogFile=""{logFilePath}"", configFile=""{configFilePath}"".");
 
             // The default set is taken once at start: "<machine>.*.log" files already in the log
@@ -172,7 +172,7 @@ namespace PSDiagnosticsSvc
             macAddress = GetMacAddress();
             if (string.IsNullOrEmpty(macAddress))
             {
-                QLog.Log(QLog.Severity.INFO, $@"No registered MAC address found.  Checking again in {macRetryInterval/(60*1000)} minutes...");
+                QLog.Log(QLog.Severity.INFO, $@"No registered MAC address found.  Checking again in {macRetryInterval/MS_PER_MINUTE} minutes...");
                 timerMacAddr = new System.Timers.Timer();
                 timerMacAddr.AutoReset = true;
                 timerMacAddr.Interval = macRetryInterval; // Retry interval

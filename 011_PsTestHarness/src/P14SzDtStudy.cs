@@ -146,7 +146,6 @@ namespace PsTestHarness
             State = StudyState.Handling;
             // Run PSCLI.exe to do the actual run.
             var p = new Process();
-            var procName = Process.GetCurrentProcess();
             // PSCLI.exe is expected in the same folder as this program's executable (not the host
             // process, which under Mono is mono).
             var root = Path.GetDirectoryName(typeof(P14SzDtStudy).Assembly.Location);
@@ -214,8 +213,7 @@ namespace PsTestHarness
             }
 
             StdErr += stdErr.Result;
-            var tmp = stdOut.Result;
-            StdOut += tmp;
+            StdOut += stdOut.Result;
             //ignoring the possibility of lost data since the run completed
             State = p.ExitCode == 0 ? StudyState.Succeeded : StudyState.Failed;
         }
