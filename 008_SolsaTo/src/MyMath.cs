@@ -37,7 +37,7 @@ namespace SolsaTo
             // A fresh Random is seeded from a new Guid on every call, so calls in quick succession
             // still differ.
             Random rnd = new Random(g.GetHashCode());
-            double d_validationEpsilonDelta = range / (double)2.0;
+            double d_validationEpsilonDelta = range / 2.0;
             return (rnd.NextDouble() * range) - d_validationEpsilonDelta;
         }
 
@@ -172,12 +172,12 @@ namespace SolsaTo
         {
             int[] countsArray = new int[nCat];
 
-            double denom = (double)total;
+            double denom = total;
             int nCatRemain = nCat;
 
             for (int i = 0; i < nCat; i++)
             {
-                countsArray[i] = (int)Math.Round(denom / (double)nCatRemain--);
+                countsArray[i] = (int)Math.Round(denom / nCatRemain--);
                 denom -= countsArray[i];
             }
 

@@ -73,7 +73,7 @@ namespace SolsaTo
             // Inputs are expected in 0..1; anything rounding outside 0..255 makes Color.FromArgb
             // throw.
             for (int i = 0; i < 3; i++)
-                rgbIntVals[i] = (int)Math.Round((double)(rgbDblVals[i] * 255));
+                rgbIntVals[i] = (int)Math.Round(rgbDblVals[i] * 255);
             return Rgb2Color(rgbIntVals);
         }
 
@@ -87,7 +87,7 @@ namespace SolsaTo
         {
             double[] rgbDblVals = new double[3];
             for (int i = 0; i < 3; i++)
-                rgbDblVals[i] = (double)rgbIntVals[i] / 255d;
+                rgbDblVals[i] = rgbIntVals[i] / 255d;
             return rgbDblVals;
         }
 

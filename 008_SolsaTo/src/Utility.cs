@@ -290,7 +290,7 @@ namespace SolsaTo
         public static string SafelyToString(this CancellationToken can)
         {
             // Only the cancellation flag is shown, e.g. "Cancellation=False".
-            return String.Format("Cancellation={0}", ((CancellationToken)can).IsCancellationRequested);
+            return String.Format("Cancellation={0}", can.IsCancellationRequested);
         }
     }
 
@@ -342,7 +342,7 @@ namespace SolsaTo
         public static string ToRadixString(this ulong nValue, int nRadix = 36, int nZeroFillWidth = 0)
         {
             const int DEFAULT_BYTES_IN_INT64 = 8;
-            return EncodeUsingPalette(nValue < 0, (ulong)nValue, (ulong)nRadix, nZeroFillWidth, DEFAULT_BYTES_IN_INT64);
+            return EncodeUsingPalette(nValue < 0, nValue, (ulong)nRadix, nZeroFillWidth, DEFAULT_BYTES_IN_INT64);
         }
 
         //EncodeUsingPalette
@@ -362,7 +362,7 @@ namespace SolsaTo
             // The buffer is sized for the largest 64-bit value in this radix, e.g. radix 36 gives
             // 13 characters and radix 2 gives 65 after floating rounding, or for the zero fill
             // width if that is wider.
-            int nMaximumCharacters = Math.Max((int)System.Math.Floor(System.Math.Log(dbBase2MaxType, (double)nRadix)) + 1, nZeroFillWidth);
+            int nMaximumCharacters = Math.Max((int)System.Math.Floor(System.Math.Log(dbBase2MaxType, nRadix)) + 1, nZeroFillWidth);
 
             //check that leading zero fill width is in range to maintain the 64-bit range of this method... 
             //we assume that byte-sized values while smaller, will include zero fill
