@@ -165,7 +165,6 @@ namespace SolsaTo
                         FileMgmt.DirCreate(destDcmDir);
                         foreach (string myDcmFile in myDcmFiles)
                         {
-                            string myDestFile = Path.GetFileName(myDcmFile);
                             // The files are copied, so the temporary folder stays whole until
                             // every copy has succeeded.
                             File.Copy(myDcmFile, Path.Combine(destDcmDir, Path.GetFileName(myDcmFile)));
@@ -245,8 +244,6 @@ namespace SolsaTo
             DialogResult = DialogResult.OK;
 
             PSLog.Core.Debug("File moving background worker completed");
-            bool cancelled = e.Cancelled;
-
             // deletes files if the move is unsuccessful
             if (!MoveSuccess)
             {

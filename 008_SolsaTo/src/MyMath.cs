@@ -32,8 +32,7 @@ namespace SolsaTo
         /// </summary>
         public static double RandJitter(double range)
         {
-            System.Guid g = new Guid();
-            g = Guid.NewGuid();
+            System.Guid g = Guid.NewGuid();
             // A fresh Random is seeded from a new Guid on every call, so calls in quick succession
             // still differ.
             Random rnd = new Random(g.GetHashCode());

@@ -389,8 +389,7 @@ namespace SolsaTo
                 // typeof(PiwImageMetadata). The Replace also rewrites that text wherever it
                 // appears in field values.
                 string metadataUnwrapped = FileMgmt.Object2Xml(this).Replace("PiwImageMetadataVtk", "PiwImageMetadata");
-                PiwImageMetadata metadataEmpty = new PiwImageMetadata();
-                FileMgmt.Object2XmlB64(FileMgmt.Xml2Object(metadataUnwrapped, metadataEmpty.GetType()), GetMetadataFullFname(xmlPath));
+                FileMgmt.Object2XmlB64(FileMgmt.Xml2Object(metadataUnwrapped, typeof(PiwImageMetadata)), GetMetadataFullFname(xmlPath));
 
                 return true;
             }

@@ -158,8 +158,7 @@ namespace SolsaTo
             // Frame 1 is the method that called StaticMethod; the caller-info parameters are
             // ignored.
             MethodBase method = new StackTrace().GetFrame(1).GetMethod();
-            string sName = method.Name;
-            return string.Format("{0}.{1}()", method.DeclaringType.Name, sName);
+            return string.Format("{0}.{1}()", method.DeclaringType.Name, method.Name);
         }
 
         public static string ThisClass([CallerMemberName] string sAutoMethodName = "",
@@ -167,7 +166,6 @@ namespace SolsaTo
                                  [CallerLineNumber]int nAutoSourceLine = 0)
         {
             MethodBase method = new StackTrace().GetFrame(1).GetMethod();
-            string sName = method.Name;
             // Concatenation already turns a null name into "", so the null-coalescing never
             // applies; a null DeclaringType still throws.
             return method.DeclaringType.Name + "" ?? "";

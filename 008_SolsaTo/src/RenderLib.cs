@@ -79,8 +79,7 @@ namespace SolsaTo
 
         static public System.Drawing.Color Rgb2Color(int[] rgbIntVals)
         {
-            System.Drawing.Color color1 = System.Drawing.Color.FromArgb(rgbIntVals[0], rgbIntVals[1], rgbIntVals[2]);
-            return color1;
+            return System.Drawing.Color.FromArgb(rgbIntVals[0], rgbIntVals[1], rgbIntVals[2]);
         }
 
         static public double[] RgbInt2Dbl(int[] rgbIntVals)
