@@ -68,7 +68,7 @@ namespace SolsaTo
             PSLog.Core.Debug("Running MoveFilesBkgnd.");
             try
             {
-                string myOutputYamlFullFname = "";
+                string myOutputXmlFullFname = "";
                 string destDcmDir = "";
 
                 // The transform file is counted even when it does not exist. For example, with 10
@@ -118,11 +118,11 @@ namespace SolsaTo
                 }
 
                 // the metadata file (attributes of nii and temp dcm directory, which is unique to every imaging session)
-                myOutputYamlFullFname = Path.Combine(mySubDirNoFullPath, mySubDirNoPath + ".xml");
+                myOutputXmlFullFname = Path.Combine(mySubDirNoFullPath, mySubDirNoPath + ".xml");
                 try
                 {
-                    PSLog.PIWcore.Debug("Creating " + myOutputYamlFullFname);
-                    ImgMetaData.Metadata2XmlFullFname(myOutputYamlFullFname);
+                    PSLog.PIWcore.Debug("Creating " + myOutputXmlFullFname);
+                    ImgMetaData.Metadata2XmlFullFname(myOutputXmlFullFname);
                     if (!backgroundWorker1.CancellationPending) backgroundWorker1.ReportProgress(myFileId++ * 100 / _nFiles);
                     else
                     {
@@ -134,7 +134,7 @@ namespace SolsaTo
                 {
                     PSLog.PIWcore.Error("FileMgmt.MvTempFilesToDatabase: " + ex.Message);
                     ExceptionOrLogMsg = ex.Message;
-                    if (AllowMessageBoxErrorReports) MessageBox.Show(@"Unable to create " + myOutputYamlFullFname, @"", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    if (AllowMessageBoxErrorReports) MessageBox.Show(@"Unable to create " + myOutputXmlFullFname, @"", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     MoveSuccess = false;
                     CancelMove();
                     e.Cancel = true;

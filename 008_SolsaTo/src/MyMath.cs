@@ -36,8 +36,8 @@ namespace SolsaTo
             // A fresh Random is seeded from a new Guid on every call, so calls in quick succession
             // still differ.
             Random rnd = new Random(g.GetHashCode());
-            double d_validationEpsilonDelta = range / 2.0;
-            return (rnd.NextDouble() * range) - d_validationEpsilonDelta;
+            double halfRange = range / 2.0;
+            return (rnd.NextDouble() * range) - halfRange;
         }
 
         /// <summary>

@@ -315,9 +315,9 @@ namespace SolsaTo
             List<string> cardBrands = new List<string>() {"nvidia", "intel", "amd", "apple", "asus", "gigabyte", "pcpartner", "zotac", "evga", "msi"};
             bool physicalCardFound = false;
 
-            foreach (ManagementObject process in query.Get())
+            foreach (ManagementObject displayConfig in query.Get())
             {
-                foreach (PropertyData property in process.Properties)
+                foreach (PropertyData property in displayConfig.Properties)
                 {
                     if (property.Name == "Description")
                     {

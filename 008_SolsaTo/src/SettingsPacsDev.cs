@@ -151,16 +151,16 @@ namespace SolsaTo
 
         // ================================================================
         public static SettingsPacsDev GetSettingsFromFile(string settingsFullFname) {
-            string backup = File.ReadAllText(settingsFullFname);
+            string xml = File.ReadAllText(settingsFullFname);
             // Renames elements from the old class name so older files still deserialize. The check
             // uses > 0, so a match at position 0 is not replaced. XML files normally begin with a
             // declaration, so the name does not appear there.
-            while (backup.IndexOf(_sObsoleteClassName) > 0)
+            while (xml.IndexOf(_sObsoleteClassName) > 0)
             {
-                backup = backup.Replace(_sObsoleteClassName, "SettingsPacsDev");
+                xml = xml.Replace(_sObsoleteClassName, "SettingsPacsDev");
             }
             SettingsPacsDev settings =
-                (SettingsPacsDev)FileMgmt.Xml2Object(backup, typeof(SettingsPacsDev));
+                (SettingsPacsDev)FileMgmt.Xml2Object(xml, typeof(SettingsPacsDev));
             // FilePath is not serialized, so it is restored from the path that was read.
             settings._sFilePath = settingsFullFname;
             return settings;

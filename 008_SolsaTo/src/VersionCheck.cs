@@ -211,18 +211,18 @@ namespace SolsaTo
                 // Expects a form like "Name v3.1.2": the second space-separated token is split on
                 // dots and its first character is dropped before the major number. A missing token
                 // or fewer than three parts throws and is caught below.
-                string[] odr = fileVsn.Split(' ')[1].Split('.');
+                string[] vsnParts = fileVsn.Split(' ')[1].Split('.');
 
                 int maj;
-                bool parseSuccess = Int32.TryParse(odr[0].Substring(1), out maj);
+                bool parseSuccess = Int32.TryParse(vsnParts[0].Substring(1), out maj);
                 // Failures of minor and patch only set parseFail; only the major number decides
                 // fromFuture.
                 if (!parseSuccess) { parseFail = true; }
                 int min;
-                parseSuccess = Int32.TryParse(odr[1], out min);
+                parseSuccess = Int32.TryParse(vsnParts[1], out min);
                 if (!parseSuccess) { parseFail = true; }
                 int patch;
-                parseSuccess = Int32.TryParse(odr[2], out patch);
+                parseSuccess = Int32.TryParse(vsnParts[2], out patch);
                 if (!parseSuccess) { parseFail = true; }
 
                 // A failed major parse leaves maj at 0, which is never above a non-negative
