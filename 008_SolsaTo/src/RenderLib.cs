@@ -73,21 +73,20 @@ namespace SolsaTo
             // Inputs are expected in 0..1; anything rounding outside 0..255 makes Color.FromArgb
             // throw.
             for (int i = 0; i < 3; i++)
-                rgbIntVals[i] = (int)Math.Round((double)(rgbDblVals[i] * 255));
+                rgbIntVals[i] = (int)Math.Round(rgbDblVals[i] * 255);
             return Rgb2Color(rgbIntVals);
         }
 
         static public System.Drawing.Color Rgb2Color(int[] rgbIntVals)
         {
-            System.Drawing.Color color1 = System.Drawing.Color.FromArgb(rgbIntVals[0], rgbIntVals[1], rgbIntVals[2]);
-            return color1;
+            return System.Drawing.Color.FromArgb(rgbIntVals[0], rgbIntVals[1], rgbIntVals[2]);
         }
 
         static public double[] RgbInt2Dbl(int[] rgbIntVals)
         {
             double[] rgbDblVals = new double[3];
             for (int i = 0; i < 3; i++)
-                rgbDblVals[i] = (double)rgbIntVals[i] / 255d;
+                rgbDblVals[i] = rgbIntVals[i] / 255d;
             return rgbDblVals;
         }
 
