@@ -30,20 +30,20 @@ namespace JalveTia
         public int GetPrefInt(string KeyPath, string Name, int Default)
         {
             string value;
-            int macro;
+            int parsed;
             // Returns Default both when the value is missing and when it does not parse.
             if ( GetPrefValue(KeyPath,Name,out value)
-                && int.TryParse(value, out macro) )
-                return macro;
+                && int.TryParse(value, out parsed) )
+                return parsed;
             return Default;
         }
         public double GetPrefDouble(string KeyPath, string Name, double Default)
         {
             string value;
-            double macro;
+            double parsed;
             if (GetPrefValue(KeyPath, Name, out value)
-                && double.TryParse(value, out macro))
-                return macro;
+                && double.TryParse(value, out parsed))
+                return parsed;
             return Default;
         }
         XmlNode SelectLanrelorPrefNode(XmlNode root, string path)
