@@ -144,30 +144,30 @@ namespace JalveTia
 
         bool GetRegValue<T>(RegistryKey reg, string name, ref T val)
         {
-            object _o = reg.GetValue(name);
-            if (_o == null)
+            object regValue = reg.GetValue(name);
+            if (regValue == null)
                 return false;
             // Throws InvalidCastException when the registry type differs from T; the caller's
             // catch then skips the remaining reads.
-            val = (T)_o;
+            val = (T)regValue;
             return true;
         }
 
         bool GetRegValueSeverity(RegistryKey reg, string name, ref string val)
         {
-            object _o = reg.GetValue(name);
-            if (_o == null)
+            object regValue = reg.GetValue(name);
+            if (regValue == null)
                 return false;
 
-            if (_o is string)
+            if (regValue is string)
             {
-                val = (string)_o;
+                val = (string)regValue;
                 return true;
             }
 
-            if (_o is int)
+            if (regValue is int)
             {
-                switch ((int)_o)
+                switch ((int)regValue)
                 {
                     // An integer severity is mapped here: 3 and 4 both become INFO, and any other
                     // value, including a negative one, becomes ALL.
@@ -187,11 +187,11 @@ namespace JalveTia
 
         bool GetRegValue(RegistryKey reg, string name, ref bool val)
         {
-            object val1 = reg.GetValue(name);
-            if (val1 == null)
+            object regValue = reg.GetValue(name);
+            if (regValue == null)
                 return false;
             // The flag must be stored as a DWORD; any value other than zero counts as true.
-            val = ((int)val1 != 0);
+            val = ((int)regValue != 0);
             return true;
         }
 
