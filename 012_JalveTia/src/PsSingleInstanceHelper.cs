@@ -58,7 +58,6 @@ namespace JalveTia
             {
                 PSLog.Core.Error(String.Format("{0} exception {1}", methodName, ex));
                 firstInstance = false;
-                ex.GetType();
             }
             PSLog.Core.Debug(String.Format("{0} Returning IsFirstInstance={1} (_isSameSession={2}).", methodName, firstInstance, _isSameSession));
             return firstInstance;
