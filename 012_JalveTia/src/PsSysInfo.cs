@@ -36,9 +36,9 @@ namespace JalveTia
         public string CurrentComputerName;
         public static PsSysInfoInst NewInitializedInstance()
         {
-            var obj = new PsSysInfoInst();
-            obj.Initialize();
-            return obj;
+            var sysInfo = new PsSysInfoInst();
+            sysInfo.Initialize();
+            return sysInfo;
         }
 
         public void Initialize()
