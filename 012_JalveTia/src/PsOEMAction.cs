@@ -274,12 +274,12 @@ namespace JalveTia
                 // Looks the service up in the full list, matching the name case-insensitively. A
                 // service that is not installed gives a null status, which matches neither state
                 // below, so false is returned.
-                var service = ServiceController.GetServices()
+                var status = ServiceController.GetServices()
                     .FirstOrDefault(s => name.Equals(s.ServiceName, StringComparison.OrdinalIgnoreCase))?.Status;
 
                 if (
-                    service == ServiceControllerStatus.StartPending ||
-                    service == ServiceControllerStatus.Running
+                    status == ServiceControllerStatus.StartPending ||
+                    status == ServiceControllerStatus.Running
                 )
                 {
                     return true;
